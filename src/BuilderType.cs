@@ -1,0 +1,11 @@
+using UnityEngine;
+using ServerData;
+
+/// <summary>
+/// Serialized by underlying value, so keep member order stable.
+/// </summary>
+[System.Serializable]
+public enum BuilderType{
+	Standard,
+	Rented
+}

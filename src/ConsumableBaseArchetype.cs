@@ -1,0 +1,13 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Common base for consumable archetypes; it adds no data of its own.
+/// </summary>
+public class ConsumableBaseArchetype : ItemArchetype
+{
+    // Public
+    public ConsumableBaseArchetype() : base()
+    {
+    }
+
+}

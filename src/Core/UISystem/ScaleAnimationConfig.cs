@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core.UISystem
+{
+    public class ScaleAnimationConfig : ScriptableObject
+    {
+        public ScaleAnimationSequence AnimationSequence;
+    }
+}

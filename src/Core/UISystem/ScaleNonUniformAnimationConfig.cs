@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core.UISystem
+{
+    public class ScaleNonUniformAnimationConfig : ScriptableObject
+    {
+        public ScaleNonUniformAnimationSequence AnimationSequence;
+    }
+}

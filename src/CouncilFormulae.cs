@@ -1,0 +1,10 @@
+using UnityEngine;
+using JsonSerializable;
+
+public static class CouncilFormulae
+{
+    public static int council_max_rarity
+    {
+        get { return 6; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using GooglePlayGames.Native.Cwrapper;
+using GooglePlayGames.Native.PInvoke;
+
+namespace GooglePlayGames
+{
+    /// <summary>
+    /// Completion is reported through callback, not the return value.
+    /// </summary>
+    internal delegate void ReportProgress(string id, double progress, Action<bool> callback);
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// No behaviour of its own; it exists so the factory can return a distinct type.
+/// </summary>
+public class LumberProduction : ResourceProduction {
+}

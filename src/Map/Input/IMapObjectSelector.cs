@@ -1,0 +1,20 @@
+using Map.Tiles;
+
+namespace Map.Input
+{
+	/// <summary>
+	/// WorldTile is a value type here, and handlers must accept null, meaning no tile is given.
+	/// </summary>
+	public delegate void TileSelectionChangedHandler(WorldTile? selectionTile);
+	
+	public interface IMapObjectSelector
+	{
+		event SelectionChangedHandler ObjectSelected;
+		event SelectionChangedHandler ObjectDeselected;
+		event TileSelectionChangedHandler TileSelected;
+		event TileSelectionChangedHandler TileDeselected;
+		
+		void Select(WorldTile selectedTile);
+		void ClearSelection();
+	}
+}

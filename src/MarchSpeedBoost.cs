@@ -1,0 +1,11 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Item instance for a march speed boost; its values come from MarchSpeedBoostArchetype.
+/// </summary>
+public class MarchSpeedBoost : ConsumableBase
+{
+	public MarchSpeedBoost() : base()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+public class NodeResourceDisplay : ResourceDisplay
+{
+	/// <summary>
+	/// Only forwards to the base start-up.
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+	}
+}

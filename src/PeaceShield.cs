@@ -1,0 +1,11 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Item instance for a peace shield.
+/// </summary>
+public class PeaceShield : ConsumableBase
+{
+	public PeaceShield() : base()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Item instance for a raiding party recall.
+/// </summary>
+public class RaidingPartyRecall : ConsumableBase
+{
+	public RaidingPartyRecall() : base()
+	{
+	}
+}

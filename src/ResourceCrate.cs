@@ -1,0 +1,11 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Item instance for a resource crate.
+/// </summary>
+public class ResourceCrate : ConsumableBase
+{
+	public ResourceCrate() : base()
+	{
+	}
+}

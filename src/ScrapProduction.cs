@@ -1,0 +1,6 @@
+/// <summary>
+/// Reuses all production behaviour unchanged.
+/// </summary>
+public class ScrapProduction : ResourceProduction
+{
+}

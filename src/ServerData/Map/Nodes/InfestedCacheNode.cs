@@ -1,0 +1,26 @@
+using Core.Utility.GameEvents;
+using JsonSerializable;
+using UI.Notifications;
+using Web.Communication;
+
+namespace ServerData.Map.Nodes
+{
+	public class InfestedCacheNode : NodeData
+    {
+        public int InfestedCacheId;
+		
+		public override void Serialize(IStreamSerializer s)
+		{
+            base.Serialize(s);
+			s.Serialize("infested_cache_id", ref InfestedCacheId);
+		}
+	
+		/// <summary>
+		/// Unlike other nodes, base OnRecycle is not called here.
+		/// </summary>
+		public override void OnRecycle()
+		{
+            InfestedCacheId = 0;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using JsonSerializable;
+
+public static class SurvivorFormulae
+{
+    public static int survivor_max_rarity
+    {
+        get { return 6; }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TalentType
+{
+    /// <summary>
+    /// Percent is the only member, so every default TalentType is Percent.
+    /// </summary>
+    Percent
+}

@@ -1,0 +1,11 @@
+using Json = Obveto.Json;
+
+/// <summary>
+/// Item instance for a timer speedup.
+/// </summary>
+public class TimerSpeedup : ConsumableBase
+{
+	public TimerSpeedup() : base()
+	{
+	}
+}
