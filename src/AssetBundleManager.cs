@@ -9,6 +9,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 using BundleVariantLevel = AssetBundleManager.BundleVariantLevel;
+using Debug = UnityEngine.Debug;
 
 public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager, CreateOnRequest>
 {

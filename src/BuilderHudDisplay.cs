@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MoonSharp.Interpreter;
-using ServerData;
 using TMPro;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ServerData;
 
 /// <summary>
 /// Serialized by underlying value, so keep member order stable.

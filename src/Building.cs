@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using AlvaTra;
-using ServerData.MapFog;
 using ServerData.Commerce;
 using ServerData.Buildings;
 

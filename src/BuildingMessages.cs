@@ -1,4 +1,3 @@
-using ServerData.Buildings.Instance;
 using ServerData.Commerce;
 
 /// <summary>

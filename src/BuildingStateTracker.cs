@@ -1,4 +1,3 @@
-using AlvaTra;
 using System;
 using System.Collections;
 using System.Collections.Generic;

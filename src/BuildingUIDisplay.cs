@@ -1,8 +1,6 @@
 using UnityEngine;
-using Ninject;
 using TMPro;
 using UnityEngine.Events;
-using MoonSharp.Interpreter;
 using ServerData.Buildings;
 
 // This is the display of a building on the base scene. This is the in-game text that shows

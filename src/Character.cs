@@ -6,7 +6,6 @@ using ServerData.Inventory;
 using ServerData.Buildings;
 using ServerData.Map.Characters;
 using ServerData.Map.Nodes;
-using ServerData.MapFog;
 using ServerData.MissionProgresses;
 using ServerData.ResourceStockpile;
 using UnityEngine;

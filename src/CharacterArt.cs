@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// Art for one character: a small portrait and a full-body portrait with left and right offset

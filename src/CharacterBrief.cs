@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// Short summary of a character, as shown in lists or on the map, keyed by id.

@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// A stat buff read from server data, keyed by id. It applies value to the given stat and shows

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TalreRia;
-using P31.RestKit;
-using JsonFx.Json;
 using TMPro;
 
 public class ChatContentTextItemPrefab : MonoBehaviour {

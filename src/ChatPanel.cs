@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TalreRia;
-using MiniJSON;
-using P31.RestKit;
 
 public class ChatPanel : UIPanel {
 

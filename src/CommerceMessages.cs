@@ -1,5 +1,4 @@
 using ServerData.Commerce;
-using ServerData.Commerce.Gambit;
 /// <summary>
 /// Requests for offers and in-game purchases.
 /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BraleNo;
 using ServerData.Commerce;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 /// <summary>
 /// Common base for consumable item instances; the per-type data lives on the archetype.

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 /// <summary>
 /// Common base for consumable archetypes; it adds no data of its own.

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 /// <summary>
 /// Wraps server data for a leader the player may have.

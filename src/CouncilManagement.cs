@@ -1,4 +1,3 @@
-using Core.Utility.GameEvents;
 using UnityEngine.Events;
 
 public class CouncilManagement : Building 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Json = Obveto.Json;
 
 
 /// <summary>

@@ -1,6 +1,4 @@
-using BuildingManagement;
 using UI.FloatyText;
-using UI.Scripts.Buildings;
 using UnityEngine.Events;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using BraleNo;
 using TalreRia;
 using TalreRia.Net;
 using SmallerJSON;

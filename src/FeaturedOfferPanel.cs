@@ -1,4 +1,3 @@
-using Core.Net;
 using System;
 
 using UI.FeaturedOffer;

@@ -1,5 +1,4 @@
 using ServerData.Map;
-using ServerData.LMTechtree;
 using ServerData.Items;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using JsonSerializable;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// A full-body image with left and right placement offsets. Image refs are rebuilt on every

@@ -1,6 +1,5 @@
 using Core.Utility.GameEvents;
 using Game;
-using MoonSharp.Interpreter;
 using ServerData.Buildings;
 using ServerData.Map.Nodes;
 

@@ -1,4 +1,3 @@
-using BraleNo;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

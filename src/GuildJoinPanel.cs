@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BraleNo;
 using TalreRia.Guilds;
 using MiniJSON;
 using UnityEngine;

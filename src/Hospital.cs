@@ -1,7 +1,6 @@
 using AlvaTra;
 using AlvaTra.UI.Scripts.HUD;
 using ServerData.Buildings;
-using UI.Scripts.Buildings;
 using UnityEngine;
 using UnityEngine.Events;
 using Core.Utility.GameEvents;

@@ -1,4 +1,3 @@
-using ServerData.Archetypes;
 using ServerData.Map.Nodes;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,5 @@
-using ServerData.LMTechtree;
 using UnityEngine;
 using UnityEngine.UI;
-using ModestTree.Util;
-using ServerData.Garage;
 using Wenzil.Console;
 using UnityEngine.EventSystems;
 using AlvaTra.UI.Scripts.HUD;

@@ -1,4 +1,3 @@
-using ServerData;
 
 /// <summary>
 /// One spoken line: a speaker name, the text, and speaker images that can be offset by

@@ -1,4 +1,3 @@
-using ServerData.Buildings;
 using UnityEngine.Events;
 
 public interface IStory

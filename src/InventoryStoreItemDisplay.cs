@@ -1,7 +1,5 @@
 using TalreRia;
-using DisruptorUnity3d;
 using ServerData.Commerce;
-using ServerData.Currency;
 using ServerData.Items;
 using System.Collections.Generic;
 using TMPro;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Validation;
-using FenriVan;
-using UI.NGUI;
 
 public class LandmarkData : MonoBehaviour
 {

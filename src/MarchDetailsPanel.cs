@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Raiding;
-using UI.CombatEncounter;
 using VirtualList;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// Server-defined march speed boost. Percent is the only boost type.

@@ -1,11 +1,9 @@
-using DisruptorUnity3d;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using ServerData.GameData;
 using ServerData;
 using ServerData.Commerce;
-using Disruptor;
 
 /// <summary>
 /// One row in the speed-up list: offers Use when the player owns the boost, Get when a

@@ -6,7 +6,6 @@ using TMPro;
 using ServerData.GameData;
 using ServerData.Map.Nodes;
 using ServerData;
-using Disruptor;
 
 /// <summary>
 /// Popup listing every march speed boost archetype for one raiding party; acts as the list's data

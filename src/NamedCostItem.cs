@@ -1,8 +1,6 @@
 using UnityEngine;
 using ServerData.Commerce;
-using UI.Commerce;
 using TMPro;
-using Commerce.UI;
 
 public class NamedCostItem : CostItem
 {

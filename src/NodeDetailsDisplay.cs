@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using ServerData.Map.Characters;
-using ServerData.Map.Factions;
 using ServerData.Map.Nodes;
-using BattleReports;
-using Disruptor;
 
 public class NodeDetailsDisplay : MonoBehaviour {
 	public TextMeshProUGUI positionText;

@@ -1,5 +1,4 @@
 using AlvaTra;
-using AlvaTra.Services;
 using ServerData.Buildings;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using VirtualList;
 
 public class ObituaryReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.MessageDetails>
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TalreRia;
 
 /// <summary>
 /// A delegate used to hook into the console for logs.

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 public class PeaceShieldArchetype : ConsumableBaseArchetype
 {

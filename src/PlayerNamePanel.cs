@@ -1,7 +1,4 @@
-using Core.Utils;
 using DG.Tweening;
-using Frontiers;
-using LitJson;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

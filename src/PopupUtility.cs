@@ -1,5 +1,4 @@
 using AlvaTra;
-using Ftue;
 using ServerData.Commerce;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,16 +1,10 @@
 using Core.Utility.GameEvents;
 using DG.Tweening;
-using Frontiers;
-using Pathfinding;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using UI.BlueprintCreationPanel;
-using UI.ExchangePanel;
 using UI.FloatyText;
 using UI.HUD;
-using UI.Pause;
-using UI.Store;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

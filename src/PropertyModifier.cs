@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using P31.Serialization;
 using DG.Tweening;
 using DG.Tweening.Core;
 

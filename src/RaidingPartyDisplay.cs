@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Core.SceneStateMachine.States;
 using ServerData.Items;
 
 public class RaidingPartyDisplay : MonoBehaviour, VirtualList.IViewFor<RaidingPartyPublic>

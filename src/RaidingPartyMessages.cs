@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using ServerData.BattleReports;
-using ServerData.RaidingParties;
 
 /// <summary>
 /// Requests related to Raiding Parties.

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 /// <summary>
 /// Archetype for a recall; it carries no extra data.

@@ -1,4 +1,3 @@
-using Json = Obveto.Json;
 
 /// <summary>
 /// Item instance for a resource crate.

@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// A crate that grants Denomination units of the resource type read from "resource".

@@ -1,6 +1,5 @@
 using System;
 using TMPro;
-using JalvoLio;
 using ServerData.Commerce;
 using ServerData.Items;
 using UI.Utility;

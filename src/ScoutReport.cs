@@ -1,6 +1,5 @@
 using UnityEngine;
 using ServerData.Map.Nodes;
-using ServerData.Map.Exploration.CouncilOperations;
 
 /// <summary>
 /// Scouting result, shown to either the scout or the scouted player depending on role.

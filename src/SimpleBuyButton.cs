@@ -1,4 +1,3 @@
-using Commerce.UI;
 using ServerData.Commerce;
 using UI.Commerce;
 using System.Collections.Generic;

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using Core.Utility.GameEvents;
-using P31.DalmeBex.TWD.ScriptableObject;
 using ServerData.Commerce;
 using ServerData.Items;
 using UI;
-using UI.Extensions;
 using UI.FloatyText;
 using UnityEngine;
 using UnityEngine.UI;

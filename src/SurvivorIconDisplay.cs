@@ -1,7 +1,4 @@
-using P31.DalmeBex.TWD.ScriptableObject;
 using ServerData.Commerce;
-using ServerData.Items;
-using UI;
 using UI.Survivors;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using JsonSerializable;
 
-using View;
 
 /// <summary>
 /// Its level sets the survivor ownership cap and the max survivor level.

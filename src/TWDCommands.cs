@@ -4,7 +4,6 @@ using Core.Utility.GameEvents;
 using AlvaTra.UI.Scripts.HUD;
 using DG.Tweening;
 using Fabric.Crashlytics;
-using Fabric.Crashlytics.EventTracking;
 using MiniJSON;
 using UI.Notifications;
 using UnityEngine;

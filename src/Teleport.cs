@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// Item instance for a teleport. The flags below throw if its Archetype is not a TeleportArchetype.

@@ -1,7 +1,5 @@
-using JsonSerializable.Unity3D;
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// The location string selects the teleport mode: "placement", "random", or another value where

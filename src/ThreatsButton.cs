@@ -1,7 +1,5 @@
 using UnityEngine;
-using ServerData.LMTechtree;
 using ServerData.Map.Nodes;
-using CommandTerminal;
 using UnityEngine.UI;
 
 /// <summary>

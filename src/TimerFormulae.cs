@@ -1,4 +1,3 @@
-using AlvaTra;
 using UnityEngine;
 
 public static class TimerFormulae

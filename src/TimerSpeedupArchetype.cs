@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 /// <summary>
 /// A speedup of the given seconds, optionally limited by a filter string.

@@ -1,6 +1,5 @@
 using AlvaTra;
 using Utility;
-using View;
 using Debug=UnityEngine.Debug;
 
 using Core.Utility.GameEvents;

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using TMPro;
 
-using TalreRia;
 
 using UI.Survivors;
 

@@ -1,6 +1,5 @@
 using AlvaTra;
 using ServerData.Commerce;
-using ServerData.Armories;
 
 /// <summary>
 /// Holds the hospital and wounded survivor that the view reads. Show must run before the view's

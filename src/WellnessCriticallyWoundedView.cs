@@ -1,6 +1,4 @@
-using AlvaTra;
 using UnityEngine;
-using ServerData.Commerce;
 
 using TMPro;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using I2.Loc;
 using TMPro;
 using UI.Survivors;
 using UnityEngine;

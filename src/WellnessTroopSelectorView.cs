@@ -1,5 +1,3 @@
-using I2.Loc;
-using ServerData.Commerce;
 using TMPro;
 using UI.Survivors;
 using UnityEngine;

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using JsonSerializable;
 using ServerData.Commerce;
-using ServerData.Resources;
 using UI.FloatyText;
-using UI.Scripts.Buildings;
 
 namespace AlvaTra {
 	[Serializable]

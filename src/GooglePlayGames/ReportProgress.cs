@@ -1,6 +1,4 @@
 using System;
-using GooglePlayGames.Native.Cwrapper;
-using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames
 {

@@ -4,7 +4,6 @@ using ServerData.Items;
 using ServerData.GameData;
 using SmallerJSON;
 using JsonSerializable;
-using ServerData.GameData.ChallengeActions;
 
 
 namespace Mailbox

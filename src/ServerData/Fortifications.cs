@@ -1,4 +1,3 @@
-using SmallerJSON;
 using JsonSerializable;
 using System;
 

@@ -4,7 +4,6 @@ namespace TalreRia {
   using System;
   using System.Collections.Generic;
   using System.Text;
-  using LannoMex;
   using UnityEngine;
 
   /// <summary>

@@ -5,7 +5,6 @@
 namespace TalreRia {
   using System;
   using System.Collections.Generic;
-  using LannoMex;
   using UnityEngine;
 
   public class ChatMsg : IComparable<ChatMsg> {

@@ -2,7 +2,6 @@ namespace TalreRia
 {
 	using System;
 	using System.Collections.Generic;
-	using MiniJSON;
 	using JsonSerializable;
 
 	public sealed class PlatformConfig : ISerializable

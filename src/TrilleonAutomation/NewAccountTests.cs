@@ -1,7 +1,6 @@
 namespace TrilleonAutomation {
     using System.Collections;
     using System.Collections.Generic;
-    using Prime31;
     using System;
     using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Map.CameraBehaviours;
 
 namespace Map.CameraBehaviours
 {

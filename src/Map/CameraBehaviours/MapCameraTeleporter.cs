@@ -1,8 +1,6 @@
 using System;
 using ServerData.Map.Nodes;
 using UI;
-using UI.ChatWindow;
-using UI.Scripts.Map;
 using UnityEngine;
 using Core.Utility.GameEvents;
 

@@ -1,5 +1,4 @@
 using ServerData.Map.Tiles;
-using ServerData.Map.Nodes;
 
 using UnityEngine;
 

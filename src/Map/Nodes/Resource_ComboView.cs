@@ -1,4 +1,3 @@
-using ServerData.Commerce;
 
 namespace Map.Nodes {
 

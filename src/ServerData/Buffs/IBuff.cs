@@ -1,4 +1,3 @@
-using ServerData.Inventory;
 
 namespace ServerData.Buffs
 {

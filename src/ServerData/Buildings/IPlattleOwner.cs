@@ -1,4 +1,3 @@
-using ServerData.Buildings;
 using UnityEngine;
 
 namespace ServerData.Buildings

@@ -1,6 +1,5 @@
 using System;
 
-using Json = Obveto.Json;
 
 namespace ServerData.Commerce
 {

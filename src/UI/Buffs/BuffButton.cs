@@ -1,8 +1,4 @@
-using MoonSharp.Interpreter;
 using ServerData.Buffs;
-using UI;
-using UI.Buffs;
-using UI.ToolTips;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using JetBrains.Annotations;
-using MoonSharp.Interpreter;
 using ServerData.Buffs;
 using TMPro;
 using UI.ToolTips;

@@ -1,4 +1,3 @@
-using ServerData.Items;
 using System.Collections.Generic;
 
 namespace UI.Inventory

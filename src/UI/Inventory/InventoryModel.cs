@@ -1,7 +1,6 @@
 using System;
 using ServerData.Items;
 using System.Collections.Generic;
-using UI.Inventory;
 
 namespace UI.Inventory
 {

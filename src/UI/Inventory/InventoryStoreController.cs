@@ -1,6 +1,5 @@
 using ServerData.Items;
 using System.Collections.Generic;
-using UI.Inventory;
 
 namespace UI.Inventory
 {

@@ -1,4 +1,3 @@
-using UI.Inventory;
 using UnityEngine;
 
 namespace UI.Inventory

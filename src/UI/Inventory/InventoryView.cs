@@ -1,7 +1,5 @@
-using ServerData.Currency;
 using ServerData.Items;
 using System.Collections.Generic;
-using UI.Inventory;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using ServerData;
 
 namespace UI.Notifications
 {

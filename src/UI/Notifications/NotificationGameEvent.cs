@@ -1,5 +1,4 @@
 using Core.Utility.GameEvents;
-using ServerData;
 
 namespace UI.Notifications
 {

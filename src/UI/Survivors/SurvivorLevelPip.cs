@@ -1,4 +1,3 @@
-using Resources.DisplayConfigs;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using Core.UISystem;
-using UI.Survivors;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using Facebook.Unity;
-using Facebook.Unity.Canvas;
 
 namespace Facebook.Unity.Mobile
 {

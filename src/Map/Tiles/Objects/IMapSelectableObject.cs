@@ -1,6 +1,3 @@
-using Map.Tiles;
-using ServerData.Map.Nodes;
-using ServerData.Map.Tiles;
 using UnityEngine;
 
 namespace Map.Tiles.Objects

@@ -1,7 +1,6 @@
 using Core.Utility.GameEvents;
 using JsonSerializable;
 using UI.Notifications;
-using Web.Communication;
 
 namespace ServerData.Map.Nodes
 {

@@ -2,7 +2,6 @@ using Core.Utility.GameEvents;
 using JsonSerializable;
 using ServerData.GameData;
 using UI.Notifications;
-using Web.Communication;
 
 namespace ServerData.Map.Nodes
 {

@@ -1,5 +1,4 @@
 using JsonSerializable;
-using Zombie3D;
 
 namespace ServerData.Map.RaidingParties
 {

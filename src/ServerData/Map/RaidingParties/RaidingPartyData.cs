@@ -1,9 +1,7 @@
 using JsonSerializable;
-using P31RestKit;
 using System.Text;
 using ServerData.Map.Characters;
 using ServerData.MissionProgresses;
-using ServerData.Map.Timers;
 using ServerData.Map.Tiles;
 using UnityEngine;
 using VirtualizeScene;

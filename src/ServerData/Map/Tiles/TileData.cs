@@ -1,7 +1,6 @@
 using ServerData.Map.Characters;
 using ServerData.Map.Nodes;
 using ServerData.Map.RaidingParties;
-using ServerData.Map.Timers;
 
 namespace ServerData.Map.Tiles
 {

@@ -1,4 +1,3 @@
-using Trollpants.CloudOnce.Internal;
 
 namespace Trollpants.CloudOnce.CloudPrefs
 {

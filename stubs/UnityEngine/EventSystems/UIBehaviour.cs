@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour: the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected UIBehaviour()
+		{
+		}
+
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+	}
+}

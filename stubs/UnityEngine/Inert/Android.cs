@@ -1,0 +1,30 @@
+// Stand-in for the engine's Java bridge (AndroidJavaObject, AndroidJavaClass): reached only on Android; calls do nothing and return default values.
+using System;
+
+namespace UnityEngine
+{
+	public delegate void AndroidJavaRunnable();
+
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args)
+		{
+		}
+
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className)
+		{
+		}
+	}
+}
