@@ -132,7 +132,7 @@ public class AppsFlyerWalkingDeadEventHandler: IAppsFlyerEventHandler
 		foreach (var timer in Character.Instance.timers)
 		{
 			// Jobs only, not troop crafting.
-			if (timer.ownerType == Timer.OwnerType.Builder && timer.originalDuration > longestTimer)
+			if (timer.ownerType == AlvaTra.Timer.OwnerType.Builder && timer.originalDuration > longestTimer)
 			{
 				longestTimer = timer.originalDuration;
 			}

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JsonSerializable;
+using static JsonSerializable;
 
 [System.Serializable]
 public class AssetBundleReference : ISerializable

@@ -403,7 +403,7 @@ public class AutoSignInPanel : UIPanel {
 
 	private void ResetAccount() {
 		ErrorPanel.DoStandardError("Account Reset", "Are you sure you want to reset your account? All progress and data will be lost.",
-			onDismiss: () => {
+			onConfirm: () => {
 				UIMgr.Instance.IsUILocked = true;
 				oauth2Client = new TalreRia.AccountAuthService(this, Config.GetString("platform"), Config.GetString("client_id"));
 				oauth2Client.ProvisionGuest(
@@ -413,7 +413,7 @@ public class AutoSignInPanel : UIPanel {
 						UIMgr.Instance.IsUILocked = false;
 					}, this.OnSigninFail);
 			},
-			onInfo: () => {
+			onCancel: () => {
 				// noop
 			}
 		);

@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Reports;
 
 public class BaseReport : ISerializable, IReport

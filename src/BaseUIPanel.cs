@@ -394,10 +394,10 @@ public class BaseUIPanel : UIPanel
     
     private void OnBuildButtonClicked ()
     {
-        IBuilding dummy;
+        IBuilding dummy = null;
         // The build button does nothing when the building manager no longer holds this building
         // id.
-        if (buildingManager.TryGetBuilding(_building.Id(), out dummy))
+        if (buildingManager.TryGetBuilding(_building.Id(), ref dummy))
         {
             // Finished build, upgrade or demolition states complete the timer; otherwise a free
             // builder starts an upgrade or a floaty reports none is free.

@@ -79,7 +79,7 @@ public class BitGrid
         /// Starts at a random direction and wraps through all eight. It returns the first whose
         /// flag equals val, or zero if none does.
         /// </summary>
-        public IntVector2 GetRandom(bool val)
+        public IntVector2 GetRandom(bool val = false)
         {
             int peek = Random.Range(0, 8);
             for (int i = 0; i < 8; i++)
@@ -149,7 +149,7 @@ public class BitGrid
         SetBit(index, val);
     }
 
-    public bool GetSafe(int x, int y, int offx, int offy, bool val)
+    public bool GetSafe(int x, int y, int offx, int offy, bool val = false)
     {
         x = x + offx;
         y = y + offy;
@@ -163,7 +163,7 @@ public class BitGrid
         return GetBit(x, y);
     }
 
-    public void GetNeightbors(int x, int y, ref Neighbors n, bool val)
+    public void GetNeightbors(int x, int y, ref Neighbors n, bool val = false)
     {
         n.northWest = GetSafe(x, y, -1, -1, val);
         n.north = GetSafe(x, y, 0, -1, val);

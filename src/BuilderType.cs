@@ -6,5 +6,7 @@ using UnityEngine;
 [System.Serializable]
 public enum BuilderType{
 	Standard,
-	Rented
+	Rented,
+	Owned = Standard,
+	PlayerStart = Standard
 }

@@ -57,7 +57,7 @@ public class BuildingController : MonoBehaviour
 
         // If the manager has no building for this symbol, Building stays null and later
         // UpdateDisplay calls would fail.
-        if (buildingManager.TryGetBuilding(buildingSymbol, out building))
+        if (buildingManager.TryGetBuilding(buildingSymbol, ref building))
         {
             SetBuilding(building);
         }

@@ -126,7 +126,7 @@ public class BuildingDesc : JsonSerializable.ISerializable, JsonSerializable.ISe
 		    return aDefault;
 	    }
 
-	    public float GetConstraint(string key, float aDefault)
+	    public float GetConstraint(string key, float aDefault = 0f)
 	    {
 		    float result;
 		    bool found = _constraints.TryGetValue(key, out result);

@@ -1,5 +1,4 @@
 using System.Text;
-using Core.Utility.Singleton;
 using TMPro;
 using UnityEngine;
 

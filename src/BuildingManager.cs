@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.Utility.GameEvents;
 using ServerData.Buildings;
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Map.Nodes;
 
 public class BuildingManager : IBuildingManager

@@ -16,6 +16,7 @@ public enum BuildingState{
 	ReadyToProduce,
 	Producing,
 	Produced,
+	Completed = Produced,
 	Deleting,
 	Deleted,
 	Selected,

@@ -124,6 +124,12 @@ public class BuyButton : CostsDisplay
             return this;
         }
 
+        public Configurer Costs(ICommerceCost cost)
+        {
+            _cost = new ICommerceCost[] { cost };
+            return this;
+        }
+
         public Configurer AssociatedCosts(IList<ICommerceCost> associatedCosts)
         {
             _associatedCosts = associatedCosts;

@@ -1,4 +1,3 @@
-using Core.Utility.Singleton;
 using TMPro;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-using NetMsg;
-using JsonSerializable;
+using static NetMsg;
+using static JsonSerializable;
 
 using TalreRia;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ServerData.Map.Nodes;
+using UI.Panels;
 using UnityEngine;
 
 /// <summary>

@@ -148,7 +148,7 @@ public class GuildViewPanel : MonoBehaviour
 	{
 		// Old rows are recycled before the request, so the list is empty until the response
 		// arrives.
-		CreateOnRequest.instance.RecycleAllChildren(guildMemberRoot);
+		SingletonMonoBehaviour<DisablePool, CreateOnRequest>.instance.RecycleAllChildren(guildMemberRoot);
 		// Asks for up to 50 members starting at index 0; a larger guild shows only those 50.
 		GuildMessages.GetGuildMembersWithRank(Account.Instance.guildInfo.guildID, 0, 50, OnGuildMembersGetResponse, ErrorPanel.DoStandardErrorUnlockUI);
 	}
@@ -169,7 +169,7 @@ public class GuildViewPanel : MonoBehaviour
 		
 		for(int i = 0; i < _guildMembers.Count; i++)
 		{
-			GuildListMembersPrefab member = CreateOnRequest.instance.SpawnOnParent<GuildListMembersPrefab>(guildMemberPrefab, guildMemberRoot);
+			GuildListMembersPrefab member = SingletonMonoBehaviour<DisablePool, CreateOnRequest>.instance.SpawnOnParent<GuildListMembersPrefab>(guildMemberPrefab, guildMemberRoot);
 			member.Set(_guildMembers[i]);
 			member.guildParentPanel = this;
 			// The transform is reset after spawning so a reused row does not keep its old position
@@ -362,7 +362,7 @@ public class GuildViewPanel : MonoBehaviour
 		GuildError error = new GuildError();
 		// The error code is read from the raw response text, not from the response object.
 		IDictionary<string, object> json = Json.Deserialize(response.rawRequest.text) as IDictionary<string, object>;
-		error.Deserialize(json, JsonSerializable.ListMode.kMerge);
+		JsonSerializable.Deserialize(error, json, JsonSerializable.ListMode.kMerge);
 			
 		// 210 means the player is already in a guild and 205 means not eligible; any other code is
 		// shown as player not found.

@@ -6,6 +6,8 @@ using Mailbox;
 using System.Collections;
 using UI.FloatyText;
 using AlvaTra.UI.Scripts.HUD;
+using Core.Utility.GameEvents;
+using UI.Panels;
 
 /// <summary>
 /// Bottom HUD bar: view switch buttons, badges, threat button and the map rollout shortcuts.
@@ -270,7 +272,7 @@ public class HudFooter : MonoBehaviour
 				missionButton.transform.position,
 				1f,
 				new Vector3(0, -20, 0),
-				TextStylerGALDAVIA.StyleType.NormalBody,
+				TextStylerTWD.StyleType.NormalBody,
 				new FloatyTextScaleEffect(Vector3.one, 2 * Vector3.one),
 				new FloatyTextColorEffect(ResourceConfig.LOSE_RESOURCES_COLOR, new Color(1, 0, 0, 0))));
 		}

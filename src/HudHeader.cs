@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Wenzil.Console;
 using UnityEngine.EventSystems;
 using AlvaTra.UI.Scripts.HUD;
+using Core.Utility.GameEvents;
 using UI.FloatyText;
 using UI.HUD;
 using Event = UnityEngine.Event;
@@ -113,7 +114,7 @@ public class HudHeader : MonoBehaviour
             floatyTransform.position,
             2f,
             new Vector3(0, 20, 0),
-            TextStylerGALDAVIA.StyleType.LargeBody_Bold,
+            TextStylerTWD.StyleType.LargeBody_Bold,
             new FloatyTextScaleEffect(Vector3.one, 2 * Vector3.one),
             new FloatyTextColorEffect(UIConfig.UIColor.PrimaryText, new Color(1, 1, 1, 0))));
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using JsonSerializable;
-using NetMsg;
+using static JsonSerializable;
+using static NetMsg;
 using ServerData.Items;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -44,7 +44,7 @@ public static class ItemMessages
     /// <param name="archetypeIds"> The set of IDs of type int  </param>
     /// <param name="success">The callback invoked when the endpoint returns successful</param>
     /// <param name="error">The callback invoked when the endpoint returns with an error code</param>
-    public static void Description(int[] archetypeIds, NetMsg.CallbackDelegate success, NetMsg.CallbackDelegate error)
+    public static void Description(int[] archetypeIds, NetMsg.CallbackDelegate success, NetMsg.CallbackDelegate error = null)
     {
         NetMsg.Get("item/description")
             .OnSuccess(success)
@@ -56,7 +56,7 @@ public static class ItemMessages
     /// <summary>
     /// Symbols are sent under the same "ids" key as the numeric overload.
     /// </summary>
-    public static void Description(string[] archetypeSymbols, NetMsg.CallbackDelegate success, NetMsg.CallbackDelegate error)
+    public static void Description(string[] archetypeSymbols, NetMsg.CallbackDelegate success, NetMsg.CallbackDelegate error = null)
     {
         NetMsg.Get("item/description")
             .OnSuccess(success)

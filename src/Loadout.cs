@@ -1,6 +1,6 @@
 using System;
-using JsonSerializable;
-using NetMsg;
+using static JsonSerializable;
+using static NetMsg;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using ServerData.Mailbox;
-using Type = ServerData.Mailbox.Type;
 using UnityEngine;
 
 /// <summary>

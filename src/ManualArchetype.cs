@@ -1,5 +1,5 @@
 using ServerData.Items;
-using JsonSerializable;
+using static JsonSerializable;
 
 
 public class ManualArchetype : ItemArchetype

@@ -1,5 +1,5 @@
 using System.Text;
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Map.Nodes;
 
 public class MiniNode : ISerializable

@@ -6,7 +6,7 @@ using UI.Nodes;
 using TalreRia;
 
 using Core.Utility.GameEvents;
-using Talent;
+using static Talent;
 
 using UnityEngine.EventSystems;
 using UI.FloatyText;
@@ -1171,7 +1171,7 @@ public class NodePanel : UIPanel
         System.Array.Clear(characterBonus, 0, (int)SurvivorBase.Stat.Count);
         
         // Calculate party totals
-        List<Talent.Talent> talents = new List<Talent.Talent>();
+        List<Talent> talents = new List<Talent>();
         for (int i = 0; i < troopSlotDisplays.Length; ++i)
         {
             if (troopSlotDisplays[i].Occupied == false)
@@ -1215,7 +1215,7 @@ public class NodePanel : UIPanel
                 {
                     continue;
                 }
-                Talent.Talent talent = talents[t];
+                Talent talent = talents[t];
                 if (troop.IsTalentRelevant(talent))
                 {
                     isStatBuffed[targetStat] = true; 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using JsonSerializable;
+using static JsonSerializable;
 using UnityEngine;
 using UnityEngine.Events;
 using Core.Utility;
@@ -142,7 +142,7 @@ public class Objective : ISerializable, ISerializeIdentifiable, IChapter
 	public void MarkAsRead()
 	{
 		isRead = true;
-		GameEvents.GameEventManager.Raise(ForceHudFooterUpdateEvent.Constant);
+		Core.Utility.GameEvents.GameEventManager.Raise(ForceHudFooterUpdateEvent.Constant);
 	}
 
 	public string GetMetaData(string key)

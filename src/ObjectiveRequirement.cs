@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 
 /// <summary>
 /// One condition of an objective, met when the current value reaches the target.

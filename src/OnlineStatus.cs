@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 
 /// <summary>
 /// lastSeen is -1 until the server sends a value.

@@ -52,6 +52,11 @@ public partial struct PackedTransform{
 		rotY = (short)Mathf.RoundToInt(r.y);
 		rotZ = (short)Mathf.RoundToInt(r.z);
 	}
+	void Unpack(out Vector3 p, out Quaternion r, out float s){
+		p = new Vector3((float)posX, (float)posY, (float)posZ) / sPositionScale;
+		r = Quaternion.Euler(new Vector3((float)rotX, (float)rotY, (float)rotZ) / sQuatScale);
+		s = (float)uscale / sScaleScale;
+	}
 	public void Unpack(Transform t){
 		Vector3 p;
 		Quaternion r;

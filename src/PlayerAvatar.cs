@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using JsonSerializable;
+using static JsonSerializable;
 
 /// <summary>
 /// A selectable player portrait with images at three sizes.

@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 
 /// <summary>
 /// A short player record that can be identified by id, for social lists.

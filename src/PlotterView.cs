@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Utility.Singleton;
 using UI.FloatyText;
 
 public class PlotterView : MonoBehaviour 
@@ -90,7 +89,7 @@ public class PlotterView : MonoBehaviour
 		FloatyTextManager.instance.ShowUIText(
 			new FloatyTextData(text, 
 				plotButtonRoot.transform.position, 0f, new Vector3(0, 20, 0), 
-				TextStylerGALDAVIA.StyleType.LargeBody, 
+				TextStylerTWD.StyleType.LargeBody, 
 				new IFloatyTextEffect[]{
 					new FloatyTextScaleEffect(Vector3.one, new Vector3(2.0f, 2.0f,2.0f)),
 					new FloatyTextColorEffect(Color.red, new Color(1.0f, 0.0f, 0f, 0.0f))

@@ -32,7 +32,7 @@ public class ProduceResourceGoToParams : GoToParams
 		BuildingManager manager = Character.Instance.BuildingManager;
 		IBuilding building = null;
 		// Does nothing if no such building exists.
-		if (manager.TryGetBuilding (this.symbol, out building))
+		if (manager.TryGetBuilding (this.symbol, ref building))
 		{
 			BuildingManager.GoTo (building);
 		}

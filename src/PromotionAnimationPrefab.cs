@@ -170,7 +170,7 @@ public class PromotionAnimationPrefab : MonoBehaviour
 		}
 		SingletonMonoBehaviour<FloatyTextManager, DontCreateOnRequest>.instance.ShowUIText(new FloatyTextData(headerTxt,
 			(Vector3) this.transform.position, 0,
-			new Vector3(0, 20, 0), TextStylerGALDAVIA.StyleType.LargeBody,
+			new Vector3(0, 20, 0), TextStylerTWD.StyleType.LargeBody,
 			new IFloatyTextEffect[]
 			{
 				new FloatyTextScaleEffect(Vector3.one, new Vector3(2, 2, 2)),

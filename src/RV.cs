@@ -1,10 +1,9 @@
-using JsonSerializable;
+using static JsonSerializable;
 
 using AlvaTra;
 
 using UI.Utility.Popups;
 using UI.Utility.Popups.Concrete;
-using AlvaTra.UI.Scripts.Popups.Providers;
 
 using ServerData.Buildings;
 

@@ -209,7 +209,7 @@ public class RaidingPartyDisplay : MonoBehaviour, VirtualList.IViewFor<RaidingPa
 				break;
 
 			case RaidingPartyPublic.Status.scavenging:
-                ServerData.Map.Nodes.Node node = SingletonMonoBehaviour<ServerData.Map.Nodes.NodeDataManager, DontCreateOnRequest>.instance.GetNode(this._party.TargetTile);
+                ServerData.Map.Nodes.INodeData node = SingletonMonoBehaviour<ServerData.Map.Nodes.NodeDataManager, DontCreateOnRequest>.instance.GetNode(this._party.TargetTile);
                 NodePanel.View(node);
 				break;
 		}

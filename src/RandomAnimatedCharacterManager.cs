@@ -38,7 +38,7 @@ public class RandomAnimatedCharacterManager : MonoBehaviour
         for (int i = 0; i < Character.Instance.survivors.Count; i++)
         {
             SurvivorBase survivor = Character.Instance.survivors[i];
-            if (survivor.status == SurvivorStatus.InCity)
+            if (survivor.status == SurvivorBase.Status.unassigned)
             {
                 count++;
             }

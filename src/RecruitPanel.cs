@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServerData.Commerce;
-using ServerData.Reward;
+using static ServerData.Reward;
 using UI;
 using UI.Survivors;
 using UnityEngine;

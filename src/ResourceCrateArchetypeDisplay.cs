@@ -62,10 +62,10 @@ public class ResourceCrateArchetypeDisplay : MonoBehaviour, VirtualList.IViewFor
     /// </summary>
     private void OnGet() {
         UIMgr.Instance.IsUILocked = true;
-        CommerceMessages.BuyOfferInGame(listingReference: _listing.symbol,
-                                        offerReference: _offer.symbol,
-                                        responseDelegate: OnResponse,
-                                        errorDelegate: ErrorPanel.DoStandardErrorUnlockUI);
+        CommerceMessages.BuyOfferInGame(listing: _listing.symbol,
+                                        offer: _offer.symbol,
+                                        success: OnResponse,
+                                        error: ErrorPanel.DoStandardErrorUnlockUI);
     }
 
     void OnUse() {

@@ -1,5 +1,5 @@
 using System;
-using JsonSerializable;
+using static JsonSerializable;
 using AlvaTra;
 using UI.HUD;
 using Core.Utility.GameEvents;
@@ -128,7 +128,7 @@ public class ResourceProduction : Building
         ResourceProductionMessages.Claim(
             id,
             OnClaimSuccess,
-            Utility.ErrorPanel.DoStandardErrorUnlockUI
+            ErrorPanel.DoStandardErrorUnlockUI
         );
     }
 

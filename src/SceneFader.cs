@@ -109,6 +109,14 @@ public class SceneFader : SingletonMonoBehaviour<SceneFader, CreateOnRequest>
     }
 
     /// <summary>
+    /// Fade in from the black curtain
+    /// </summary>
+    public static void FadeIn(float fadeTime)
+    {
+        FadeIn(fadeTime, Color.black);
+    }
+
+    /// <summary>
     /// Fade out to the curtain color
     /// </summary>
     public static void FadeOut(float fadeTime, Color color, float delay = 0.0f, bool stayEnabled = true, Ease ease = Ease.InOutCubic, System.Action a = null)
@@ -116,6 +124,14 @@ public class SceneFader : SingletonMonoBehaviour<SceneFader, CreateOnRequest>
         // Alpha goes from 0 to 1. By default the canvas stays on, so the curtain keeps covering
         // the screen.
         instance.StartCoroutine(instance.FadeCoroutine(fadeTime, color, delay, 0.0f, 1.0F, stayEnabled, ease, a));
+    }
+
+    /// <summary>
+    /// Fade out to the black curtain
+    /// </summary>
+    public static void FadeOut(float fadeTime)
+    {
+        FadeOut(fadeTime, Color.black);
     }
 
     /// <summary>

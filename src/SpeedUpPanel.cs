@@ -189,7 +189,7 @@ public class SpeedUpPanel : UIPanel, VirtualList.IListSource
 		{
 			// Shows how long is left until the free finish unlocks, rising and fading near the
 			// button, and leaves the timer untouched.
-			FloatyTextManager.instance.ShowUIText(new FloatyTextData(LanguageManager.Get("SpeedUpPanelFreeTime", Timestamp.FormatSecondsFromNow((int)timer.SecondsFromFree)), freeBtn.transform.position, 1.0f, new Vector3(0, 20, 0), styleType: TextStylerTWD.StyleType.NormalBody, effects: new IFloatyTextEffect[] { new FloatyTextScaleEffect(Vector3.one, new Vector3(2, 2, 2)), new FloatyTextColorEffect(ResourceConfig.LOSE_RESOURCES_COLOR, new Color(1.0f, 0.0f, 0.0f, 0.0f)) }));
+			FloatyTextManager.instance.ShowUIText(new FloatyTextData(LanguageManager.Get("SpeedUpPanelFreeTime", Timestamp.FormatSecondsFromNow((int)timer.SecondsFromFree)), freeBtn.transform.position, 1.0f, new Vector3(0, 20, 0), Style: TextStylerTWD.StyleType.NormalBody, Effects: new IFloatyTextEffect[] { new FloatyTextScaleEffect(Vector3.one, new Vector3(2, 2, 2)), new FloatyTextColorEffect(ResourceConfig.LOSE_RESOURCES_COLOR, new Color(1.0f, 0.0f, 0.0f, 0.0f)) }));
 			return;
 		}
 		OnComplete();

@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 using UI;
 
 public class StatEntry : ISerializable, ISerializeIdentifiable {

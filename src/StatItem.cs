@@ -1,7 +1,7 @@
 using ServerData.Map.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
-using SurvivorBase;
+using static SurvivorBase;
 
 /// <summary>
 /// Widget that shows one stat, resource or survivor class as an icon, title and value, with an

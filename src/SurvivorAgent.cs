@@ -6,7 +6,9 @@ public class SurvivorAgent : WandererAgent {
 
 	public enum Mode {
 		Guarding,
-		Traveling
+		Traveling,
+		FOREST = Guarding,
+		MARCHING = Traveling
 	}
 	
 	public WeaponFireEffect fireFX;

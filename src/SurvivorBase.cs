@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Commerce;
 using UnityEngine;
 
@@ -31,7 +31,10 @@ public abstract class SurvivorBase : ISerializable, ISerializeIdentifiable, ISur
 		GatherSpeed = 8,
 		MarchSpeed = 9,
 		Xp = 10,
-		Invalid = 999
+		MarchSpeedPercent = 11,
+		XpPercent = 12,
+		Invalid = 999,
+		Count = 13
 	}
 
 	public enum Class : int {

@@ -84,7 +84,7 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
         // The search starts at the parent, so a selection handler on this object itself is
         // skipped. The lambda reads _survivor when clicked, so it follows whatever survivor is
         // bound at that moment.
-        var selectionHandler = transform.parent.GetComponentInParent<UI.ISelectionHandler<SurvivorBase>> ();
+        var selectionHandler = transform.parent.GetComponentInParent<ISelectionHandler<SurvivorBase>> ();
         if ( selectionHandler != null && selectButton != null ) {
             selectButton.onClick.AddListener ( () => selectionHandler.HandleSelection ( _survivor ) );
         }

@@ -41,7 +41,7 @@ public class SurvivorIconDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorB
 
     void Start () {
         if( selectBtn != null ) {
-            var selectionHandler = transform.parent.GetComponentInParent<UI.ISelectionHandler<SurvivorBase>> ();
+            var selectionHandler = transform.parent.GetComponentInParent<ISelectionHandler<SurvivorBase>> ();
             if ( selectionHandler != null ) {
                 selectBtn.onClick.AddListener ( () => selectionHandler.HandleSelection ( _survivor ) );
             }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Facebook.Unity;
 using TalreRia;
 using MiniJSON;
-using NetMsg;
+using static NetMsg;
 using AccessToken = TalreRia.AccessToken;
 
 /// <summary>

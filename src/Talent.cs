@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Buffs;
 using ServerData.Map.Nodes;
 

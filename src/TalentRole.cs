@@ -7,5 +7,6 @@ public enum TalentRole
     /// </summary>
     Any,
     Attacker,
-    Defender
+    Defender,
+    Invalid = Any
 }

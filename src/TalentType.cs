@@ -5,5 +5,6 @@ public enum TalentType
     /// <summary>
     /// Percent is the only member, so every default TalentType is Percent.
     /// </summary>
-    Percent
+    Percent,
+    ModStat = Percent
 }

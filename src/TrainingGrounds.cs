@@ -1,5 +1,4 @@
 using AlvaTra;
-using Utility;
 using Debug=UnityEngine.Debug;
 
 using Core.Utility.GameEvents;
@@ -63,7 +62,7 @@ public class TrainingGrounds : WellnessCenter
         Timer timer = GetProductionTimer();
         if (timer != null && timer.IsCompletable && slot.IsOccupied)
         {
-            LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnLevelUp, Utility.ErrorPanel.DoStandardError);
+            LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnLevelUp, ErrorPanel.DoStandardError);
 
         }
         else
@@ -89,7 +88,7 @@ public class TrainingGrounds : WellnessCenter
         else
         {
             UIMgr.Instance.IsUILocked = false;
-            LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnTimerCompleteResponse, Utility.ErrorPanel.DoStandardErrorUnlockUI);
+            LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnTimerCompleteResponse, ErrorPanel.DoStandardErrorUnlockUI);
         }
     }
 
@@ -116,7 +115,7 @@ public class TrainingGrounds : WellnessCenter
             Timer timer = GetProductionTimer();
             if (timer != null && timer.IsCompletable && slot.IsOccupied)
             {
-                LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnTimerCompleteResponse, Utility.ErrorPanel.DoStandardErrorUnlockUI);
+                LevelUpPanel.OpenLevelUp(slot.GetOccupant(), this, OnTimerCompleteResponse, ErrorPanel.DoStandardErrorUnlockUI);
             }
             else
             {

@@ -307,7 +307,7 @@ public class UpgradeBuildingPanel : UIPanel
                     this.demolishBtn.transform.position,
                     2.0f,
                     new Vector3(0, 20.0f, 0),
-                    TextStylerGALDAVIA.StyleType.LargeBody, 
+                    TextStylerTWD.StyleType.LargeBody, 
                     new FloatyTextScaleEffect(Vector3.one, new Vector3(2,2,2)),
                     new FloatyTextColorEffect(Color.white, new Color(1,1,1,0)
                     )));

@@ -398,7 +398,7 @@ public class WandererAgent : MonoBehaviour {
 	/// <summary>
 	/// The tile is not used here; a null argument means "any tile".
 	/// </summary>
-	public virtual bool IsValidTarget(WorldTile? wt) {return true;}
+	public virtual bool IsValidTarget(WorldTile? wt = null) {return true;}
 	public virtual void SetTargeted() {}
 	public virtual void Tapped() {}
 }

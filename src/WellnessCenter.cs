@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using JsonSerializable;
+using static JsonSerializable;
 
 using UnityEngine;
 using AlvaTra;
@@ -203,7 +203,7 @@ public class WellnessCenter : Building, IWellnessCenter
         {
             // The error handler used here unlocks the UI, and so does the success callback.
             UIMgr.Instance.IsUILocked = true;
-            timer.Complete(OnTimerCompleteResponse, Utility.ErrorPanel.DoStandardErrorUnlockUI);
+            timer.Complete(OnTimerCompleteResponse, ErrorPanel.DoStandardErrorUnlockUI);
         }
         else
         {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Commerce;
 using UI.FloatyText;
 
@@ -98,10 +98,10 @@ namespace AlvaTra {
 			if (s.HasKey("data")) {
 				switch(ownerType) {
 				case OwnerType.Building:
-					ownerData = ServerData.Buildings.Building.SerializeTimerData(s);
+					ownerData = Building.SerializeTimerData(s);
 					break;
 				case OwnerType.Builder:
-					ownerData = ServerData.Buildings.Builder.SerializeTimerData(s);
+					ownerData = Builder.SerializeTimerData(s);
 					break;
 				}
 			}

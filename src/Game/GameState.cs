@@ -6,6 +6,7 @@ namespace Game
         /// MAP is zero, so an unset GameState reads as MAP.
         /// </summary>
         MAP,
-        BASE
+        BASE,
+        Initializing
     }
 }

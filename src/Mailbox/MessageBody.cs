@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ServerData.Items;
 using ServerData.GameData;
 using SmallerJSON;
-using JsonSerializable;
+using static JsonSerializable;
 
 
 namespace Mailbox

@@ -2,7 +2,7 @@ using System;
 using ServerData.Items;
 using ServerData.GameData;
 using TalreRia;
-using JsonSerializable;
+using static JsonSerializable;
 using Core.Utility.GameEvents;
 using UI.HUD;
 using UI.Notifications;

@@ -42,7 +42,7 @@ namespace Mailbox
             // category is flagged as reaching the bottom.
             if (newest.count != 15)
             {
-                MailboxManager mm = Account.Instance.mailbox;
+                Mailbox mm = Account.Instance.mailbox;
 
                 mm.batchManager.SetCategoryAtBottom(category);
             }

@@ -1,5 +1,5 @@
-using JsonSerializable;
-using NetMsg;
+using static JsonSerializable;
+using static NetMsg;
 
 namespace ServerData
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData
 {
@@ -31,7 +31,8 @@ namespace ServerData
 		{
 			Resource,
 			Item,
-			Loot
+			Loot,
+			RESOURCES = Resource
 		}
 
 		// Polymorphism jazz

@@ -282,8 +282,8 @@ namespace TalreRia
 		{
 			// GET sends the parameters in the query string with no body. Other methods send the
 			// same string, UTF-8 encoded, as a form body that matches the Content-Type below.
-			string queryString = tokenRequest.RequestMethod == RequestMethod.GET ? "?" + tokenRequest.RequestQueryString : string.Empty;
-			byte[] postData = tokenRequest.RequestMethod == RequestMethod.GET ? null : Encoding.UTF8.GetBytes(tokenRequest.RequestQueryString);
+			string queryString = tokenRequest.RequestMethod == TokenRequest.Verb.GET ? "?" + tokenRequest.RequestQueryString : string.Empty;
+			byte[] postData = tokenRequest.RequestMethod == TokenRequest.Verb.GET ? null : Encoding.UTF8.GetBytes(tokenRequest.RequestQueryString);
 	
 			// RequestUri is appended to server with nothing in between, so it follows the same
 			// separator rule as the endpoints.

@@ -148,6 +148,13 @@ namespace TalreRia
         public const int ACTION_STATE_CHANGE = 4;
         public const int ACTION_CHANNEL = 5;
 
+        // The names the presence handlers switch on.
+        public const int JOIN = ACTION_ONLINE;
+        public const int LEAVE = ACTION_OFFLINE;
+        public const int TIMEOUT = ACTION_TIMEOUT;
+        public const int STATE_CHANGE = ACTION_STATE_CHANGE;
+        public const int OCCUPANCY = ACTION_CHANNEL;
+
         public string actionStr;    // actual action string
         public int action;          // these are the ACTION_* constants
         public long timestamp;

@@ -2,7 +2,7 @@ namespace TalreRia
 {
 	using System;
 	using System.Collections.Generic;
-	using JsonSerializable;
+	using static JsonSerializable;
 
 	public sealed class PlatformConfig : ISerializable
 	{

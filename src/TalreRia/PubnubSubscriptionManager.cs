@@ -724,7 +724,7 @@ namespace TalreRia
 			bool queueWasEmptyAtStart = pendingOps.Count == 0;
 			pendingOps.Enqueue( new PubNubOp( operation, channelString, null ) );
 			if ( callback != null ) {
-				pendingOps.Enqueue( new PubNubOp( PubNubOp.PNO.OpNone, string.Empty, callback ) );
+				pendingOps.Enqueue( new PubNubOp( PubNubOp.PNO.OpNone, string.Empty, null, callback ) );
 			}
 			if ( queueWasEmptyAtStart ) {
 				RunNextOperation();

@@ -27,7 +27,7 @@ namespace TalreRia {
 	/// 
 	/// Event: "skybound_insider"
 	/// </summary>
-	public class SkyboundInsidersEvent : CustomEvent {
+	public class SkyboundInsidersEvent : Analytics.CustomEvent {
 
 		public string email;
 

@@ -18,7 +18,7 @@ namespace TalreRia
         /// <summary>
         /// Interprets a group of status codes as belonging to one of the status families 
         /// </summary>
-        public static HttpStatus  GetStatus(HttpStatusCode code)
+        public static HttpStatus  GetStatus(this HttpStatusCode code)
         {
             // Codes not listed here, including valid ones outside these families, map to
             // NotSupported.
@@ -98,7 +98,7 @@ namespace TalreRia
         /// </summary>
         /// <param name="www">HTTP request</param>
         /// <returns>HTTP status as a numeric code</returns>
-        public static HttpStatusCode GetStatusCode(WWW www)
+        public static HttpStatusCode GetStatusCode(this WWW www)
         {
             try
             {

@@ -7,6 +7,7 @@ namespace Core.UISystem
         /// </summary>
         ONCE,
         PING_PONG,
-        LOOP
+        LOOP,
+        SINGLE_PLAY = ONCE
     }
 }

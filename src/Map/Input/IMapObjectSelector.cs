@@ -1,4 +1,5 @@
 using Map.Tiles;
+using Map.Tiles.Objects;
 
 namespace Map.Input
 {
@@ -15,6 +16,7 @@ namespace Map.Input
 		event TileSelectionChangedHandler TileDeselected;
 		
 		void Select(WorldTile selectedTile);
+		void Select(IMapSelectableObject selectedObject);
 		void ClearSelection();
 	}
 }

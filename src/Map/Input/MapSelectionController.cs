@@ -1,4 +1,5 @@
 using UI;
+using PanelManager = UI.PanelManager;
 using UnityEngine;
 using Core.Utility.GameEvents;
 

@@ -7,7 +7,7 @@ namespace Map.Nodes
     /// <summary>
     /// Pools map icons and bases ahead of time, and looks up per-size, per-level base visuals.
     /// </summary>
-    public class NodeObjectFactory : MonoBehaviour
+    public partial class NodeObjectFactory : MonoBehaviour
     {
         public VirtualizeScene Scene;
 
@@ -43,7 +43,7 @@ namespace Map.Nodes
 
         public BaseConfig[] BaseConfigs;
 
-        public class TileVisibleObject : ClassPool<TileVisibleObject>
+        public partial class TileVisibleObject : ClassPool<TileVisibleObject>
         {
             public GameObject uiObject;
             public PlayerBase worldObject;

@@ -1,5 +1,5 @@
 using ServerData.Map.RaidingParties;
-using Timestamp;
+using static Timestamp;
 using UnityEngine;
 
 namespace Map.RaidingParties

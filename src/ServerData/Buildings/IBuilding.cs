@@ -1,6 +1,6 @@
 using System;
 using AlvaTra;
-using JsonSerializable;
+using static JsonSerializable;
 using ServerData.Inventory;
 using UnityEngine.Events;
 

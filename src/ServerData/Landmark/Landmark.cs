@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.Landmark
 {

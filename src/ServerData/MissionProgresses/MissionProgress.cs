@@ -1,5 +1,5 @@
 using ServerData.Map.Nodes;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.MissionProgresses
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ServerData.Map;
 using ServerData.Map.Nodes;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.MissionProgresses
 {

@@ -114,7 +114,7 @@ namespace UI.FeaturedOffer
                 {
                     UIMgr.Instance.IsUILocked = false;
                 },
-                Utility.ErrorPanel.DoStandardErrorUnlockUI
+                ErrorPanel.DoStandardErrorUnlockUI
                 );
         }
     }

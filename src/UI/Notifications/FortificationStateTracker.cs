@@ -4,6 +4,7 @@ using System.Security;
 using UnityEngine;
 using L = LanguageManager;
 using System.Collections.Generic;
+using UI.Utility.Popups.Concrete;
 
 namespace UI.Notifications
 {

@@ -6,7 +6,7 @@ namespace UI.PanelManager
 	/// <summary>
 	/// Tracks the open map panel and raises PanelClosedEvent when it exits.
 	/// </summary>
-	public class PanelManager : MonoBehaviour
+	public partial class PanelManager : MonoBehaviour
 	{
 		UIPanel _ActivePanel;
 
@@ -76,9 +76,9 @@ namespace UI.PanelManager
                 if(node.Tile.ToWorldPosition() != Character.Instance.worldTile.ToWorldPosition())
                 {
                     RaidingPartyMessages.GetLatestScoutingReport(
-                        nodeId: node.Id,
-                        onSuccess: _ => { },
-                        onError: ErrorPanel.DoStandardError);
+                        nodeID: node.Id,
+                        success: _ => { },
+                        error: ErrorPanel.DoStandardError);
                 }
             }
 

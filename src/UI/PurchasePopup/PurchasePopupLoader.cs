@@ -1,5 +1,4 @@
 using UnityEngine;
-using Account = TalreRia.Account;
 
 namespace UI.PurchasePopup
 {

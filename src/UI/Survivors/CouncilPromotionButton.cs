@@ -70,7 +70,7 @@ namespace UI.Survivors
         {
             // Text starts at the button, drifts down 20 units and doubles in size while fading to
             // transparent red.
-            SingletonMonoBehaviour<FloatyText.FloatyTextManager, DontCreateOnRequest>.instance.ShowUIText(new FloatyText.FloatyTextData(text, transform.position, 1, new Vector3(0, -20, 0), TextStylerGALDAVIA.StyleType.NormalBody,
+            SingletonMonoBehaviour<FloatyText.FloatyTextManager, DontCreateOnRequest>.instance.ShowUIText(new FloatyText.FloatyTextData(text, transform.position, 1, new Vector3(0, -20, 0), TextStylerTWD.StyleType.NormalBody,
             new FloatyText.FloatyTextScaleEffect(Vector3.one, new Vector3(2f, 2f, 2f)),
             new FloatyText.FloatyTextColorEffect(ResourceConfig.LOSE_RESOURCES_COLOR, new Color(1f,0f,0f,0f))));
         }

@@ -32,7 +32,24 @@ namespace UnityEngine
 		int mInstanceId = ++sNextId;
 		internal bool mDestroyed;
 
-		public string name { get; set; }
+		string mName;
+
+		/// <summary>A component's name is its GameObject's, as in the engine.</summary>
+		public string name
+		{
+			get { return this is Component && ((Component)this).mGameObject != null ? ((Component)this).mGameObject.name : mName; }
+			set
+			{
+				if (this is Component && ((Component)this).mGameObject != null)
+				{
+					((Component)this).mGameObject.name = value;
+				}
+				else
+				{
+					mName = value;
+				}
+			}
+		}
 		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID()

@@ -57,6 +57,11 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
+		/// <summary>Nothing is drawn, so no raycaster finds anything under the pointer and the list is left as it is.</summary>
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+		}
+
 		/// <summary>Calls the handlers of an active object's enabled components; an exception is logged.</summary>
 		internal static void Execute<T>(GameObject target, Action<T> call) where T : IEventSystemHandler
 		{

@@ -107,6 +107,7 @@ namespace UnityEngine
 		public static int graphicsShaderLevel { get { return 50; } }
 		public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
 		public static bool supportsRenderTextures { get { return true; } }
+		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 		public static bool supportsRenderToCubemap { get { return true; } }
 	}
 }

@@ -105,6 +105,24 @@ namespace UnityEngine
 		{
 		}
 
+		public int maxParticles { get; set; } = 1000;
+
+		/// <summary>Nothing is simulated, so no particle is ever alive.</summary>
+		public int GetParticles(Particle[] particles)
+		{
+			return 0;
+		}
+
+		public void SetParticles(Particle[] particles, int size)
+		{
+		}
+
+		public struct Particle
+		{
+			public Vector3 position { get; set; }
+			public Vector3 velocity { get; set; }
+		}
+
 		/// <summary>A view on its particle system: setting a value here sets it there.</summary>
 		public struct EmissionModule
 		{

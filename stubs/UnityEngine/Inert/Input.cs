@@ -38,6 +38,7 @@ namespace UnityEngine
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool mousePresent { get { return false; } }
 		public static Gyroscope gyro { get { return sGyro; } }
 
 		/// <summary>There are no touches, so any index is out of range.</summary>

@@ -23,6 +23,8 @@ namespace UnityEngine.UI
 	{
 		string mText = string.Empty;
 
+		public int fontSize { get; set; } = 14;
+
 		public virtual string text
 		{
 			get { return mText; }

@@ -80,6 +80,30 @@ namespace Assets.AlvaTra.OverviewMap
             activeMarkers.Clear();
         }
 
+        /// <summary>
+        /// The inverse of WorldTileCoordsToMapContentCoords: a screen point becomes 0 to 1 across
+        /// the content, from its bottom-left corner. Points outside the content give false.
+        /// </summary>
+        public bool ScreenPointToContent(Vector2 screenPosition, out Vector2 resultPosition)
+        {
+            RectTransform content = scrollRect.content;
+
+            // An overlay canvas has screen points as its world points; a canvas drawn by a camera
+            // goes through that camera, which for the UI is orthographic, so depth does not matter.
+            Vector3 worldPosition = screenPosition;
+            Camera canvasCamera = scrollRect.GetComponentInParent<Canvas>().worldCamera;
+            if (canvasCamera != null)
+            {
+                worldPosition = canvasCamera.ViewportToWorldPoint(new Vector3(screenPosition.x / Screen.width, screenPosition.y / Screen.height, 0f));
+            }
+
+            Vector2 localPosition = content.InverseTransformPoint(worldPosition);
+            Rect contentRect = content.rect;
+
+            resultPosition = new Vector2((localPosition.x - contentRect.xMin) / contentRect.width, (localPosition.y - contentRect.yMin) / contentRect.height);
+            return resultPosition.x >= 0f && resultPosition.x <= 1f && resultPosition.y >= 0f && resultPosition.y <= 1f;
+        }
+
         public Vector2 WorldTileCoordsToMapContentCoords (IMarker im)
         {
             // Tile x is divided by 512 and y by 1024, giving 0 to 1 across the map.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.Map.Characters
 {

@@ -1,4 +1,4 @@
-using JsonSerializable;
+using static JsonSerializable;
 using Core.Utility;
 
 namespace ServerData.Map.Nodes

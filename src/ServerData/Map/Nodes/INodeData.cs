@@ -1,5 +1,5 @@
 using Core.Utility;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.Map.Nodes
 {
@@ -41,5 +41,6 @@ namespace ServerData.Map.Nodes
         float MarchDistanceToNode(WorldTile other);
         float MarchDistanceToNode(INodeData other);
         bool IsScoutable();
+        UnityEngine.GameObject LocationInd { get; }
     }
 }

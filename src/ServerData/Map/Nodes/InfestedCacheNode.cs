@@ -1,5 +1,5 @@
 using Core.Utility.GameEvents;
-using JsonSerializable;
+using static JsonSerializable;
 using UI.Notifications;
 
 namespace ServerData.Map.Nodes

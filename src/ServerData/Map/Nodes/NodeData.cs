@@ -1,10 +1,10 @@
 using Core.Utility;
 using TalreRia;
-using JsonSerializable;
+using static JsonSerializable;
 
 namespace ServerData.Map.Nodes
 {
-	public abstract class NodeData : IDeletable, IStaticClassPoolObject, INodeData
+	public abstract partial class NodeData : IDeletable, IStaticClassPoolObject, INodeData
     {
         private int id;
         /// <summary>

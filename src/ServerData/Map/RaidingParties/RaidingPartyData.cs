@@ -1,10 +1,10 @@
-using JsonSerializable;
+using static JsonSerializable;
 using System.Text;
 using ServerData.Map.Characters;
 using ServerData.MissionProgresses;
 using ServerData.Map.Tiles;
 using UnityEngine;
-using VirtualizeScene;
+using static VirtualizeScene;
 
 namespace ServerData.Map.RaidingParties
 {

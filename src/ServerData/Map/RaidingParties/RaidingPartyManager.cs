@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using static JsonSerializable;
 using ServerData.Map.Tiles;
-using VirtualizeScene;
+using static VirtualizeScene;
 
 namespace ServerData.Map.RaidingParties
 {

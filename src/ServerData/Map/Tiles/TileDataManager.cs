@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Map.Tiles;
 using ServerData.Map.Characters;
 using ServerData.Map.Nodes;
 using ServerData.Map.RaidingParties;
@@ -19,6 +20,7 @@ namespace ServerData.Map.Tiles
         public NodeDataManager NodeManager;
         public RaidingPartyManager RaidManager;
         public CharacterDataManager CharacterManager;
+        public TileManager TileManager;
 
         private Dictionary<WorldTile, TileData> LoadedNodes = new Dictionary<WorldTile, TileData>();
 

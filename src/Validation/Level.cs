@@ -1,0 +1,10 @@
+namespace Validation
+{
+	/// <summary>
+	/// Severity of a missing required field.
+	/// </summary>
+	public enum Level
+	{
+		kWarning
+	}
+}
