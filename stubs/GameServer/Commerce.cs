@@ -1,4 +1,4 @@
-// Stand-in for the game server: offers bought with in-game currency, items and consumables, and the payment routes (never paid).
+// Stand-in for the game server: offers bought with in-game currency, items and consumables, the payment routes (never paid) and entitlements.
 using System;
 using System.Text.Json.Nodes;
 
@@ -15,6 +15,7 @@ namespace GameServer
             r.Post("game", "consumable/use_consumable", UseConsumable);
             r.Get("game", "thorium/iapnonce", Nonce);
             r.Post("game", "thorium/payment/{platform}", Payment);
+            r.Get("game", "entitlement", Entitlements);
         }
 
         /// <summary>The account's offers, less those bought up to their purchase_limit.</summary>
@@ -222,6 +223,15 @@ namespace GameServer
         {
             c.Reply.Set("nonce", Guid.NewGuid().ToString("N"));
             c.Reply.Set("txid", c.Store.NextId().ToString());
+        }
+
+        /// <summary>GET entitlement: account entitlements{granted[], claimed[]}, the account's own (none until granted).</summary>
+        static void Entitlements(Call c)
+        {
+            JsonObject entitlements = Js.Obj(c.Account, "entitlements");
+            Js.Arr(entitlements, "granted");
+            Js.Arr(entitlements, "claimed");
+            c.Reply.Put("account", "entitlements", entitlements);
         }
 
         /// <summary>

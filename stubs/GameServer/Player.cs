@@ -48,9 +48,18 @@ namespace GameServer
             c.Reply.Body["config"] = new JsonObject { ["platform"] = ConfigRoot(c.Store)["platform"].DeepClone() };
         }
 
-        /// <summary>GET player: makes the player on first sign-in, then answers the whole account and character.</summary>
+        /// <summary>GET player: makes the player on first sign-in, then answers the whole account and character, and every item archetype, through which the client reads its items;
+        /// 421 naming another server instead while the store's Misdirect switch is set.</summary>
         static void Get(Call c)
         {
+            if (c.Store.Misdirect != null)
+            {
+                c.Reply.Status = 421;
+                c.Reply.ContentType = "text/plain";
+                c.Reply.Bytes = System.Text.Encoding.UTF8.GetBytes(c.Store.Misdirect);
+                c.Store.Misdirect = null;
+                return;
+            }
             AccountState player = c.Player;
             if (player.Character == null)
             {
@@ -67,6 +76,7 @@ namespace GameServer
             RefreshObjectives(c, false);
             c.Reply.Body["account"] = AccountView(player);
             c.Reply.Body["character"] = Js.Render(player.Character);
+            c.Reply.Put("item_archetype_cache", "archetypes", c.Store.Archetypes["archetypes"]);
         }
 
         /// <summary>The account root without mail messages, which the client pages in through the mailbox route.</summary>

@@ -15,6 +15,9 @@ namespace GameServer
         public readonly object Gate = new object();
         public int Port;
 
+        /// <summary>A switch for tests: when set, the next GET player answers 421 with this text, the server to use, and clears it.</summary>
+        public string Misdirect;
+
         /// <summary>The game_data root, with server-only "_" keys (survivor templates, objective chains, talents).</summary>
         public readonly JsonObject GameData;
         public readonly JsonObject NewCharacter;

@@ -11,6 +11,8 @@ namespace UnityEngine
 		internal readonly List<Component> mComponents = new List<Component>();
 		internal Transform mTransform;
 		internal bool mDontDestroyOnLoad;
+		/// <summary>A prefab loaded from Resources: outside the scene, so its tree is never active in the hierarchy and never wakes.</summary>
+		internal bool mIsPrefab;
 		bool mActiveSelf = true;
 
 		public GameObject() : this("New Game Object")
@@ -54,7 +56,7 @@ namespace UnityEngine
 				}
 				for (Transform t = mTransform; t != null; t = t.mParent)
 				{
-					if (!t.mGameObject.mActiveSelf)
+					if (!t.mGameObject.mActiveSelf || t.mGameObject.mIsPrefab)
 					{
 						return false;
 					}
@@ -85,6 +87,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
+		/// <summary>Adds the components that the type's RequireComponent names first, as the engine does.</summary>
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform))
@@ -94,6 +97,16 @@ namespace UnityEngine
 			if (type == typeof(RectTransform))
 			{
 				return SwapToRectTransform();
+			}
+			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type t in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+				{
+					if (t != null && GetComponent(t) == null)
+					{
+						AddComponent(t);
+					}
+				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.mGameObject = this;

@@ -1,19 +1,31 @@
-// Stand-in for UnityEngine.Caching and Hash128: no bundle cache on this machine, and the bundle hash value.
+// Stand-in for UnityEngine.Caching and Hash128: the bundle cache, kept in memory for the run (a bundle that
+// LoadFromCacheOrDownload has fetched is cached at its hash), and the bundle hash value.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
 {
     public static class Caching
     {
+        static readonly Dictionary<string, WWW> sDownloads = new Dictionary<string, WWW>();
+
         public static bool CleanCache()
         {
+            sDownloads.Clear();
             return true;
         }
 
+        /// <summary>True once a download of that URL at that hash has come in without error.</summary>
         public static bool IsVersionCached(string url, Hash128 hash)
         {
-            return false;
+            WWW download;
+            return sDownloads.TryGetValue(url + "#" + hash, out download) && download.isDone && download.error == null;
+        }
+
+        internal static void Store(string url, Hash128 hash, WWW download)
+        {
+            sDownloads[url + "#" + hash] = download;
         }
     }
 

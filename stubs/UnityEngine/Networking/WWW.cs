@@ -156,7 +156,9 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
         {
-            return new WWW(url);
+            WWW download = new WWW(url);
+            Caching.Store(url, hash, download);
+            return download;
         }
 
         /// <summary>Space becomes '+', other reserved characters %XX of their UTF-8 bytes.</summary>

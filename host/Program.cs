@@ -1,0 +1,200 @@
+// The start, in place of the engine's player: it plays the engine's part for the first scene and no more. It creates
+// the first scene's root objects (scenes are not written), pumps frames, and runs the console commands typed on
+// standard input, printing each answer and the console log to standard output; the engine's log goes to standard
+// error. The setting GAME_SERVER_PORT points the server, platform and asset_server settings at another port.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading;
+using TalreRia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Wenzil.Console;
+using Console = System.Console;
+
+public static class Program
+{
+	static readonly ConcurrentQueue<string> sTyped = new ConcurrentQueue<string>();
+	static volatile bool sInputEnded;
+
+	public static int Main(string[] args)
+	{
+		PointAtPort(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"));
+		Console.WriteLine("Signing in at " + Config.GetString("platform") + " ...");
+
+		SceneManager.sceneLoaded += OnSceneLoaded;
+		new GameObject("LoadLoginScene").AddComponent<LoadLoginScene>();
+
+		Thread reader = new Thread(ReadInput);
+		reader.IsBackground = true;
+		reader.Start();
+
+		bool ready = false;
+		while (true)
+		{
+			FramePump.RunFrame();
+			PrintConsoleLog();
+			if (!ready)
+			{
+				ready = SayWhenReady();
+			}
+			string line;
+			if (ready && sTyped.TryDequeue(out line))
+			{
+				if (IsQuit(line))
+				{
+					break;
+				}
+				Run(line);
+			}
+			else if (ready && sInputEnded && sTyped.IsEmpty)
+			{
+				// The replies to the last admin commands are still printed before the host leaves.
+				FramePump.RunUntil(() => !AdminRequestInProcess(), 10f);
+				PrintConsoleLog();
+				break;
+			}
+			Thread.Sleep(5);
+		}
+		Application.Quit();
+		return 0;
+	}
+
+	/// <summary>Moves the port of the settings that name the server stand-in, before the first frame reads them.</summary>
+	static void PointAtPort(string port)
+	{
+		if (string.IsNullOrEmpty(port))
+		{
+			return;
+		}
+		foreach (string name in new[] { "server", "platform", "asset_server" })
+		{
+			UriBuilder uri = new UriBuilder(Config.GetString(name));
+			uri.Port = int.Parse(port);
+			Config.SetString(name, uri.Uri.ToString());
+		}
+	}
+
+	/// <summary>
+	/// What the Login scene holds: the sign-in panel under the UI root, the console and its command components (kept
+	/// across scene loads, as the admin commands run in the game scene too), and the scene's singletons.
+	/// </summary>
+	static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name != "Login")
+		{
+			return;
+		}
+		new GameObject("GameInit").AddComponent<GameInit>();
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+
+		// GameScene.LoadGame plays music clip 0; a blank clip plays nothing.
+		AudioGroupManager audio = new GameObject("AudioGroupManager").AddComponent<AudioGroupManager>();
+		audio.mixerGroups = new AudioGroupManager.MixGroup[0];
+		audio.mixBlends = new AudioGroupManager.MixBlend[0];
+		audio.musicSets = new ClipSet { clips = new List<AudioClip> { null } };
+
+		GameObject console = new GameObject("Console");
+		ConsoleUI ui = console.AddComponent<ConsoleUI>();
+		console.AddComponent<AlvaTraCommands>().UI = ui;
+		console.AddComponent<TWDCommands>();
+		console.AddComponent<DontDestroy>();
+
+		GameObject uiRoot = new GameObject("UIRoot");
+		uiRoot.AddComponent<Canvas>();
+		GameObject panel = new GameObject("AutoSignInPanel");
+		panel.transform.SetParent(uiRoot.transform, false);
+		panel.AddComponent<AutoSignInPanel>();
+	}
+
+	static void ReadInput()
+	{
+		string line;
+		while ((line = Console.In.ReadLine()) != null)
+		{
+			sTyped.Enqueue(line);
+		}
+		sInputEnded = true;
+	}
+
+	/// <summary>
+	/// Typed lines wait until the console has its commands (TWDCommands registers last, a frame after its Start) and
+	/// the sign-in has loaded the player or stopped on an error; then the host says so once.
+	/// </summary>
+	static bool SayWhenReady()
+	{
+		ConsoleCommand give;
+		if (!ConsoleCommandsDatabase.TryGetCommand("GIVE", out give))
+		{
+			return false;
+		}
+		if (Account.Instance.dbid != 0)
+		{
+			Console.WriteLine("Signed in, DBID " + Account.Instance.dbid + ". Type HELP for the commands, QUIT to leave.");
+			return true;
+		}
+		if (!GoalManager.instance.IsRunning)
+		{
+			// The error panel has no screen here, so what it shows is printed.
+			ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
+			string shown = error != null ? (error.Title.text + " " + error.ErrorLabel.text).Trim() : string.Empty;
+			Console.WriteLine("The sign-in stopped on an error" + (shown.Length > 0 ? ": " + shown : string.Empty) + " (server " + Config.GetString("server") + "). Type HELP for the commands, QUIT to leave.");
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>QUIT or EXIT leaves, unless a game command has that name.</summary>
+	static bool IsQuit(string line)
+	{
+		string word = line.Trim();
+		ConsoleCommand command;
+		return (word.Equals("QUIT", StringComparison.OrdinalIgnoreCase) || word.Equals("EXIT", StringComparison.OrdinalIgnoreCase))
+			&& !ConsoleCommandsDatabase.TryGetCommand(word, out command);
+	}
+
+	/// <summary>Runs one typed line as the console does: the first word names the command, the others are its arguments.</summary>
+	static void Run(string line)
+	{
+		string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return;
+		}
+		string[] arguments = new string[words.Length - 1];
+		Array.Copy(words, 1, arguments, 0, arguments.Length);
+		string answer;
+		try
+		{
+			answer = ConsoleCommandsDatabase.ExecuteCommand(words[0], arguments);
+		}
+		catch (Exception e)
+		{
+			// As the engine does with an exception in a script: logged, and the frame goes on.
+			Debug.LogException(e);
+			return;
+		}
+		if (!string.IsNullOrEmpty(answer))
+		{
+			Console.WriteLine(answer.TrimEnd());
+		}
+	}
+
+	/// <summary>What the commands wrote to the console log since the last frame, such as an admin request's reply.</summary>
+	static void PrintConsoleLog()
+	{
+		List<string> log = Wenzil.Console.Console.ReadLog();
+		foreach (string line in log)
+		{
+			Console.WriteLine(line);
+		}
+		log.Clear();
+	}
+
+	static bool AdminRequestInProcess()
+	{
+		AlvaTraCommands commands = UnityEngine.Object.FindObjectOfType<AlvaTraCommands>();
+		return commands != null && commands.asynchCommandInProcess;
+	}
+}

@@ -1,0 +1,336 @@
+using System.Collections.Generic;
+using ServerData.Items;
+using ServerData.Map.Characters;
+using ServerData.Map.Nodes;
+using ServerData.Map.RaidingParties;
+using TMPro;
+using UI.FlagEditor;
+using UI.Inventory;
+using UI.Utility.Popups.Concrete;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The panels and launch contexts that join a screen to its job: a raid and a reinforcement sent from a map node, an
+/// inventory item used, the flag editor's submit, and the fortifications' repair button.
+/// </summary>
+public class PanelTests
+{
+	public PanelTests()
+	{
+		TestGame.SignIn();
+	}
+
+	[Fact]
+	public void RaidLaunchedFromANode_PutsARaidingPartyWithTheChosenTroopsInTheCharacter()
+	{
+		using (MapWorld map = new MapWorld())
+		{
+			INodeData node = map.NodeNearBase();
+			int survivorId = NewSurvivor();
+			int councilId = FreeCouncilMember();
+			bool launched = false;
+
+			new RaidLaunchContext(node).Launch(new List<int> { survivorId }, councilId, () => launched = true);
+			TestGame.Pump(() => launched);
+
+			RaidingParty party = PartyOf(survivorId);
+			Assert.Equal(RaidingPartyType.Raiding, party.type);
+			Assert.Equal(node.Tile, party.TargetTile);
+			Assert.Equal(councilId, party.loadout.counciId);
+			Assert.True(Character.Instance.FindSurvivor(survivorId).IsRaiding);
+			BringHome(party);
+		}
+	}
+
+	[Fact]
+	public void ReinforcementLaunchedFromANode_WithTheSlotsTheServerGave_PutsAReinforcingPartyInTheCharacter()
+	{
+		using (MapWorld map = new MapWorld())
+		{
+			INodeData node = map.NodeNearBase();
+			int survivorId = NewSurvivor();
+			ServerData.ReinforcementSlots slots = new ServerData.ReinforcementSlots();
+			ReinforceLaunchContext context = new ReinforceLaunchContext(node, slots);
+			TestGame.Call((ok, error) => RaidingPartyMessages.ReinforcementSlots(node.Id, r => { r.DeserializeInto("slots", slots); ok(r); }, error));
+			Assert.True(slots.available > 0);
+			bool launched = false;
+
+			context.Launch(new List<int> { survivorId }, 0, () => launched = true);
+			TestGame.Pump(() => launched);
+
+			RaidingParty party = PartyOf(survivorId);
+			Assert.Equal(RaidingPartyType.Reinforcing, party.type);
+			Assert.Equal(node.Tile, party.TargetTile);
+			BringHome(party);
+		}
+	}
+
+	[Fact]
+	public void InventoryItemUsed_LeavesOneLessInTheCharacter_AndTheInventoryViewShowsIt()
+	{
+		Admin("give", "symbol", "crate_food_500", "amount", "3");
+		GameObject root = new GameObject("inventory");
+		InventoryItemDisplay cell = NewItemCell(root.transform);
+		InventoryView view = root.AddComponent<InventoryView>();
+		view.ItemPrefab = cell;
+		view.ItemRoot = new GameObject("items").transform;
+		view.ItemRoot.SetParent(root.transform, false);
+		InventoryModel model = new InventoryModel(new InventoryFilter(Character.Instance.ItemInventory));
+		InventoryController controller = new InventoryController(model, view);
+		try
+		{
+			IInventoryItem crate = FindItem("crate_food_500");
+			int before = crate.Quantity;
+			List<ItemType> crates = new List<ItemType> { crate.Type };
+			controller.ShowView();
+			controller.SetFilters(crates);
+			Assert.Equal(new[] { before.ToString() }, ShownQuantities(view));
+
+			TestGame.Call((ok, error) => ConsumableMessages.UseConsumable(crate.Symbol, ok, error));
+			controller.SetFilters(crates);
+
+			Assert.Equal(before - 1, FindItem("crate_food_500").Quantity);
+			Assert.Equal(new[] { (before - 1).ToString() }, ShownQuantities(view));
+		}
+		finally
+		{
+			model.Dispose();
+			controller.Dispose();
+			Object.DestroyImmediate(root);
+		}
+	}
+
+	[Fact]
+	public void FlagEditorSubmit_ChangesTheCharactersFlag_OnlyWhenTheServerAnswers()
+	{
+		GameObject root = new GameObject("flag editor");
+		root.SetActive(false);
+		GameObject panelObject = NewPanelObject(root.transform);
+		FlagEditorPanel panel = panelObject.AddComponent<FlagEditorPanel>();
+		panel.EscapeButton = NewButton(panelObject.transform);
+		panel.submitButton = NewButton(panelObject.transform);
+		GameObject viewObject = new GameObject("view");
+		viewObject.transform.SetParent(panelObject.transform, false);
+		FlagEditorView view = viewObject.AddComponent<FlagEditorView>();
+		Button iconMode = NewButton(view.transform);
+		view.ModeButtons = new[] { new FlagEditorView.ModeButton { mode = Mode.Icon, button = iconMode } };
+		view.ItemRoot = new GameObject("items").transform;
+		view.ItemRoot.SetParent(view.transform, false);
+		FlagEditorLoader loader = panelObject.AddComponent<FlagEditorLoader>();
+		loader.View = view;
+		loader.Panel = panel;
+		root.SetActive(true);
+		try
+		{
+			FramePump.RunFrame();
+			FlagData flag = Character.Instance.FlagData;
+			int textures = flag.textureChoices;
+			int palettes = flag.paletteChoices;
+			int icon = (flag.iconTextureIndex + 1) % 8;
+			FlagData expected = new FlagData(textures, palettes);
+			expected.iconTextureIndex = icon;
+
+			FlagEditorPanel.View(flag);
+			iconMode.onClick.Invoke();
+			panel.Controller.ChooseItem(null, icon);
+			Assert.Equal(textures, Character.Instance.FlagData.textureChoices);
+			panel.submitButton.onClick.Invoke();
+
+			TestGame.Pump(() => Character.Instance.FlagData.textureChoices != textures);
+			Assert.Equal(expected.textureChoices, Character.Instance.FlagData.textureChoices);
+			Assert.Equal(palettes, Character.Instance.FlagData.paletteChoices);
+			Assert.False(panel.Entered);
+		}
+		finally
+		{
+			Object.DestroyImmediate(root);
+		}
+	}
+
+	[Fact]
+	public void FortificationsRepairButton_RestoresTheFortifications_ThenWaitsOutTheCooldown()
+	{
+		Admin("add_fortifications", "amount", "-10");
+		Admin("set_fortification_repair_cooldown", "seconds", "0");
+		ServerData.Fortifications fortifications = Character.Instance.fortifications;
+		GameObject root = new GameObject("fortifications");
+		root.SetActive(false);
+		GameObject panelObject = NewPanelObject(root.transform);
+		FortificationsPanel panel = panelObject.AddComponent<FortificationsPanel>();
+		panel.EscapeButton = NewButton(panelObject.transform);
+		panel.repairBtn = NewButton(panelObject.transform);
+		panel.fortificationsBar = new GameObject("bar").AddComponent<ProgressItem>();
+		panel.fortificationsBar.transform.SetParent(panelObject.transform, false);
+		panel.repairCooldownObj = new GameObject("cooldown");
+		panel.repairCooldownObj.transform.SetParent(panelObject.transform, false);
+		panel.repairCooldownTimer = panel.repairCooldownObj.AddComponent<TimerDisplay>();
+		root.SetActive(true);
+		try
+		{
+			FortificationsPanel.View(fortifications);
+			Assert.True(fortifications.IsDamaged);
+			Assert.True(panel.repairBtn.interactable);
+
+			panel.repairBtn.onClick.Invoke();
+			TestGame.Pump(() => !UIMgr.Instance.IsUILocked);
+
+			Assert.Equal(fortifications.max, fortifications.current);
+			Assert.False(panel.repairBtn.interactable);
+			Assert.True(panel.repairCooldownObj.activeSelf);
+			panel.Close();
+		}
+		finally
+		{
+			UIMgr.Instance.IsUILocked = false;
+			Object.DestroyImmediate(root);
+		}
+	}
+
+	/// <summary>The map managers a map reply fills, made for the test when the scene has none, and one AOI cell loaded.</summary>
+	sealed class MapWorld : System.IDisposable
+	{
+		readonly List<GameObject> mMade = new List<GameObject>();
+
+		public MapWorld()
+		{
+			Ensure<NodeDataManager>(NodeDataManager.exists);
+			Ensure<RaidingPartyManager>(RaidingPartyManager.exists);
+			Ensure<CharacterDataManager>(CharacterDataManager.exists);
+		}
+
+		void Ensure<T>(bool exists) where T : Component
+		{
+			if (!exists)
+			{
+				GameObject manager = new GameObject(typeof(T).Name);
+				manager.AddComponent<T>();
+				mMade.Add(manager);
+			}
+		}
+
+		/// <summary>A resource node in the base's AOI cell, loaded through the map request.</summary>
+		public INodeData NodeNearBase()
+		{
+			int ax = Character.Instance.worldTile.x / 16;
+			int ay = Character.Instance.worldTile.y / 16;
+			TestGame.Call((ok, error) => MapMessages.GetMapDataForAOIRange(ax, ay, ax, ay, ok, error));
+			INodeData node = NodeDataManager.instance.ClosestNode(Character.Instance.worldTile, n => n.NodeType == NodeType.Resource);
+			Assert.NotNull(node);
+			return node;
+		}
+
+		public void Dispose()
+		{
+			foreach (GameObject manager in mMade)
+			{
+				Object.DestroyImmediate(manager);
+			}
+		}
+	}
+
+	static void Admin(string action, params string[] pairs)
+	{
+		TestGame.Call((ok, error) =>
+		{
+			NetMsg.Builder builder = NetMsg.Get("admin/" + action).OnSuccess(ok).OnError(error);
+			for (int i = 0; i < pairs.Length; i += 2)
+			{
+				builder.Param(pairs[i], pairs[i + 1]);
+			}
+			builder.Send();
+		});
+	}
+
+	/// <summary>A fresh idle survivor, so the launch never depends on what other tests did with the troops.</summary>
+	static int NewSurvivor()
+	{
+		HashSet<int> known = new HashSet<int>();
+		foreach (SurvivorBase survivor in Character.Instance.survivors)
+		{
+			known.Add(survivor.id);
+		}
+		Admin("give_survivor", "template", "assault_mara");
+		SurvivorBase added = Character.Instance.survivors.Find(s => !known.Contains(s.id));
+		Assert.NotNull(added);
+		return added.id;
+	}
+
+	static int FreeCouncilMember()
+	{
+		SurvivorBase member = Character.Instance.council.Find(s => s.Available && ((Council)s).owned);
+		Assert.NotNull(member);
+		return member.id;
+	}
+
+	static RaidingParty PartyOf(int survivorId)
+	{
+		RaidingParty party = Character.Instance.raidingParties.Find(p => p.Active && p.loadout != null && System.Array.IndexOf(p.loadout.survivorIDs, survivorId) >= 0);
+		Assert.NotNull(party);
+		return party;
+	}
+
+	/// <summary>Recalls the party so its slot is free for the next launch; a party already home needs nothing.</summary>
+	static void BringHome(RaidingParty party)
+	{
+		Admin("give", "symbol", "recall", "amount", "1");
+		bool answered = false;
+		ConsumableMessages.UseConsumeableOnRaidingParty("recall", 1, party.id, r => answered = true, r => answered = true);
+		TestGame.Pump(() => answered);
+	}
+
+	static IInventoryItem FindItem(string symbol)
+	{
+		foreach (IInventoryItem item in Character.Instance.ItemInventory.Items)
+		{
+			if (item.Symbol == symbol)
+			{
+				return item;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>The quantity texts of the cells the view shows.</summary>
+	static List<string> ShownQuantities(InventoryView view)
+	{
+		List<string> shown = new List<string>();
+		foreach (InventoryItemDisplay cell in view.ItemRoot.GetComponentsInChildren<InventoryItemDisplay>())
+		{
+			shown.Add(cell.QuantityTxt.text);
+		}
+		return shown;
+	}
+
+	static InventoryItemDisplay NewItemCell(Transform parent)
+	{
+		GameObject prefabs = new GameObject("prefabs");
+		prefabs.SetActive(false);
+		prefabs.transform.SetParent(parent, false);
+		InventoryItemDisplay cell = new GameObject("cell").AddComponent<InventoryItemDisplay>();
+		cell.transform.SetParent(prefabs.transform, false);
+		cell.gameObject.AddComponent<CanvasRenderer>();
+		cell.Icon = cell.gameObject.AddComponent<WebSprite>();
+		cell.Button = cell.gameObject.AddComponent<Button>();
+		cell.QuantityGroup = new GameObject("quantity");
+		cell.QuantityGroup.transform.SetParent(cell.transform, false);
+		cell.QuantityTxt = cell.QuantityGroup.AddComponent<TextMeshProUGUI>();
+		return cell;
+	}
+
+	static GameObject NewPanelObject(Transform parent)
+	{
+		GameObject panelObject = new GameObject("panel");
+		panelObject.transform.SetParent(parent, false);
+		panelObject.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+		return panelObject;
+	}
+
+	static Button NewButton(Transform parent)
+	{
+		Button button = new GameObject("button").AddComponent<Button>();
+		button.transform.SetParent(parent, false);
+		return button;
+	}
+}

@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
+using TalreRia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Wenzil.Console;
+using Xunit;
+
+/// <summary>
+/// The start: the sign-in goals that the Login scene's AutoSignInPanel runs from its Start up to the game scene, the
+/// in-game console's admin commands answered from the server, and a refused sign-in's error panel, whose retry runs
+/// the goals again.
+/// </summary>
+public class SignInTests
+{
+	/// <summary>What the Login scene holds for the sign-in: the panel under the UI root, and the audio singleton that the game-scene goal plays its music on.</summary>
+	static List<GameObject> LoginScene()
+	{
+		GameObject uiRoot = new GameObject("UIRoot");
+		uiRoot.AddComponent<Canvas>();
+		GameObject panel = new GameObject("AutoSignInPanel");
+		panel.transform.SetParent(uiRoot.transform, false);
+		panel.AddComponent<AutoSignInPanel>();
+		AudioGroupManager audio = new GameObject("AudioGroupManager").AddComponent<AudioGroupManager>();
+		audio.mixerGroups = new AudioGroupManager.MixGroup[0];
+		audio.mixBlends = new AudioGroupManager.MixBlend[0];
+		audio.musicSets = new ClipSet { clips = new List<AudioClip> { null } };
+		return new List<GameObject> { uiRoot, audio.gameObject };
+	}
+
+	/// <summary>The goal whose task is GameScene.LoadGame, the last one, has started.</summary>
+	static bool AtGameSceneGoal()
+	{
+		Goal goal = GoalManager.instance.CurrentGoal;
+		return goal != null && goal.Tasks[0].Action.GetType().DeclaringType == typeof(GameScene);
+	}
+
+	/// <summary>Stops the goals before the game scene replaces the tests' world, and puts back what they changed.</summary>
+	static void EndSignIn(List<GameObject> scene)
+	{
+		GoalManager.instance.Clear();
+		foreach (string task in new[] { "connecting_to_server", "preload_bundles" })
+		{
+			while (LoadingBarPanel.HasTask(task))
+			{
+				LoadingBarPanel.EndTask(task);
+			}
+		}
+		AssetBundleManager.maxMsPerFrame = 10f;
+		UIMgr.Instance.IsUILocked = false;
+		scene.ForEach(Object.DestroyImmediate);
+	}
+
+	static int Food(AccountState player)
+	{
+		lock (TestGame.Server.Store.Gate)
+		{
+			return Js.Int(player.Character, "food");
+		}
+	}
+
+	[Fact]
+	public void SignInGoals_FromTheSignInPanelsStart_LoadTheSavedGuestsPlayer_AndReachTheGameScene()
+	{
+		TestGame.SignIn();
+		AccountState player = TestGame.Server.Store.Players[Account.Instance.dbid];
+		int food = Food(player) + 7;
+		lock (TestGame.Server.Store.Gate)
+		{
+			player.Character["food"] = food;
+		}
+		List<GameObject> scene = LoginScene();
+		try
+		{
+			TestGame.Pump(AtGameSceneGoal, 20f);
+
+			Assert.Equal(player.Dbid, Account.Instance.dbid);
+			Assert.Equal(food, Character.Instance.Resources.GetResource(ResourceDescription.Type.Food));
+		}
+		finally
+		{
+			EndSignIn(scene);
+		}
+	}
+
+	[Fact]
+	public void ConsoleGiveCommand_AsksTheServer_AndThePlayersFoodRisesByItsReply()
+	{
+		TestGame.SignIn();
+		AccountState player = TestGame.Server.Store.Players[Account.Instance.dbid];
+		GameObject console = new GameObject("Console");
+		AlvaTraCommands commands = console.AddComponent<AlvaTraCommands>();
+		commands.UI = console.AddComponent<ConsoleUI>();
+		console.AddComponent<TWDCommands>();
+		try
+		{
+			ConsoleCommandsDatabase.ClearAll();
+			ConsoleCommand give;
+			TestGame.Pump(() => ConsoleCommandsDatabase.TryGetCommand("GIVE", out give));
+			int food = Food(player);
+
+			Assert.Equal("Giving 500 food...", ConsoleCommandsDatabase.ExecuteCommand("give", "food", "500"));
+			TestGame.Pump(() => !commands.asynchCommandInProcess);
+
+			Assert.Equal("Request succeeded", Wenzil.Console.Console.ReadLog()[Wenzil.Console.Console.ReadLog().Count - 1]);
+			Assert.Equal(food + 500, Food(player));
+			Assert.Equal(food + 500, Character.Instance.Resources.GetResource(ResourceDescription.Type.Food));
+		}
+		finally
+		{
+			Object.DestroyImmediate(console);
+		}
+	}
+
+	[Fact]
+	public void RefusedSignIn_ShowsTheErrorPanel_WhoseRetryRunsTheGoalsAgainToTheGameScene()
+	{
+		TestGame.SignIn();
+		string server = Config.GetString("server");
+		string platform = Config.GetString("platform");
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		string down = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/";
+		closed.Stop();
+		// The raids that other tests left on the shared guest refresh on in-game notification timers, and a refresh
+		// refused while the server is down would put its own error, without the retry, on the same panel: they wait.
+		NotificationManager timers = NotificationManager.instance;
+		timers.enabled = false;
+		Config.SetString("server", down + "game/");
+		Config.SetString("platform", down + "platform/");
+		List<GameObject> scene = LoginScene();
+		try
+		{
+			TestGame.Pump(() => GoalManager.instance.IsRunning);
+			TestGame.Pump(() => !GoalManager.instance.IsRunning);
+			Config.SetString("server", server);
+			Config.SetString("platform", platform);
+			timers.enabled = true;
+			ErrorPanel error = ErrorPanel.instance;
+			scene.Add(error.gameObject);
+			TestGame.Pump(() => error.isInitialized);
+			Assert.True(error.Entered);
+			Assert.True(error.ExitButton.gameObject.activeInHierarchy);
+
+			error.ExitButton.OnPointerClick(new PointerEventData(EventSystem.current));
+
+			Assert.False(error.Entered);
+			Assert.True(GoalManager.instance.IsRunning);
+			TestGame.Pump(AtGameSceneGoal, 20f);
+		}
+		finally
+		{
+			Config.SetString("server", server);
+			Config.SetString("platform", platform);
+			timers.enabled = true;
+			EndSignIn(scene);
+		}
+	}
+}

@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The UI framework that every screen stands on: UIMgr's layers (going to a panel enters it and exits the one it
+/// replaces, a modal layer and the UI lock make the panels below inactive and give them back, escape reaches only the
+/// top layer) and a panel that shows a model (the error panel showing a server error reply).
+/// </summary>
+public class UITests
+{
+	/// <summary>A panel as the scene holds it: its own object with a Canvas; it wakes, registers with UIMgr and goes under /UIRoot.</summary>
+	static T MakePanel<T>(List<GameObject> made) where T : UIPanel
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		made.Add(go);
+		go.AddComponent<Canvas>();
+		return go.AddComponent<T>();
+	}
+
+	static Button AddButton(UIPanel panel, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(panel.transform);
+		return go.AddComponent<Button>();
+	}
+
+	/// <summary>Runs the frames in which the panels start and UIPanel.InitState hides the unopened ones.</summary>
+	static void StartPanels(params UIPanel[] panels)
+	{
+		TestGame.Pump(() => System.Array.TrueForAll(panels, p => p.isInitialized));
+	}
+
+	static bool Interactable(UIPanel panel)
+	{
+		CanvasGroup group = panel.GetComponent<CanvasGroup>();
+		return group != null && group.interactable && group.blocksRaycasts;
+	}
+
+	static void DestroyAll(List<GameObject> made)
+	{
+		foreach (GameObject go in made)
+		{
+			Object.DestroyImmediate(go);
+		}
+	}
+
+	[Fact]
+	public void GotoPanel_EntersThePanel_AndExitsTheOneItReplacesOnItsLayer()
+	{
+		List<GameObject> made = new List<GameObject>();
+		try
+		{
+			InsertCanvasPanel first = MakePanel<InsertCanvasPanel>(made);
+			first.closeBtn = AddButton(first, "Close");
+			BaseUpgradePanel second = MakePanel<BaseUpgradePanel>(made);
+			GameObject secondContent = new GameObject("Content");
+			secondContent.transform.SetParent(second.transform);
+			StartPanels(first, second);
+			Assert.False(first.closeBtn.gameObject.activeSelf);
+			int exits = 0;
+			first.OnExited += () => exits++;
+
+			Assert.Same(first, UIMgr.Instance.GotoPanel(typeof(InsertCanvasPanel)));
+			Assert.True(first.Entered);
+			Assert.True(first.closeBtn.gameObject.activeSelf);
+			Assert.True(Interactable(first));
+
+			UIMgr.Instance.GotoPanel(typeof(BaseUpgradePanel));
+			Assert.True(second.Entered);
+			Assert.True(secondContent.activeSelf);
+			Assert.True(Interactable(second));
+			Assert.False(first.Entered);
+			Assert.Equal(1, exits);
+			Assert.False(first.closeBtn.gameObject.activeSelf);
+			Assert.False(Interactable(first));
+		}
+		finally
+		{
+			DestroyAll(made);
+		}
+	}
+
+	[Fact]
+	public void ModalPopupAndUILock_MakePanelsInactive_AndUnlockAndClosingGiveThemBack()
+	{
+		List<GameObject> made = new List<GameObject>();
+		try
+		{
+			InsertCanvasPanel panel = MakePanel<InsertCanvasPanel>(made);
+			panel.closeBtn = AddButton(panel, "Close");
+			PopupCanvasPanel popup = MakePanel<PopupCanvasPanel>(made);
+			popup.closeBtn = AddButton(popup, "Close");
+			StartPanels(panel, popup);
+			panel.Open();
+			popup.Open();
+			Assert.True(Interactable(popup));
+			Assert.False(Interactable(panel));
+			Assert.True(panel.Entered);
+
+			UIMgr.Instance.IsUILocked = true;
+			try
+			{
+				Assert.False(Interactable(popup));
+				Assert.False(Interactable(panel));
+				Assert.True(popup.Entered);
+			}
+			finally
+			{
+				UIMgr.Instance.IsUILocked = false;
+			}
+			Assert.True(Interactable(popup));
+			Assert.False(Interactable(panel));
+
+			popup.closeBtn.onClick.Invoke();
+			Assert.False(popup.Entered);
+			Assert.True(Interactable(panel));
+		}
+		finally
+		{
+			UIMgr.Instance.IsUILocked = false;
+			DestroyAll(made);
+		}
+	}
+
+	[Fact]
+	public void EscapeKey_ReachesOnlyTheTopLayer_AndNothingWhileLocked()
+	{
+		List<GameObject> made = new List<GameObject>();
+		try
+		{
+			InsertCanvasPanel panel = MakePanel<InsertCanvasPanel>(made);
+			panel.closeBtn = panel.EscapeButton = AddButton(panel, "Close");
+			PopupCanvasPanel popup = MakePanel<PopupCanvasPanel>(made);
+			popup.closeBtn = popup.EscapeButton = AddButton(popup, "Close");
+			StartPanels(panel, popup);
+			panel.Open();
+			popup.Open();
+
+			UIMgr.Instance.LockUIQuiet();
+			UIMgr.Instance.OnEscapeKeyPressed();
+			UIMgr.Instance.IsUILocked = false;
+			Assert.True(popup.Entered);
+
+			UIMgr.Instance.OnEscapeKeyPressed();
+			Assert.False(popup.Entered);
+			Assert.True(panel.Entered);
+
+			UIMgr.Instance.OnEscapeKeyPressed();
+			Assert.False(panel.Entered);
+		}
+		finally
+		{
+			UIMgr.Instance.IsUILocked = false;
+			DestroyAll(made);
+		}
+	}
+
+	[Fact]
+	public void ErrorPanel_ShowsTheServerErrorReply_AndItsCloseButtonClosesIt()
+	{
+		TestGame.SignIn();
+		ErrorPanel panel = null;
+		try
+		{
+			// An inverted area of interest is refused with 400 and the message "invalid AOI"; the map's own requests
+			// hand such replies to ErrorPanel.DoStandardError, which builds the panel from its prefab.
+			MapMessages.GetMapDataForAOIRange(3, 0, 1, 0, r => { }, ErrorPanel.DoStandardError);
+			TestGame.Pump(() => (panel = UIMgr.Instance.FindPanel<ErrorPanel>()) != null && panel.Entered);
+			StartPanels(panel);
+
+			Assert.Equal(LanguageManager.Get("Error400"), panel.Title.text);
+			Assert.Equal(LanguageManager.Get("Error400Text") + "\n- invalid AOI", panel.ErrorLabel.text);
+			Assert.True(panel.ErrorLabel.gameObject.activeInHierarchy);
+			Assert.True(Interactable(panel));
+
+			panel.CloseButton.onClick.Invoke();
+			Assert.False(panel.Entered);
+			Assert.False(panel.ErrorLabel.gameObject.activeInHierarchy);
+		}
+		finally
+		{
+			if (panel != null)
+			{
+				Object.DestroyImmediate(panel.gameObject);
+			}
+		}
+	}
+}
