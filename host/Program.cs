@@ -40,8 +40,9 @@ public static class Program
 				ready = SayWhenReady();
 			}
 			string line;
-			if (ready && sTyped.TryDequeue(out line))
+			if (sTyped.TryPeek(out line) && (ready || IsQuit(line)))
 			{
+				sTyped.TryDequeue(out line);
 				if (IsQuit(line))
 				{
 					break;
@@ -139,7 +140,8 @@ public static class Program
 			// The error panel has no screen here, so what it shows is printed.
 			ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
 			string shown = error != null ? (error.Title.text + " " + error.ErrorLabel.text).Trim() : string.Empty;
-			Console.WriteLine("The sign-in stopped on an error" + (shown.Length > 0 ? ": " + shown : string.Empty) + " (server " + Config.GetString("server") + "). Type HELP for the commands, QUIT to leave.");
+			Console.WriteLine("The sign-in stopped on an error" + (shown.Length > 0 ? ": " + shown : string.Empty)
+				+ " (server " + Config.GetString("server") + "). Type HELP for the commands, QUIT to leave.");
 			return true;
 		}
 		return false;
@@ -150,11 +152,11 @@ public static class Program
 	{
 		string word = line.Trim();
 		ConsoleCommand command;
-		return (word.Equals("QUIT", StringComparison.OrdinalIgnoreCase) || word.Equals("EXIT", StringComparison.OrdinalIgnoreCase))
-			&& !ConsoleCommandsDatabase.TryGetCommand(word, out command);
+		bool quit = word.Equals("QUIT", StringComparison.OrdinalIgnoreCase) || word.Equals("EXIT", StringComparison.OrdinalIgnoreCase);
+		return quit && !ConsoleCommandsDatabase.TryGetCommand(word, out command);
 	}
 
-	/// <summary>Runs one typed line as the console does: the first word names the command, the others are its arguments.</summary>
+	/// <summary>Runs one typed line: the first word names the command, the others, split on blanks, are its arguments.</summary>
 	static void Run(string line)
 	{
 		string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);

@@ -15,7 +15,10 @@ using Xunit;
 /// </summary>
 public class SignInTests
 {
-	/// <summary>What the Login scene holds for the sign-in: the panel under the UI root, and the audio singleton that the game-scene goal plays its music on.</summary>
+	/// <summary>
+	/// What the Login scene holds for the sign-in: the panel under the UI root, and the audio singleton that the
+	/// game-scene goal plays its music on.
+	/// </summary>
 	static List<GameObject> LoginScene()
 	{
 		GameObject uiRoot = new GameObject("UIRoot");
