@@ -24,6 +24,38 @@ namespace ServerData.Map.Tiles
 
         private Dictionary<WorldTile, TileData> LoadedNodes = new Dictionary<WorldTile, TileData>();
 
+        /// <summary>
+        /// Handlers are added on enable and removed on disable, as NodeObjectManager does with this
+        /// manager's own events.
+        /// </summary>
+        private void OnEnable()
+        {
+            TileManager.WorldTileVisible += OnTileVisible;
+            TileManager.WorldTileHidden += OnTileHidden;
+            TileManager.WorldTileUnloaded += OnTileUnloaded;
+            NodeManager.NodeDataLoaded += OnNodeDataLoaded;
+            NodeManager.NodeDataUpdated += OnNodeDataUpdated;
+            NodeManager.NodeDataUnloaded += OnNodeDataUnloaded;
+            NodeManager.NodeDataDeleted += OnNodeDataDeleted;
+            NodeManager.NodeDataMoved += OnNodeDataMoved;
+            RaidManager.RaidingPartyUpdated += OnRaidingPartyUpdated;
+            CharacterManager.CharacterUpdated += OnCharacterDataUpdated;
+        }
+
+        private void OnDisable()
+        {
+            TileManager.WorldTileVisible -= OnTileVisible;
+            TileManager.WorldTileHidden -= OnTileHidden;
+            TileManager.WorldTileUnloaded -= OnTileUnloaded;
+            NodeManager.NodeDataLoaded -= OnNodeDataLoaded;
+            NodeManager.NodeDataUpdated -= OnNodeDataUpdated;
+            NodeManager.NodeDataUnloaded -= OnNodeDataUnloaded;
+            NodeManager.NodeDataDeleted -= OnNodeDataDeleted;
+            NodeManager.NodeDataMoved -= OnNodeDataMoved;
+            RaidManager.RaidingPartyUpdated -= OnRaidingPartyUpdated;
+            CharacterManager.CharacterUpdated -= OnCharacterDataUpdated;
+        }
+
         private void OnNodeDataLoaded(INodeData nodeData)
         {
             // Only nodes inside a loaded, visible region become tile data; other nodes wait until
