@@ -44,6 +44,8 @@ public class SignInTests
 	static void EndSignIn(List<GameObject> scene)
 	{
 		GoalManager.instance.Clear();
+		// A level load that the game-scene goal already asked for still goes through: it lands here, not in a later test.
+		TestGame.Pump(() => !AssetBundleManager.exists || !AssetBundleManager.instance.isLoading);
 		foreach (string task in new[] { "connecting_to_server", "preload_bundles" })
 		{
 			while (LoadingBarPanel.HasTask(task))
