@@ -21,6 +21,12 @@ public class SignInTests
 	/// </summary>
 	static List<GameObject> LoginScene()
 	{
+		// The game starts with no bundle manager: asset loads that earlier tests left waiting, for sprites whose
+		// bundles no manifest held, go with the old one, and a finished sign-in leaves nothing loading.
+		if (AssetBundleManager.exists)
+		{
+			Object.DestroyImmediate(AssetBundleManager.instance.gameObject);
+		}
 		GameObject uiRoot = new GameObject("UIRoot");
 		uiRoot.AddComponent<Canvas>();
 		GameObject panel = new GameObject("AutoSignInPanel");
