@@ -47,12 +47,12 @@ namespace GameServer
                 }
             }
             JsonArray costs = Js.Arr(next, "resource_requirements");
-            int seconds = TimeOf(c.Store, costs);
+            int seconds = (int)AmountOf(c.Store, costs, "time");
             bool immediate = c.Flag("immediate");
             JsonObject builder = null;
             if (immediate)
             {
-                if (Game.Amount(ch, "ammo") < Game.AmmoForSeconds(c.Store, seconds) + AmmoIn(c.Store, costs))
+                if (Game.Amount(ch, "ammo") < Game.AmmoForSeconds(c.Store, seconds) + AmountOf(c.Store, costs, "ammo"))
                 {
                     throw Call.Fail(400, 124, "not enough ammo");
                 }
@@ -76,30 +76,18 @@ namespace GameServer
             c.Reply.Set("cost", costs);
         }
 
-        static int TimeOf(Store store, JsonArray costs)
+        /// <summary>The amount of the resource with this symbol ("time", "ammo") among the costs.</summary>
+        static long AmountOf(Store store, JsonArray costs, string symbol)
         {
-            int seconds = 0;
+            long amount = 0;
             foreach (JsonObject cost in costs)
             {
-                if (Js.Str(store.Resource(Js.Long(cost, "resource")), "symbol") == "time")
+                if (Js.Str(store.Resource(Js.Long(cost, "resource")), "symbol") == symbol)
                 {
-                    seconds += Js.Int(cost, "amount");
+                    amount += Js.Long(cost, "amount");
                 }
             }
-            return seconds;
-        }
-
-        static long AmmoIn(Store store, JsonArray costs)
-        {
-            long ammo = 0;
-            foreach (JsonObject cost in costs)
-            {
-                if (Js.Str(store.Resource(Js.Long(cost, "resource")), "symbol") == "ammo")
-                {
-                    ammo += Js.Long(cost, "amount");
-                }
-            }
-            return ammo;
+            return amount;
         }
 
         /// <summary>
@@ -230,7 +218,7 @@ namespace GameServer
                 throw Call.Fail(404, 104, "no building " + symbol);
             }
             JsonArray costs = Js.Arr(Js.Find(desc["levels"] as JsonArray, 1, "level"), "resource_requirements");
-            int seconds = TimeOf(c.Store, costs);
+            int seconds = (int)AmountOf(c.Store, costs, "time");
             JsonObject builder = seconds > 0 ? FreeBuilder(c, seconds, false) : null;
             Game.Pay(c, costs);
 
