@@ -1,4 +1,5 @@
 using UnityEngine;
+using ServerData;
 
 /// <summary>
 /// Serialized by underlying value, so keep member order stable.

@@ -5,6 +5,7 @@ using Random = UnityEngine.Random;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using UI.FloatyText;
 
 /// <summary>
 /// Holds only the references and cached state for one building entry.

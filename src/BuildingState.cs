@@ -1,4 +1,7 @@
 using UnityEngine;
+using ServerData;
+using ServerData.Buildings;
+using TalreRia;
 
 /// <summary>
 /// Invalid is first, so an unset field defaults to Invalid.

@@ -1,3 +1,4 @@
+using AlvaTra;
 using System;
 using System.Collections;
 using System.Collections.Generic;

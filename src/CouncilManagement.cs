@@ -1,3 +1,4 @@
+using Core.Utility.GameEvents;
 using UnityEngine.Events;
 
 public class CouncilManagement : Building 

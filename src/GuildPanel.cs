@@ -1,4 +1,5 @@
 using System;
+using MiniJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

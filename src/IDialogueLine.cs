@@ -1,3 +1,4 @@
+using ServerData;
 
 /// <summary>
 /// One spoken line: a speaker name, the text, and speaker images that can be offset by

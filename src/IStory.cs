@@ -1,3 +1,4 @@
+using ServerData.Buildings;
 using UnityEngine.Events;
 
 public interface IStory

@@ -3,6 +3,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using UI.Inventory;
+using AlvaTra;
 using TMPro;
 using VirtualList;
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using ServerData.Commerce;
+using UI.Commerce;
 using TMPro;
 
 public class NamedCostItem : CostItem

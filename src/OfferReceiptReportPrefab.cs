@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using VirtualList;
 
 public class OfferReceiptReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.MessageDetails>
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TalreRia;
 
 /// <summary>
 /// A delegate used to hook into the console for logs.

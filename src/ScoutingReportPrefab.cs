@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using VirtualList;
 
 public class ScoutingReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.MessageDetails>
 {

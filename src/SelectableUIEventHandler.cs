@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
+using Core.UISystem;
 
 /// <summary>
 /// This should be added to a UI element for easy splitting between the Display and the Control of the UI object. This allows cleaner animation states,

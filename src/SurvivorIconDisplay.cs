@@ -1,4 +1,5 @@
 using ServerData.Commerce;
+using ServerData.Items;
 using UI.Survivors;
 using UnityEngine;
 using UnityEngine.UI;

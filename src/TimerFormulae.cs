@@ -1,3 +1,4 @@
+using AlvaTra;
 using UnityEngine;
 
 public static class TimerFormulae

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 
 using TMPro;
 
+using TalreRia;
 
 using UI.Survivors;
 

@@ -1,4 +1,6 @@
+using AlvaTra;
 using UnityEngine;
+using ServerData.Commerce;
 
 using TMPro;
 using UnityEngine.UI;

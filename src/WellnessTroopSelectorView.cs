@@ -1,3 +1,4 @@
+using ServerData.Commerce;
 using TMPro;
 using UI.Survivors;
 using UnityEngine;

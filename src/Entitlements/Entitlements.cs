@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using SmallerJSON;
 using static JsonSerializable;
 using System;
 

@@ -1,4 +1,5 @@
 using System;
+using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames
 {

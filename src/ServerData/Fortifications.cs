@@ -1,3 +1,4 @@
+using SmallerJSON;
 using static JsonSerializable;
 using System;
 

@@ -2,6 +2,7 @@ namespace TalreRia
 {
 	using System;
 	using System.Collections.Generic;
+	using MiniJSON;
 	using static JsonSerializable;
 
 	public sealed class PlatformConfig : ISerializable

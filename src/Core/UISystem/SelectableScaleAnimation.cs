@@ -1,4 +1,5 @@
 using UnityEngine;
+using Core.UISystem;
 
 namespace Core.UISystem
 {

@@ -1,3 +1,4 @@
+using Map.CameraBehaviours;
 
 namespace Map.CameraBehaviours
 {

@@ -1,4 +1,5 @@
 using ServerData.Map.Tiles;
+using ServerData.Map.Nodes;
 
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using ServerData.Commerce;
 
 namespace Map.Nodes {
 

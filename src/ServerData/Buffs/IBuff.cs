@@ -1,3 +1,4 @@
+using ServerData.Inventory;
 
 namespace ServerData.Buffs
 {

@@ -1,3 +1,4 @@
+using ServerData.Buildings;
 using UnityEngine;
 
 namespace ServerData.Buildings

@@ -1,4 +1,6 @@
 using ServerData.Buffs;
+using UI.Buffs;
+using UI.ToolTips;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine.Events;
 using System.Collections.Generic;
+using UI.FloatyText;
 using ServerData.Commerce;
 
 namespace UI.Commerce

@@ -1,3 +1,4 @@
+using ServerData.Items;
 using System.Collections.Generic;
 
 namespace UI.Inventory

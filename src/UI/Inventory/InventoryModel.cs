@@ -1,6 +1,7 @@
 using System;
 using ServerData.Items;
 using System.Collections.Generic;
+using UI.Inventory;
 
 namespace UI.Inventory
 {

@@ -1,5 +1,6 @@
 using ServerData.Items;
 using System.Collections.Generic;
+using UI.Inventory;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;

@@ -1,5 +1,7 @@
+using ServerData.GameData;
 using ServerData.Map.Characters;
 using ServerData.Map.Nodes;
+using ServerData.Map.Tiles;
 
 namespace UI.Nodes {
 	// Creates the view models used by the node panel.

@@ -1,3 +1,4 @@
+using ServerData;
 
 namespace UI.Notifications
 {

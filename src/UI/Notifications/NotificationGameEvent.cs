@@ -1,4 +1,5 @@
 using Core.Utility.GameEvents;
+using ServerData;
 
 namespace UI.Notifications
 {

@@ -1,5 +1,6 @@
 using System;
 using Core.UISystem;
+using UI.Survivors;
 using UnityEngine;
 using UnityEngine.UI;
 

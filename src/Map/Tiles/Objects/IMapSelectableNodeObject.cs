@@ -1,3 +1,4 @@
+using Map.Tiles;
 using ServerData.Map.Nodes;
 using ServerData.Map.Tiles;
 using UnityEngine;

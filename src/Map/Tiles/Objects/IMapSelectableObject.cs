@@ -1,3 +1,6 @@
+using Map.Tiles;
+using ServerData.Map.Nodes;
+using ServerData.Map.Tiles;
 using UnityEngine;
 
 namespace Map.Tiles.Objects

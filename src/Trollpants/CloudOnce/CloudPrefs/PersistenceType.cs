@@ -1,3 +1,4 @@
+using Trollpants.CloudOnce.Internal;
 
 namespace Trollpants.CloudOnce.CloudPrefs
 {
