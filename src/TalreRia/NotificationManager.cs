@@ -7,7 +7,7 @@ namespace TalreRia
 	/// <summary>
 	/// Schedules the game's notifications. In-game ones are timers kept here and fired from Update once
 	/// due, each key at most once at a time. Local ones belong to the device's scheduler; this platform
-	/// has none, so they are kept in ScheduledLocalNotifications.
+	/// has none, so they go nowhere.
 	/// </summary>
 	public class NotificationManager : SingletonMonoBehaviour<NotificationManager, CreateOnRequest>
 	{
@@ -15,20 +15,6 @@ namespace TalreRia
 		/// Called with the key and text the in-game notification was scheduled with.
 		/// </summary>
 		public delegate void InGameNotificationCB(string key, string message);
-
-		/// <summary>
-		/// A local notification as handed to the device: shown at fireTime with its title and message.
-		/// </summary>
-		public class LocalNotification
-		{
-			public string id;
-			public int trackingId;
-			public string title;
-			public string message;
-			public DateTime fireTime;
-			public bool restrictTime;
-			public Dictionary<string, object> customData;
-		}
 
 		private class InGameNotification
 		{
@@ -38,27 +24,14 @@ namespace TalreRia
 			public InGameNotificationCB callback;
 		}
 
-		private static readonly List<LocalNotification> sLocalNotifications = new List<LocalNotification>();
-
 		private readonly List<InGameNotification> inGameNotifications = new List<InGameNotification>();
 
 		/// <summary>
-		/// The local notifications scheduled and not yet removed, oldest first.
-		/// </summary>
-		public static IList<LocalNotification> ScheduledLocalNotifications
-		{
-			get { return sLocalNotifications; }
-		}
-
-		public bool IsRegistered { get; private set; }
-
-		/// <summary>
 		/// On a phone this asks the player to allow notifications. There is no device service to ask
-		/// here, so it only records that registration was asked for.
+		/// here, so it does nothing.
 		/// </summary>
 		public void RegisterForNotifications()
 		{
-			IsRegistered = true;
 		}
 
 		public void ScheduleInGameNotification(string key, string message, TimeSpan timeFromNow, InGameNotificationCB callback)
@@ -92,23 +65,10 @@ namespace TalreRia
 
 		public static void ScheduleLocalNotification(string id, int trackingId, string title, string message, TimeSpan timeFromNow, bool restrictTime, Dictionary<string, object> customData)
 		{
-			LocalNotification notification = new LocalNotification();
-			notification.id = id;
-			notification.trackingId = trackingId;
-			notification.title = title;
-			notification.message = message;
-			notification.fireTime = DateTime.Now.Add(timeFromNow);
-			notification.restrictTime = restrictTime;
-			notification.customData = customData;
-			sLocalNotifications.Add(notification);
 		}
 
-		/// <summary>
-		/// Removes every local notification scheduled under the id.
-		/// </summary>
 		public static void RemoveScheduledLocalNotification(string id)
 		{
-			sLocalNotifications.RemoveAll(n => n.id == id);
 		}
 
 		private void Update()

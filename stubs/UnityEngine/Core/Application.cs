@@ -45,7 +45,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string bundleIdentifier { get { return "com.company.game"; } }
 		public static string version { get { return "1.0"; } }
@@ -66,7 +65,6 @@ namespace UnityEngine
 		}
 
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 
 		public static void OpenURL(string url)
 		{

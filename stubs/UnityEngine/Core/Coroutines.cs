@@ -81,7 +81,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return mDone; } }
 		public float progress { get { return mDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 
 		internal void SetDone()

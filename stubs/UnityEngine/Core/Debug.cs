@@ -30,11 +30,6 @@ namespace UnityEngine
 			LogWarning(message);
 		}
 
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			LogWarning(string.Format(format, args));
-		}
-
 		public static void LogError(object message)
 		{
 			Application.Write(Convert.ToString(message), Environment.StackTrace, LogType.Error);
@@ -65,10 +60,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
 		{
 		}
 	}

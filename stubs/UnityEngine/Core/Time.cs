@@ -18,10 +18,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float deltaTime { get { return sUnscaledDelta * timeScale; } }
-		public static float unscaledDeltaTime { get { return sUnscaledDelta; } }
 		public static float smoothDeltaTime { get { return sSmoothDelta * timeScale; } }
 		public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void BeginFrame()
 		{

@@ -116,11 +116,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetSiblingIndex()
-		{
-			return mParent != null ? mParent.mChildren.IndexOf(this) : 0;
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (mParent != null)
@@ -130,23 +125,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in mChildren.ToArray())
-			{
-				child.SetParent(null, true);
-			}
-		}
 
 		internal Transform FindDirectChild(string childName)
 		{
@@ -217,12 +195,6 @@ namespace UnityEngine
 			set { mLocalScale = value; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return mLocalRotation.eulerAngles; }
-			set { mLocalRotation = Quaternion.Euler(value); }
-		}
-
 		// World values
 
 		public Matrix4x4 localToWorldMatrix
@@ -277,24 +249,9 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public Vector3 TransformPoint(Vector3 p)
-		{
-			return localToWorldMatrix.MultiplyPoint3x4(p);
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(p);
-		}
-
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Inverse(rotation) * d;
 		}
 
 		public void Rotate(Vector3 eulers)
@@ -320,11 +277,6 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(dir);
 			}
 		}
-
-		public void Translate(Vector3 translation)
-		{
-			position = position + rotation * translation;
-		}
 	}
 
 	public class RectTransform : Transform
@@ -337,8 +289,6 @@ namespace UnityEngine
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
 
 		internal RectTransform()
 		{

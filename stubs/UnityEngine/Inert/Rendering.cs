@@ -73,18 +73,6 @@ namespace UnityEngine
 		public static void SetGlobalMatrix(string name, Matrix4x4 value) { sGlobals[PropertyToID(name)] = value; }
 		public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { sGlobals[nameID] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { sGlobals[PropertyToID(name)] = value; }
-
-		public static float GetGlobalFloat(string name) { return Global<float>(PropertyToID(name)); }
-		public static Vector4 GetGlobalVector(string name) { return Global<Vector4>(PropertyToID(name)); }
-		public static Color GetGlobalColor(string name) { return Global<Vector4>(PropertyToID(name)); }
-		public static Matrix4x4 GetGlobalMatrix(string name) { return Global<Matrix4x4>(PropertyToID(name)); }
-		public static Texture GetGlobalTexture(string name) { return Global<Texture>(PropertyToID(name)); }
-
-		static T Global<T>(int nameID)
-		{
-			object value;
-			return sGlobals.TryGetValue(nameID, out value) && value is T ? (T)value : default(T);
-		}
 	}
 
 	/// <summary>Properties are kept by id: Get* return the last value set, or zero.</summary>

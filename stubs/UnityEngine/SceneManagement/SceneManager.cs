@@ -19,20 +19,13 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public string name { get; private set; }
-		public bool isLoaded { get { return name != null; } }
 	}
 
 	public static class SceneManager
 	{
-		static Scene sActive = new Scene("");
 		static readonly List<Scene> sLoaded = new List<Scene> { new Scene("") };
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static Scene GetActiveScene()
-		{
-			return sActive;
-		}
 
 		public static void LoadScene(string sceneName)
 		{
@@ -69,7 +62,6 @@ namespace UnityEngine.SceneManagement
 					}
 				}
 				sLoaded.Clear();
-				sActive = scene;
 			}
 			sLoaded.Add(scene);
 			op.SetDone();

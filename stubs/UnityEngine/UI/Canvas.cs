@@ -31,16 +31,8 @@ namespace UnityEngine
 
 	public class CanvasRenderer : Component
 	{
-		float mAlpha = 1f;
-
 		public void SetAlpha(float alpha)
 		{
-			mAlpha = alpha;
-		}
-
-		public float GetAlpha()
-		{
-			return mAlpha;
 		}
 	}
 }
