@@ -122,17 +122,21 @@ public class DataLayerTests
 	{
 		TestGame.SignIn();
 		int free = Character.Instance.freeTimerSpeedupSeconds;
+		DateTime start = DateTime.UtcNow;
 		Timer running = LoadTimer("Building", free + 100);
 		Timer inWindow = LoadTimer("Building", free - 1);
 		Timer done = LoadTimer("Builder", -1);
-		Timer priced = LoadTimer("Building", 61);
 
 		Assert.False(running.IsComplete);
-		Assert.InRange(running.SecondsFromFree, 99f, 100f);
 		Assert.Equal(Timer.TimerState.InProgressAction, running.State);
 		float before = running.SecondsFromFree;
 		System.Threading.Thread.Sleep(300);
-		Assert.InRange(before - running.SecondsFromFree, 0.25f, 1f);
+		float after = running.SecondsFromFree;
+		// The time left falls by the 300 ms slept at least, and by no more than the clock has moved since the timer
+		// was read in (a millisecond more for the float's rounding), however slowly the machine runs.
+		float since = (float)(DateTime.UtcNow - start).TotalSeconds + 0.001f;
+		Assert.InRange(before, 100f - since, 100f);
+		Assert.InRange(before - after, 0.25f, since);
 
 		Assert.Equal(0f, inWindow.SecondsFromFree);
 		Assert.Equal(Timer.TimerState.Completeable, inWindow.State);
@@ -142,7 +146,8 @@ public class DataLayerTests
 		Assert.Equal(Timer.TimerState.Complete, done.State);
 		Assert.Equal(0, done.SpeedupAmmoAmount);
 
-		// 61 s left costs ceil(61 * 0.05) = 4 premium.
+		// 61 s left costs ceil(61 * 0.05) = 4 premium; read at once, before a whole second has gone.
+		Timer priced = LoadTimer("Building", 61);
 		Assert.Equal(4, priced.SpeedupAmmoAmount);
 	}
 
