@@ -115,13 +115,13 @@ namespace GameServer
             c.Reply.CAdd(Js.Str(troop, "clazz") == "Council" ? "council" : "survivors", troop);
         }
 
-        /// <summary>apply_damage id, amount: hurts a survivor; at its Health it is critically wounded.</summary>
+        /// <summary>apply_damage id, amount: hurts a survivor; with no Health left it is critically wounded.</summary>
         static void ApplyDamage(Call c)
         {
             JsonObject troop = Troop(c);
             long damage = Js.Long(troop, "damage") + c.Long("amount");
-            troop["damage"] = Math.Max(0, damage);
-            if (damage >= Game.Stat(troop, 4) && Js.Str(troop, "status") == "unassigned")
+            Game.SetDamage(troop, Math.Max(0, damage));
+            if (Game.Stat(troop, 4) <= 0 && Js.Str(troop, "status") == "unassigned")
             {
                 troop["status"] = "critically_wounded";
             }
@@ -143,7 +143,7 @@ namespace GameServer
             {
                 if (Js.Long(troop, "damage") > 0 || Js.Str(troop, "status") == "critically_wounded")
                 {
-                    troop["damage"] = 0;
+                    Game.SetDamage(troop, 0);
                     if (Js.Str(troop, "status") == "critically_wounded")
                     {
                         troop["status"] = "unassigned";
@@ -290,21 +290,39 @@ namespace GameServer
                 throw Call.Fail(404, 104, "no talent " + c.Param("talent_symbol"));
             }
             int rarity = c.Int("rarity");
-            RemoveTalents(troop, rarity);
+            List<long> removed = RemoveTalents(troop, rarity);
             var added = (JsonObject)talent.DeepClone();
             added["rarity"] = rarity;
             Js.Arr(troop, "talents").Add(added);
-            ReplyTroop(c, troop);
+            ReplyTroop(c, troop, removed);
         }
 
-        static void RemoveTalents(JsonObject troop, int rarity)
+        /// <summary>Takes the talents at that rarity off the troop and returns their ids.</summary>
+        static List<long> RemoveTalents(JsonObject troop, int rarity)
         {
+            var removed = new List<long>();
             JsonArray talents = Js.Arr(troop, "talents");
             for (int i = talents.Count - 1; i >= 0; i--)
             {
                 if (Js.Int((JsonObject)talents[i], "rarity") == rarity)
                 {
+                    removed.Add(Js.Long((JsonObject)talents[i], "id"));
                     talents.RemoveAt(i);
+                }
+            }
+            return removed;
+        }
+
+        /// <summary>The troop in the reply, each removed talent it no longer has listed "deleted": true, as the client's merge drops it.</summary>
+        static void ReplyTroop(Call c, JsonObject troop, List<long> removed)
+        {
+            ReplyTroop(c, troop);
+            JsonObject replied = Js.Find(Js.Arr(c.Reply.Root("character"), Js.Str(troop, "clazz") == "Council" ? "council" : "survivors"), Js.Long(troop, "id"));
+            foreach (long id in removed)
+            {
+                if (Js.Find(Js.Arr(troop, "talents"), id) == null)
+                {
+                    Js.Arr(replied, "talents").Add(new JsonObject { ["id"] = id, ["deleted"] = true });
                 }
             }
         }
@@ -313,8 +331,7 @@ namespace GameServer
         static void TalentRemove(Call c)
         {
             JsonObject troop = Game.Survivor(c, c.Long("survivor_id"));
-            RemoveTalents(troop, c.Int("rarity"));
-            ReplyTroop(c, troop);
+            ReplyTroop(c, troop, RemoveTalents(troop, c.Int("rarity")));
         }
 
         /// <summary>transfer_shard shard_id: the shard the account is on (there is one server, so only the name changes).</summary>

@@ -395,7 +395,8 @@ namespace GameServer
         /// <summary>
         /// POST wellness/produce id, survivor=id or council=id, [immediate=t]: training (Xp: the xp to the next level)
         /// or healing (Health: the damage), charged per point from game_data's wellness_config and taking
-        /// points * 60 / wellness_rate seconds; immediate pays the time in ammo.
+        /// points * 3600 / wellness_rate seconds (the rate is per hour, as the client's WellnessCenter reads it);
+        /// immediate pays the time in ammo.
         /// </summary>
         static void Produce(Call c)
         {
@@ -422,7 +423,7 @@ namespace GameServer
             JsonObject costs = Js.Obj(Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp"), council ? "council" : "survivors");
             JsonObject levelCosts = Js.Find(costs["levels"] as JsonArray, Game.Level(troop), "level");
             double rate = Math.Max(1, Game.Effect(c.Store, building, "wellness_rate", 60));
-            int seconds = (int)Math.Ceiling(points * 60 / rate);
+            int seconds = (int)Math.Ceiling(points * 3600 / rate);
             bool immediate = c.Flag("immediate");
             if (immediate && Game.Amount(c.Character, "ammo") < Game.AmmoForSeconds(c.Store, seconds))
             {
@@ -476,7 +477,7 @@ namespace GameServer
         {
             if (health)
             {
-                troop["damage"] = Math.Max(0, Js.Long(troop, "damage") - points);
+                Game.SetDamage(troop, Math.Max(0, Js.Long(troop, "damage") - points));
             }
             else
             {

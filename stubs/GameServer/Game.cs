@@ -198,6 +198,14 @@ namespace GameServer
             return Js.Dbl(Js.Find(troop["stats"] as JsonArray, stat), "value");
         }
 
+        /// <summary>Sets a troop's damage, keeping its Health stat's value at max - damage: the health the client reads.</summary>
+        public static void SetDamage(JsonObject troop, long damage)
+        {
+            troop["damage"] = damage;
+            JsonObject health = Js.Find(troop["stats"] as JsonArray, 4);
+            health["value"] = Math.Max(0, Js.Long(health, "max") - damage);
+        }
+
         /// <summary>Adds xp, raising the level each time next_level_xp is reached (up to the given cap).</summary>
         public static void GrantXp(JsonObject troop, long xp, int maxLevel)
         {

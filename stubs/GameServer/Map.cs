@@ -10,7 +10,7 @@ namespace GameServer
     /// random generator seeded by the cell's coordinates (so every run makes the same map), and kept: a scavenged
     /// resource runs out, a mission is done once. Player bases sit on tiles whose x and y are 3 modulo 8, which
     /// generated nodes never take. Raiding parties live in their owner's character with server-side end times and
-    /// move on, by time, when their owner asks for their status (or a threat they cause is asked about).
+    /// move on, by time, when their owner asks for their status (or a threat they cause is asked about or comes due).
     /// </summary>
     public static class Map
     {
@@ -283,8 +283,8 @@ namespace GameServer
 
         /// <summary>
         /// POST map/map_data_for_aoi_range left, bottom, right, top (AOI cells, inclusive): the nodes, the players and
-        /// the moving raiding parties of those cells, as the map root. 107 for a range that is inverted, negative or wider
-        /// than "_server".max_aoi_span cells.
+        /// the moving raiding parties of those cells, as the map root. 107 for a range that is inverted or wider than
+        /// "_server".max_aoi_span cells; the rest is clamped to the map (a range wholly off it holds no nodes).
         /// </summary>
         static void AoiRange(Call c)
         {
@@ -293,10 +293,14 @@ namespace GameServer
             int right = c.Int("right");
             int top = c.Int("top");
             int span = (int)c.Store.Setting("max_aoi_span", 8);
-            if (left < 0 || bottom < 0 || right < left || top < bottom || right - left >= span || top - bottom >= span || right >= MaxCell || top >= MaxCell)
+            if (right < left || top < bottom || right - left >= span || top - bottom >= span)
             {
                 throw Call.Fail(400, 107, "invalid AOI");
             }
+            left = Math.Max(0, left);
+            bottom = Math.Max(0, bottom);
+            right = Math.Min(MaxCell - 1, right);
+            top = Math.Min(MaxCell - 1, top);
             var nodes = new JsonArray();
             var characters = new JsonArray();
             var parties = new JsonArray();
@@ -1075,6 +1079,33 @@ namespace GameServer
             PubSub.Event(c.Store, c.Player, "THREAT.UPDATE", null, "a", Js.Str(threat, "id"));
             PubSub.Event(c.Store, c.Player, "NODE_ATTACK", null);
             return threat;
+        }
+
+        /// <summary>
+        /// The server's clock, run at each pub/sub poll: every player's due threats are settled, and what changed is
+        /// pushed to each player it touched as GAME.UPDATE (Settle pushes THREAT.UPDATE).
+        /// </summary>
+        public static void SettleDue(Store store)
+        {
+            foreach (AccountState player in new List<AccountState>(store.Players.Values))
+            {
+                if (player.Character == null)
+                {
+                    continue;
+                }
+                var c = new Call { Store = store, Player = player };
+                foreach (JsonObject threat in new List<JsonNode>(Js.Arr(player.Character, "threats")))
+                {
+                    Settle(c, threat);
+                }
+                foreach (Call done in new List<Call>(c.Sides.Values) { c })
+                {
+                    if (done.Reply.Body.Count > 0)
+                    {
+                        PubSub.Event(store, done.Player, "GAME.UPDATE", done.Reply.Body);
+                    }
+                }
+            }
         }
 
         /// <summary>GET threat: the threats against the caller's camp, settled where due.</summary>

@@ -31,11 +31,18 @@ namespace GameServer
             r.Add("game", "POST", "_local/pubsub/publish", Publish, false, false);
         }
 
-        /// <summary>GET _local/pubsub?channels=a,b&amp;since=N -> {"next": N2, "messages": [{channel, timetoken, message}]}.</summary>
+        /// <summary>
+        /// GET _local/pubsub?channels=a,b&amp;since=N -> {"next": N2, "messages": [{channel, timetoken, message}]}. Each
+        /// poll first settles the threats that have come due.
+        /// </summary>
         static void Poll(Call c)
         {
             var channels = new HashSet<string>((c.Param("channels") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
             long since = c.Long("since", 0);
+            lock (c.Store.Gate)
+            {
+                Map.SettleDue(c.Store);
+            }
             c.Reply.Body = c.Store.PubSub.Read(channels, since, 1000);
         }
 

@@ -120,12 +120,12 @@ public class MapTests
 		NodeDataManager.instance.NodeDataUpdated += changed;
 		try
 		{
-			// Cells are 16 tiles with a range of one cell around the focus: tile (40, 40) is cell (2, 2), so cells
-			// 1..3, tiles 16..63, are asked for.
-			AreaOfInterestManager.instance.UpdateAOIFromCameraFocusPoint(new WorldTile(40, 40));
+			// Cells are 16 tiles with a range of one cell around the focus: tile (5, 5) is cell (0, 0), so cells
+			// -1..1 are asked for, and the map's cells 0..1, tiles 0..31, come back.
+			AreaOfInterestManager.instance.UpdateAOIFromCameraFocusPoint(new WorldTile(5, 5));
 			TestGame.Pump(() => changes > 0);
-			Assert.Equal(Cells(1, 1, 3, 3), LoadedCells());
-			Assert.Subset(LoadedNodeIds(), ServerNodesIn(16, 16, 63, 63));
+			Assert.Equal(Cells(0, 0, 1, 1), LoadedCells());
+			Assert.Subset(LoadedNodeIds(), ServerNodesIn(0, 0, 31, 31));
 
 			// Far away, cell (12, 12): the old area's nodes are culled and the new area's loaded.
 			changes = 0;

@@ -108,11 +108,32 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void Hospital_AnUnhurtSurvivorIsNotWounded_AndAHurtOneIsTreatedForTheTimeTheHospitalPlans()
+	{
+		TestGame.Call((ok, error) => GameDataMessages.Index(ok, error));
+		Hospital hospital = Character.Instance.BuildingManager.Hospital();
+		Survivor survivor = Character.Instance.survivors.OfType<Survivor>().First(s => s.status == SurvivorBase.Status.unassigned);
+		Assert.False(survivor.Wounded);
+
+		AdminGet("apply_damage", "id", survivor.id.ToString(), "amount", "30");
+		AdminGet("give", "symbol", "salvage", "amount", "100");
+		Assert.True(survivor.Wounded);
+		WellnessCenter.WellnessPlan plan = hospital.PlanFor(survivor);
+		Assert.Equal(30, plan.Amount);
+		TestGame.Call((ok, error) => hospital.Produce(survivor, false, ok, error));
+		Assert.Equal(plan.Time[0].Amount, hospital.GetTimer().originalDuration);
+
+		TestGame.Call((ok, error) => hospital.Eject(ok, error));
+		AdminGet("heal_all_survivors");
+		Assert.False(survivor.Wounded);
+	}
+
+	[Fact]
 	public void Items_AnItemBoughtInTheStoreForAmmoReachesTheInventory()
 	{
-		AdminGet("give", "symbol", "ammo", "amount", "1");
-		TestGame.Call((ok, error) => ItemMessages.Description(new[] { "speedup_1m" }, ok, error));
-		ItemArchetype speedup = ItemArchetypeCache.Instance.FindArchetype("speedup_1m");
+		AdminGet("give", "symbol", "ammo", "amount", "20");
+		TestGame.Call((ok, error) => ItemMessages.Description(new[] { "speedup_1h" }, ok, error));
+		ItemArchetype speedup = ItemArchetypeCache.Instance.FindArchetype("speedup_1h");
 		Listing listing = speedup.DirectPurchaseListing();
 		Assert.NotNull(listing);
 		int held = Character.Instance.GetItemQuantity(speedup);
