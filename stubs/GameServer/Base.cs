@@ -196,7 +196,8 @@ namespace GameServer
 
         /// <summary>
         /// POST plot/mutate id (the plot's owner), plot_id, symbol: an empty plot becomes a new building of that
-        /// symbol (one of the owner's valid_plots), built to level 1 at level 1's cost by a free builder.
+        /// symbol (one of the owner's valid_plots, below the cap its level's constraints set, none without one), built to
+        /// level 1 at level 1's cost by a free builder.
         /// </summary>
         static void Mutate(Call c)
         {
@@ -207,6 +208,15 @@ namespace GameServer
             if (!Contains(owner["valid_plots"] as JsonArray, symbol))
             {
                 throw Call.Fail(400, 124, "cannot build " + symbol + " here");
+            }
+            int built = 0;
+            foreach (JsonObject other in Js.Arr(ch, "buildings"))
+            {
+                built += Js.Str(other, "symbol") == symbol ? 1 : 0;
+            }
+            if (built >= Js.Dbl(Game.DescLevel(c.Store, owner, Js.Int(owner, "level"))["constraints"] as JsonObject, symbol, -1))
+            {
+                throw Call.Fail(400, 124, "max capacity reached for " + symbol);
             }
             if (Js.Str(plot, "state") != "Unlocked")
             {
