@@ -22,7 +22,8 @@ namespace GameServer
 
         /// <summary>
         /// POST building/upgrade building_id [immediate=t] [extend_builder_rental=t]: charges the next level's resources
-        /// and either starts a builder timer for its time cost or, with immediate, pays that time in ammo and levels up.
+        /// and starts a builder timer for its time cost or, with immediate, charges its time and resources in ammo
+        /// instead and levels up.
         /// Errors: 104 no such building, 124 requirements (level, buildings, resources, a free builder) not met.
         /// </summary>
         static void Upgrade(Call c)
@@ -48,28 +49,15 @@ namespace GameServer
             }
             JsonArray costs = Js.Arr(next, "resource_requirements");
             int seconds = (int)AmountOf(c.Store, costs, "time");
-            bool immediate = c.Flag("immediate");
-            JsonObject builder = null;
-            if (immediate)
+            if (c.Flag("immediate"))
             {
-                if (Game.Amount(ch, "ammo") < Game.AmmoForSeconds(c.Store, seconds) + AmountOf(c.Store, costs, "ammo"))
-                {
-                    throw Call.Fail(400, 124, "not enough ammo");
-                }
-            }
-            else
-            {
-                builder = FreeBuilder(c, seconds, c.Flag("extend_builder_rental"));
-            }
-
-            Game.Pay(c, costs);
-            if (immediate)
-            {
-                Game.SpendAmmo(c, Game.AmmoForSeconds(c.Store, seconds));
+                Game.SpendAmmo(c, Game.AmmoForSeconds(seconds) + Game.AmmoForCosts(c.Store, costs));
                 SetLevel(c, building, Js.Int(building, "level") + 1);
             }
             else
             {
+                JsonObject builder = FreeBuilder(c, seconds, c.Flag("extend_builder_rental"));
+                Game.Pay(c, costs);
                 StartBuild(c, builder, building, seconds);
             }
             c.Reply.Set("building", building);
@@ -325,11 +313,11 @@ namespace GameServer
             Finish(c, timer);
         }
 
-        /// <summary>POST timer/force_complete id [talent_id]: finishes a timer now for ammo (the time resource's rate).</summary>
+        /// <summary>POST timer/force_complete id [talent_id]: finishes a timer now for ammo (premium_cost_for_speedup's rate).</summary>
         static void ForceComplete(Call c)
         {
             JsonObject timer = Timer(c);
-            Game.SpendAmmo(c, Game.AmmoForSeconds(c.Store, Game.SecondsLeft(timer)));
+            Game.SpendAmmo(c, Game.AmmoForSeconds(Game.SecondsLeft(timer)));
             Finish(c, timer);
         }
 
@@ -434,21 +422,16 @@ namespace GameServer
             double rate = Math.Max(1, Game.Effect(c.Store, building, "wellness_rate", 60));
             int seconds = (int)Math.Ceiling(points * 60 / rate);
             bool immediate = c.Flag("immediate");
-            if (immediate && Game.Amount(c.Character, "ammo") < Game.AmmoForSeconds(c.Store, seconds))
-            {
-                throw Call.Fail(400, 124, "not enough ammo");
-            }
-            if (levelCosts != null)
-            {
-                string type = Js.Str(Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp"), "type");
-                Game.Pay(c, levelCosts["costs"] as JsonArray, type == "per_point" ? points : 1);
-            }
+            JsonArray paid = levelCosts == null ? null : levelCosts["costs"] as JsonArray;
+            long times = Js.Str(Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp"), "type") == "per_point" ? points : 1;
+            // Immediate pays the costs in ammo too, as the client's WellnessCenter.ImmediateProductionCost prices them.
             if (immediate)
             {
-                Game.SpendAmmo(c, Game.AmmoForSeconds(c.Store, seconds));
+                Game.SpendAmmo(c, Game.AmmoForSeconds(seconds) + Game.AmmoForCosts(c.Store, paid, times));
                 Treat(c, building, troop, council, health, points);
                 return;
             }
+            Game.Pay(c, paid, times);
             troop["status"] = health ? "healing" : "training";
             Occupy(building, council ? "Council" : "Survivor", Js.Long(troop, "id"));
             c.Reply.CAdd("buildings", building);

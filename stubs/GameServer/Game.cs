@@ -107,11 +107,35 @@ namespace GameServer
             return seconds;
         }
 
-        /// <summary>Ammo to finish the given seconds at once, by the time resource's per_ammo_conversion.</summary>
-        public static long AmmoForSeconds(Store store, double seconds)
+        /// <summary>
+        /// Ammo to finish the given seconds at once, as the client's TimerFormulae.premium_cost_for_speedup prices them:
+        /// 5% of the whole seconds, rounded up.
+        /// </summary>
+        public static long AmmoForSeconds(double seconds)
         {
-            double perAmmo = Math.Max(1, Js.Dbl(store.Resource("time"), "per_ammo_conversion", 60));
-            return (long)Math.Ceiling(Math.Max(0, seconds) / perAmmo);
+            return ((long)Math.Ceiling(Math.Max(0, seconds)) + 19) / 20;
+        }
+
+        /// <summary>
+        /// Ammo for costs [{resource: id, amount}] bought outright, as the client's instant buttons convert them: each
+        /// resource but time at its per_ammo_conversion, rounded up.
+        /// </summary>
+        public static long AmmoForCosts(Store store, JsonArray costs, long times = 1)
+        {
+            long ammo = 0;
+            if (costs == null)
+            {
+                return 0;
+            }
+            foreach (JsonObject cost in costs)
+            {
+                JsonObject resource = store.Resource(Js.Long(cost, "resource"));
+                if (Js.Str(resource, "symbol") != "time")
+                {
+                    ammo += (long)Math.Ceiling(Js.Long(cost, "amount") * times / Math.Max(1, Js.Dbl(resource, "per_ammo_conversion", 1)));
+                }
+            }
+            return ammo;
         }
 
         public static void SpendAmmo(Call c, long ammo)

@@ -67,19 +67,25 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void Buildings_AnImmediateUpgradeRaisesTheLevelAndTakesItsCost()
+	public void Buildings_AnImmediateUpgradeRaisesTheLevelAndTakesTheAmmoItsInstantButtonShows()
 	{
 		IBuilding rv = Character.Instance.BuildingManager.GetBuilding("rv");
 		AdminGet("set_building_level", "id", rv.Id().ToString(), "level", "1");
-		AdminGet("give", "symbol", "salvage", "amount", "200");
-		AdminGet("give", "symbol", "lumber", "amount", "200");
-		AdminGet("give", "symbol", "ammo", "amount", "1");
+		// The upgrade panel's instant price, from the game data: the time's speedup premium and the resources in ammo.
+		TestGame.Call((ok, error) => GameDataMessages.Index(ok, error));
+		ITimedActionStarter upgrade = Character.Instance.builders[0].MakeProducer(rv);
+		IList<ServerData.Commerce.ICommerceCost> costs = null;
+		upgrade.ProductionCosts(ref costs);
+		int price = TimerFormulae.premium_cost_for_speedup(upgrade.ProductionTime()) + ServerData.Commerce.CommerceConversionUtility.CalculateTotalPremiumConversionCost(costs);
+		AdminGet("give", "symbol", "ammo", "amount", price.ToString());
+		int ammo = Resource(ResourceDescription.Type.Ammo);
 		int salvage = Resource(ResourceDescription.Type.Salvage);
 
 		TestGame.Call((ok, error) => BuildingMessages.UpgradeBuilding(rv.Id(), true, false, ok, error));
 
 		Assert.Equal(2, Character.Instance.BuildingManager.GetBuilding(rv.Id()).Level());
-		Assert.Equal(salvage - 200, Resource(ResourceDescription.Type.Salvage));
+		Assert.Equal(ammo - price, Resource(ResourceDescription.Type.Ammo));
+		Assert.Equal(salvage, Resource(ResourceDescription.Type.Salvage));
 	}
 
 	[Fact]
