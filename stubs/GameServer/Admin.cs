@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 
 namespace GameServer
 {
@@ -264,14 +265,28 @@ namespace GameServer
             Map.Walkers(c, count, Math.Max(0, seconds), c.Int("x", Js.Int(tile, "x") + 5), c.Int("y", Js.Int(tile, "y") + 5));
         }
 
-        /// <summary>multi_mail count [rate]: that many plain messages at once.</summary>
+        /// <summary>
+        /// multi_mail count [rate]: that many plain messages, the first now and then one every rate seconds, each pushed
+        /// to the player as it is sent.
+        /// </summary>
         static void MultiMail(Call c)
         {
             int count = Math.Min(100, Math.Max(1, c.Int("count", 1)));
-            for (int i = 1; i <= count; i++)
+            int rate = Math.Max(0, c.Int("rate", 0));
+            Store store = c.Store;
+            AccountState player = c.Player;
+            Mail.Send(c, player, "GAME.MESSAGE", "Test message 1 of " + count, "Message 1.", null, null, null);
+            Task.Run(async () =>
             {
-                Mail.Send(c, c.Player, "GAME.MESSAGE", "Test message " + i + " of " + count, "Message " + i + ".", null, null, null);
-            }
+                for (int i = 2; i <= count; i++)
+                {
+                    await Task.Delay(TimeSpan.FromSeconds(rate));
+                    lock (store.Gate)
+                    {
+                        Mail.Send(new Call { Store = store, Player = player }, player, "GAME.MESSAGE", "Test message " + i + " of " + count, "Message " + i + ".", null, null, null);
+                    }
+                }
+            });
         }
 
         /// <summary>talent_list: every talent, as talents[].</summary>
