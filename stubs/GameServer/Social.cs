@@ -311,10 +311,11 @@ namespace GameServer
             c.Reply.Set("squads", Page(c, Matching(c, c.Long("gid"), null, null)));
         }
 
-        /// <summary>GET guild/availability n: 200 when free, ecode 201 when taken.</summary>
+        /// <summary>GET guild/availability n: 200 when free, ecode 201 when empty or taken (as creating the guild answers).</summary>
         static void NameAvailable(Call c)
         {
-            if (NameTaken(c.Store, c.Text("n").Trim(), null))
+            string name = (c.Param("n") ?? string.Empty).Trim();
+            if (name.Length == 0 || NameTaken(c.Store, name, null))
             {
                 throw Call.GuildFail(201);
             }
