@@ -1,7 +1,8 @@
 // The start, in place of the engine's player: it plays the engine's part for the first scene and no more. It creates
 // the first scene's root objects (scenes are not written), pumps frames, and runs the console commands typed on
 // standard input, printing each answer and the console log to standard output; the engine's log goes to standard
-// error. The setting GAME_SERVER_PORT points the server, platform and asset_server settings at another port.
+// error. The setting GAME_SERVER_PORT points the server, platform, asset_server, launch_message_url and
+// asset_version_url settings at another port.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -69,7 +70,7 @@ public static class Program
 		{
 			return;
 		}
-		foreach (string name in new[] { "server", "platform", "asset_server" })
+		foreach (string name in new[] { "server", "platform", "asset_server", "launch_message_url", "asset_version_url" })
 		{
 			UriBuilder uri = new UriBuilder(Config.GetString(name));
 			uri.Port = int.Parse(port);

@@ -93,7 +93,7 @@ namespace TalreRia
 
 			string server = Config.GetString("game_name");
 			// z changes on every call, so a cached copy is not returned.
-			string url = string.Format("https://s3.amazonaws.com/example-service-status/{0}{1}-status-message.txt?z={2}", server, platform, UnityEngine.Random.Range(0, int.MaxValue) ^ 0x13377AA7);
+			string url = string.Format("{3}{0}{1}-status-message.txt?z={2}", server, platform, UnityEngine.Random.Range(0, int.MaxValue) ^ 0x13377AA7, Config.GetString("launch_message_url"));
 			WWW www = new WWW(url);
 			return www;
 		}

@@ -1,6 +1,8 @@
-// Stand-in for the game server: the asset server: a bundle manifest (JSON) and a small placeholder body for each bundle.
+// Stand-in for the game server: the asset server: a bundle manifest (JSON) and a small placeholder body for each bundle,
+// and the files the client reads at launch.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -18,6 +20,23 @@ namespace GameServer
         public static void Register(Router r)
         {
             r.Add("assets", "GET", "bundles/{platform}/{client}/{version}/{variant}/{name}", Bundle, false);
+            r.Add("assets", "GET", "launch/{name}", Launch, false);
+        }
+
+        /// <summary>
+        /// GET launch/{name}: a file of Data/launch as it is at the time of asking, where the launch_message_url and
+        /// asset_version_url settings point: {game_name}-status-message.txt (the launch message), minimum_version.txt
+        /// and {platform folder}_{client version}.txt (the asset bundle version).
+        /// </summary>
+        static void Launch(Call c)
+        {
+            string path = Path.Combine(c.Store.DataDir, "launch", c.Segments["name"]);
+            if (!File.Exists(path))
+            {
+                throw Call.Fail(404, 404, "no file " + c.Segments["name"]);
+            }
+            c.Reply.Bytes = File.ReadAllBytes(path);
+            c.Reply.ContentType = "text/plain";
         }
 
         static string Hash(string name)

@@ -11,8 +11,8 @@ namespace GameServer
 {
     /// <summary>
     /// One listener with three prefixes: /platform/ (accounts, tokens, analytics), /game/ (the game routes and the
-    /// pub/sub route) and /assets/ (asset bundles). Tests start it in process on a free port; Program starts it for
-    /// the command line.
+    /// pub/sub route) and /assets/ (asset bundles, and the files read at launch). Tests start it in process on a free
+    /// port; Program starts it for the command line.
     /// </summary>
     public class Server
     {

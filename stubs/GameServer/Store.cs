@@ -14,6 +14,8 @@ namespace GameServer
     {
         public readonly object Gate = new object();
         public int Port;
+        /// <summary>The Data folder the store was seeded from.</summary>
+        public readonly string DataDir;
 
         /// <summary>A switch for tests: when set, the next GET player answers 421 with this text, the server to use, and clears it.</summary>
         public string Misdirect;
@@ -53,6 +55,7 @@ namespace GameServer
 
         public Store(string dataDir)
         {
+            DataDir = dataDir;
             GameData = (JsonObject)Js.Load(Path.Combine(dataDir, "game_data.json"));
             NewCharacter = (JsonObject)Js.Load(Path.Combine(dataDir, "new_character.json"));
             NewAccount = (JsonObject)Js.Load(Path.Combine(dataDir, "new_account.json"));

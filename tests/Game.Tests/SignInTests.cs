@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using GameServer;
@@ -10,8 +11,8 @@ using Xunit;
 
 /// <summary>
 /// The start: the sign-in goals that the Login scene's AutoSignInPanel runs from its Start up to the game scene, the
-/// in-game console's admin commands answered from the server, and a refused sign-in's error panel, whose retry runs
-/// the goals again.
+/// in-game console's admin commands answered from the server, a refused sign-in's error panel, whose retry runs the
+/// goals again, and the minimum version the server stand-in names, which stops an older client.
 /// </summary>
 public class SignInTests
 {
@@ -92,6 +93,34 @@ public class SignInTests
 		}
 		finally
 		{
+			EndSignIn(scene);
+		}
+	}
+
+	[Fact]
+	public void MinimumVersionAboveTheClients_StopsTheSignInGoalsOnAnErrorPanelWithNoWayOn()
+	{
+		TestGame.SignIn();
+		string file = Path.Combine(TestGame.Server.Store.DataDir, "launch", "minimum_version.txt");
+		string met = File.ReadAllText(file);
+		File.WriteAllText(file, "1.0.1\n");
+		List<GameObject> scene = LoginScene();
+		try
+		{
+			TestGame.Pump(() => GoalManager.instance.IsRunning);
+			TestGame.Pump(() => !GoalManager.instance.IsRunning);
+			ErrorPanel error = ErrorPanel.instance;
+			scene.Add(error.gameObject);
+			TestGame.Pump(() => error.isInitialized);
+
+			Assert.True(error.Entered);
+			Assert.Equal(LanguageManager.Get("ErrorBelowMinimum"), error.Title.text);
+			Assert.False(error.ExitButton.gameObject.activeInHierarchy);
+			Assert.False(AtGameSceneGoal());
+		}
+		finally
+		{
+			File.WriteAllText(file, met);
 			EndSignIn(scene);
 		}
 	}

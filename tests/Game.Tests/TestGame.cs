@@ -34,6 +34,8 @@ public static class TestGame
 		Config.SetString("server", "http://127.0.0.1:" + port + "/game/");
 		Config.SetString("platform", "http://127.0.0.1:" + port + "/platform/");
 		Config.SetString("asset_server", "http://127.0.0.1:" + port + "/assets/");
+		Config.SetString("launch_message_url", "http://127.0.0.1:" + port + "/assets/launch/");
+		Config.SetString("asset_version_url", "http://127.0.0.1:" + port + "/assets/launch/");
 	}
 
 	/// <summary>Provisions a guest and loads its player, as the sign-in goals do; once per test run.</summary>
