@@ -773,7 +773,7 @@ namespace GameServer
             foreach (JsonObject troop in Troops(c, party))
             {
                 Survivors.GrantXp(c, troop, 20);
-                survivors.Add(new JsonObject { ["portrait"] = Js.Copy(troop["portrait"]), ["max_health"] = (long)Game.Stat(troop, 4), ["damage_taken"] = 0, ["health"] = (long)Game.Stat(troop, 4), ["xp_reward"] = 20 });
+                survivors.Add(new JsonObject { ["portrait"] = Js.Copy(troop["portrait"]), ["max_health"] = Js.Long(Js.Find(troop["stats"] as JsonArray, 4), "max"), ["damage_taken"] = 0, ["health"] = (long)Game.Stat(troop, 4), ["xp_reward"] = 20 });
             }
             JsonArray progresses = Js.Arr(c.Character, "mission_progresses");
             string missionType = Js.Str(mission, "type");
