@@ -75,7 +75,7 @@ public class AlvaTraCommands : MonoBehaviour
 
         ConsoleCommandsDatabase.RegisterCommand (new string[]{"TIMESCALE", "TS"}, "Sets the current timescale", "TIMESCALE <value> | variable", Timescale);
 
-        ConsoleCommandsDatabase.RegisterCommand("PRINTLOADINGSTATE", "Print the asset bundle loading state", "PRINTLOADSTATE", PrintLoadingState);
+        ConsoleCommandsDatabase.RegisterCommand("PRINTLOADINGSTATE", "Print the asset bundle loading state", "PRINTLOADINGSTATE", PrintLoadingState);
 
         ConsoleCommandsDatabase.RegisterCommand(new string[] { "RESET", "VEGAS" }, "Clear the access token and start with a fresh account", "RESET", ResetAccount);
         ConsoleCommandsDatabase.RegisterCommand(new string[] { "CONSOLE-FONT", "CF" }, "Set the console font", "CF value", ConsoleFont);

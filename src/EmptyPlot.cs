@@ -15,7 +15,7 @@ public class EmptyPlot : Building
 	/// </summary>
 	private void TryCompleteBuilding()
 	{
-		AlvaTra.Timer itsTimer = GetTimer();
+		AlvaTra.Timer itsTimer = IsUpgrading() ? GetTimer() : null;
 		if(IsUpgrading() && itsTimer.IsComplete)
 		{
 			TimerMessages.Complete(itsTimer.id, OnPlotReverted, ErrorPanel.DoStandardError);

@@ -231,7 +231,7 @@ public class SwitchAccountPanel : UIPanel {
                 {
                     string email = userData["email"].ToString();
                     long dbid = Account.Instance.dbid;
-                    if (email == dbid.ToString() + "@disruptorbeam.com")
+                    if (email == string.Format("{0}@jalvolio.com", dbid.ToString()))
                     {
                         PerformMerge(AccessToken.TokenInstance, token);
                     }

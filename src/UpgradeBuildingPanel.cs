@@ -469,12 +469,9 @@ public class UpgradeBuildingPanel : UIPanel
     {
         // Rounds the remaining seconds up, so a fraction of a second left still costs the premium
         // for one whole second.
-        int cost = TimerFormulae.premium_cost_for_speedup
-            (
-                Mathf.CeilToInt(_timer.secondsRemaining.SecondsFromNow)
-            );
+        int seconds = Mathf.CeilToInt(_timer.secondsRemaining.SecondsFromNow);
 
-        ICommerceCost premiumCost = AlvaTra.Timer.MakeSpeedupCost(cost);
+        ICommerceCost premiumCost = AlvaTra.Timer.MakeSpeedupCost(seconds);
 
         finishNowBtn.Set(
             "Complete Now", new ICommerceCost[] { premiumCost }, false,

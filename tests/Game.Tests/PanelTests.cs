@@ -1,10 +1,13 @@
 using System.Collections.Generic;
+using System.IO;
+using ServerData.Commerce;
 using ServerData.Items;
 using ServerData.Map.Characters;
 using ServerData.Map.Nodes;
 using ServerData.Map.RaidingParties;
 using TMPro;
 using UI.FlagEditor;
+using UI.Commerce;
 using UI.Inventory;
 using UI.Utility.Popups.Concrete;
 using UnityEngine;
@@ -13,7 +16,8 @@ using Xunit;
 
 /// <summary>
 /// The panels and launch contexts that join a screen to its job: a raid and a reinforcement sent from a map node, an
-/// inventory item used, the flag editor's submit, and the fortifications' repair button.
+/// inventory item used, the flag editor's submit, the fortifications' repair button, an empty plot's action, the
+/// upgrade panel's finish-now button, and the cheat confirm of a purchase in god mode.
 /// </summary>
 public class PanelTests
 {
@@ -186,6 +190,106 @@ public class PanelTests
 			UIMgr.Instance.IsUILocked = false;
 			Object.DestroyImmediate(root);
 		}
+	}
+
+	[Fact]
+	public void EmptyPlotsAction_OpensThePlotSelectorOnTheBuildingThatOwnsThePlot()
+	{
+		// The selector's labels are TMP_Text, which no blank placeholder can be: they are wired as the prefab's are.
+		GameObject prefab = BlankPrefab("PlotSelectorPanel", "UnityEngine.Canvas", "PlotSelectorPanel", "PlotterLoader");
+		PlotterView view = prefab.GetComponent<PlotterLoader>().view;
+		view.plotButtonPrefab.nameLabel = view.plotButtonPrefab.gameObject.AddComponent<TextMeshProUGUI>();
+		view.constructionDisplay.descriptionText = view.constructionDisplay.avaliableText = view.constructionDisplay.gameObject.AddComponent<TextMeshProUGUI>();
+		PlotSelectorPanel panel = Object.Instantiate(prefab).GetComponent<PlotSelectorPanel>();
+		try
+		{
+			Building plot = (Building)Character.Instance.BuildingManager.GetBuilding("empty_plot");
+
+			plot.GetBuildingAction()();
+
+			Assert.True(panel.Entered);
+			Assert.Same(Character.Instance.BuildingManager.GetBuilding("rv"), panel.plotterController.OwnerBuilding);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void UpgradeFinishNowButton_PricesTheTimersSpeedup_AndSpendingItCompletesTheUpgrade()
+	{
+		ServerData.Buildings.IBuilding rv = Character.Instance.BuildingManager.GetBuilding("rv");
+		Admin("set_building_level", "id", rv.Id().ToString(), "level", "1");
+		Admin("give", "symbol", "salvage", "amount", "200");
+		Admin("give", "symbol", "lumber", "amount", "200");
+		Admin("give", "symbol", "ammo", "amount", "10");
+		TestGame.Call((ok, error) => BuildingMessages.UpgradeBuilding(rv.Id(), false, false, ok, error));
+		// Its exit clears upgradeRoot's RectTransform, which a blank GameObject lacks: it gets one, as in the prefab.
+		GameObject prefab = BlankPrefab("UpgradeBuildingPanel", "UnityEngine.Canvas", "UpgradeBuildingPanel");
+		prefab.GetComponent<UpgradeBuildingPanel>().upgradeRoot.AddComponent<RectTransform>();
+		UpgradeBuildingPanel panel = Object.Instantiate(prefab).GetComponent<UpgradeBuildingPanel>();
+		try
+		{
+			UpgradeBuildingPanel.Upgrade(Character.Instance.builders[0], rv, rv.GetBuildingState());
+			TestGame.Pump(() => panel.isInitialized);
+
+			string speedup = rv.GetTimer().MakeCompleteCost().ToString();
+			Assert.Equal(speedup, Assert.Single(panel.finishNowBtn.costRoot.GetComponentsInChildren<CostItem>()).value.text);
+
+			panel.finishNowBtn.GetComponent<Button>().onClick.Invoke();
+			ConfirmationPopupPanel spend = ConfirmationPopupPanel.instance;
+			TestGame.Pump(() => spend.Entered && spend.isInitialized);
+			spend.normalConfirm.confirmBtn.GetComponent<Button>().onClick.Invoke();
+			TestGame.Pump(() => rv.Level() == 2);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void GodModePurchaseShortOfSalvage_ShowsTheCheatConfirm_WhoseConfirmGivesTheSalvageAndGoesOn()
+	{
+		Character character = Character.Instance;
+		int salvage = character.Resources.GetResource(ResourceDescription.Type.Salvage);
+		ICommerceCost cost = new CommerceCost(GameData.Instance.GetResource(ResourceDescription.Type.Salvage), salvage + 50);
+		bool bought = false;
+		character.GodMode = true;
+		try
+		{
+			CommercePurchaseUtility.StartPurchase(character, new[] { cost }, () => bought = true);
+			ConfirmationPopupPanel popup = ConfirmationPopupPanel.instance;
+			TestGame.Pump(() => popup.isInitialized);
+			Assert.True(popup.Entered);
+			Assert.Equal("Confirm", popup.normalConfirm.confirmBtn.actionTxt.text);
+
+			popup.normalConfirm.confirmBtn.GetComponent<Button>().onClick.Invoke();
+			TestGame.Pump(() => bought);
+
+			Assert.False(popup.Entered);
+			Assert.Equal(salvage + 50, character.Resources.GetResource(ResourceDescription.Type.Salvage));
+		}
+		finally
+		{
+			character.GodMode = false;
+		}
+	}
+
+	/// <summary>
+	/// A panel's prefab without its wiring, as src/Resources/UI's are: a prefab text asset naming the root's
+	/// components, loaded from a folder of the test's own, each unset field a blank placeholder.
+	/// </summary>
+	static GameObject BlankPrefab(string name, params string[] components)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(folder, "UI"));
+		File.WriteAllLines(Path.Combine(folder, "UI", name + ".prefab"), components);
+		System.Environment.SetEnvironmentVariable("RESOURCES_PATH", folder);
+		GameObject prefab = Resources.Load<GameObject>("UI/" + name);
+		System.Environment.SetEnvironmentVariable("RESOURCES_PATH", null);
+		return prefab;
 	}
 
 	/// <summary>The map managers a map reply fills, made for the test when the scene has none, and one AOI cell loaded.</summary>

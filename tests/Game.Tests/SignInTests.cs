@@ -10,8 +10,8 @@ using Xunit;
 
 /// <summary>
 /// The start: the sign-in goals that the Login scene's AutoSignInPanel runs from its Start up to the game scene, the
-/// in-game console's admin commands answered from the server, and a refused sign-in's error panel, whose retry runs
-/// the goals again.
+/// in-game console's admin commands answered from the server, a guest's sign-in to an account through the switch
+/// account panel, and a refused sign-in's error panel, whose retry runs the goals again.
 /// </summary>
 public class SignInTests
 {
@@ -122,6 +122,45 @@ public class SignInTests
 		finally
 		{
 			Object.DestroyImmediate(console);
+		}
+	}
+
+	[Fact]
+	public void SwitchAccountSignIn_OfAGuestIntoAnAccountWithoutAPlayer_MergesTheGuestsPlayerIntoIt()
+	{
+		TestGame.SignIn();
+		AccessToken shared = AccessToken.TokenInstance;
+		AccountAuthService auth = new AccountAuthService(Config.GetString("platform"), Config.GetString("client_id"));
+		string email = "merged" + System.Guid.NewGuid().ToString("N") + "@example.com";
+		AccessToken guest = null;
+		AccessToken registered = null;
+		auth.ProvisionGuest(t => guest = t, r => { });
+		auth.RegisterUser(email, "secret", t => registered = t, r => { });
+		TestGame.Pump(() => guest != null && registered != null);
+		AccessToken.SaveInstance(guest);
+		TestGame.Call((ok, error) => LoginMessages.Player(ok, error));
+		AccountState guestPlayer = TestGame.Server.Store.Players[Account.Instance.dbid];
+		long accountDbid = TestGame.Server.Store.ByName(email).Dbid;
+		SwitchAccountPanel panel = SwitchAccountPanel.instance;
+		try
+		{
+			TestGame.Pump(() => panel.isInitialized);
+			panel.emailField.text = email;
+			panel.passwordField.text = "secret";
+
+			panel.submitBtn.onClick.Invoke();
+			TestGame.Pump(() => Account.Instance.dbid == accountDbid && !UIMgr.Instance.IsUILocked);
+
+			Assert.Equal("Welcome", ErrorPanel.instance.Title.text);
+			Assert.Null(guestPlayer.Character);
+		}
+		finally
+		{
+			UIMgr.Instance.IsUILocked = false;
+			Object.DestroyImmediate(panel.gameObject);
+			Object.DestroyImmediate(ErrorPanel.instance.gameObject);
+			AccessToken.SaveInstance(shared);
+			TestGame.Call((ok, error) => LoginMessages.Player(ok, error));
 		}
 	}
 

@@ -36,7 +36,7 @@ public static class TestGame
 		Config.SetString("asset_server", "http://127.0.0.1:" + port + "/assets/");
 	}
 
-	/// <summary>Provisions a guest and loads its player, as the sign-in goals do; once per test run.</summary>
+	/// <summary>Provisions a guest and loads its player and the game data, as the sign-in goals do; once per test run.</summary>
 	public static void SignIn()
 	{
 		StartServer();
@@ -51,6 +51,7 @@ public static class TestGame
 		Assert.True(failed == null, "guest refused: " + Describe(failed));
 		AccessToken.SaveInstance(token);
 		Call((ok, error) => LoginMessages.Player(ok, error));
+		Call((ok, error) => GameDataMessages.Index(ok, error));
 		sSignedIn = true;
 	}
 

@@ -323,6 +323,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> sFields = new Dictionary<Type, FieldInfo[]>();
+		static readonly MethodInfo sMemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		static FieldInfo[] FieldsOf(Type type)
 		{
@@ -346,7 +347,10 @@ namespace UnityEngine
 			return fields;
 		}
 
-		/// <summary>Points a copied component's references into the copied tree, and copies its lists and events.</summary>
+		/// <summary>
+		/// Points a copied component's references into the copied tree, and copies its lists, events and serializable
+		/// classes.
+		/// </summary>
 		static void RemapFields(object target, Dictionary<object, object> map)
 		{
 			foreach (FieldInfo f in FieldsOf(target.GetType()))
@@ -399,6 +403,16 @@ namespace UnityEngine
 					copy.Add(RemapValue(item, map));
 				}
 				return copy;
+			}
+			// A serializable class of the game's is serialized with the object by value, so the copy gets its own.
+			if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly && !(value is Delegate))
+			{
+				if (!map.TryGetValue(value, out mapped))
+				{
+					mapped = map[value] = sMemberwiseClone.Invoke(value, null);
+					RemapFields(mapped, map);
+				}
+				return mapped;
 			}
 			return value;
 		}

@@ -146,9 +146,11 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A null object field gets a child of the root named after it (the child itself for a GameObject, else a
-		/// component of the field's type on it); a null serializable class is made and filled the same way; arrays
-		/// and lists are left empty. Public and [SerializeField] fields only, as the engine serializes.
+		/// A null object field gets the root's own behaviour of its type if it has one (a button's Button), else a
+		/// child of the root named after it (the child itself for a GameObject, else a component of the field's type
+		/// on it, whose own unset fields are filled the same way, with the child as their root); a null serializable
+		/// class is made and filled the same way; arrays and lists are left empty. Public and [SerializeField] fields
+		/// only, as the engine serializes.
 		/// </summary>
 		static void FillUnset(object target, GameObject root)
 		{
@@ -161,11 +163,19 @@ namespace UnityEngine
 						continue;
 					}
 					Type type = f.FieldType;
-					if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+					if (typeof(Behaviour).IsAssignableFrom(type) && root.GetComponent(type) != null)
+					{
+						f.SetValue(target, root.GetComponent(type));
+					}
+					else if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
 					{
 						GameObject child = new GameObject(f.Name);
 						child.transform.SetParent(root.transform, false);
 						f.SetValue(target, type == typeof(GameObject) ? (object)child : child.AddComponent(type));
+						if (type != typeof(GameObject))
+						{
+							FillUnset(f.GetValue(target), child);
+						}
 					}
 					else if (type.IsArray)
 					{
