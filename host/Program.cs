@@ -10,6 +10,7 @@ using TalreRia;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Wenzil.Console;
 using Console = System.Console;
 
@@ -78,8 +79,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// What the Login scene holds: the sign-in panel under the UI root, the console and its command components (kept
-	/// across scene loads, as the admin commands run in the game scene too), and the scene's singletons.
+	/// What the Login scene holds: the sign-in panel under the UI root, the console with its output text and its command
+	/// components, the automation runner (both kept across scene loads, as the admin commands run in the game scene
+	/// too), and the scene's singletons.
 	/// </summary>
 	static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
@@ -98,9 +100,16 @@ public static class Program
 
 		GameObject console = new GameObject("Console");
 		ConsoleUI ui = console.AddComponent<ConsoleUI>();
+		ui.outputText = new GameObject("OutputText").AddComponent<Text>();
+		ui.outputText.transform.SetParent(console.transform, false);
 		console.AddComponent<AlvaTraCommands>().UI = ui;
 		console.AddComponent<TWDCommands>();
 		console.AddComponent<DontDestroy>();
+
+		// The automation runner that RUNTEST and AUTOMATION_REQUEST reach, kept across scene loads as the console is.
+		GameObject automation = new GameObject("AutomationMaster");
+		automation.AddComponent<TrilleonAutomation.AutomationMaster>();
+		automation.AddComponent<DontDestroy>();
 
 		GameObject uiRoot = new GameObject("UIRoot");
 		uiRoot.AddComponent<Canvas>();

@@ -10,8 +10,8 @@ namespace GameServer
     /// <summary>
     /// The client asks for {asset_server}bundles/{platform}/{client version}/{bundle version}/{variant}/{name}. The
     /// bundle named like the variant (hd) is the manifest: {"bundles": {"name": {"hash": "32 hex digits", "deps": []}}},
-    /// listing the bundles the game loads (config.json's "_bundles", language_xx for "_languages", and map_X_Y for
-    /// each region of "_map_regions"). Any listed bundle is served as a short text body.
+    /// listing the bundles the game loads (config.json's "_bundles", language_xx for "_languages", the icons' sprite
+    /// atlases, and map_X_Y for each region of "_map_regions"). Any listed bundle is served as a short text body.
     /// </summary>
     public static class Assets
     {
@@ -42,6 +42,11 @@ namespace GameServer
                 {
                     names.Add("language_" + language.GetValue<string>());
                 }
+                // The sprite atlases that the game's icons name, in its data and in its code.
+                names.AddRange(new[] { "ui_building_atlas_info", "ui_resource_atlas_info", "ui_item_atlas_info",
+                    "ui_portrait_atlas_info", "ui_talent_atlas_info", "ui_buff_atlas_info", "ui_mail_atlas_info",
+                    "ui_avatar_atlas_info", "s3_msdf_icons_info", "s3_msdf_classicons_info", "s3_msdf_consumables_info",
+                    "s3_resources_info" });
                 JsonObject regions = Js.Obj(store.Config, "_map_regions");
                 for (int x = 0; x < Js.Int(regions, "x"); x++)
                 {
