@@ -63,7 +63,7 @@ public class AlvaTraCommands : MonoBehaviour
         ConsoleCommandsDatabase.RegisterCommand("TEST_IAP", "Invokes the real money transaction flow to purchase the given item_symbol.", "TEST_IAP <symbol>", TestIAP);
 
         ConsoleCommandsDatabase.RegisterCommand("TEXTURES", "Lists (some of) the textures in memory", "TEXTURES", ListTextures);
-        ConsoleCommandsDatabase.RegisterCommand("TOGGLE_GUI", "Disable/enable the GUI for performance testing reasons", "DISABLE_GUI", ToggleGUI);
+        ConsoleCommandsDatabase.RegisterCommand("TOGGLE_GUI", "Disable/enable the GUI for performance testing reasons", "TOGGLE_GUI", ToggleGUI);
         ConsoleCommandsDatabase.RegisterCommand("DESTROY_GUI", "Destory the gui forever", "DESTROY_GUI", DestroyGUI);
         ConsoleCommandsDatabase.RegisterCommand("GCCOLLECT", "Do a GC Collect and Unload Unused Assets", "GCCOLLECT", GCCollect);
 
