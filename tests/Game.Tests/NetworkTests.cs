@@ -72,7 +72,6 @@ public class NetworkTests
 		IBuilding rv = Character.Instance.BuildingManager.GetBuilding("rv");
 		AdminGet("set_building_level", "id", rv.Id().ToString(), "level", "1");
 		// The upgrade panel's instant price, from the game data: the time's speedup premium and the resources in ammo.
-		TestGame.Call((ok, error) => GameDataMessages.Index(ok, error));
 		ITimedActionStarter upgrade = Character.Instance.builders[0].MakeProducer(rv);
 		IList<ServerData.Commerce.ICommerceCost> costs = null;
 		upgrade.ProductionCosts(ref costs);
@@ -116,7 +115,6 @@ public class NetworkTests
 	[Fact]
 	public void Hospital_AnUnhurtSurvivorIsNotWounded_AndAHurtOneIsTreatedForTheTimeTheHospitalPlans()
 	{
-		TestGame.Call((ok, error) => GameDataMessages.Index(ok, error));
 		Hospital hospital = Character.Instance.BuildingManager.Hospital();
 		Survivor survivor = Character.Instance.survivors.OfType<Survivor>().First(s => s.status == SurvivorBase.Status.unassigned);
 		Assert.False(survivor.Wounded);
