@@ -394,7 +394,8 @@ namespace GameServer
         /// POST wellness/produce id, survivor=id or council=id, [immediate=t]: training (Xp: the xp to the next level)
         /// or healing (Health: the damage), charged per point from game_data's wellness_config and taking
         /// points * 3600 / wellness_rate seconds (the rate is per hour, as the client's WellnessCenter reads it);
-        /// immediate pays the time in ammo.
+        /// immediate pays the time and the costs in ammo, as the client's WellnessCenter.ImmediateProductionCost prices
+        /// them.
         /// </summary>
         static void Produce(Call c)
         {
@@ -418,14 +419,14 @@ namespace GameServer
             {
                 throw Call.Fail(400, 0, health ? "the survivor is not hurt" : "the survivor cannot train further");
             }
-            JsonObject costs = Js.Obj(Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp"), council ? "council" : "survivors");
+            JsonObject config = Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp");
+            JsonObject costs = Js.Obj(config, council ? "council" : "survivors");
             JsonObject levelCosts = Js.Find(costs["levels"] as JsonArray, Game.Level(troop), "level");
             double rate = Math.Max(1, Game.Effect(c.Store, building, "wellness_rate", 60));
             int seconds = (int)Math.Ceiling(points * 3600 / rate);
             bool immediate = c.Flag("immediate");
             JsonArray paid = levelCosts == null ? null : levelCosts["costs"] as JsonArray;
-            long times = Js.Str(Js.Obj(Js.Obj(c.Store.GameData, "wellness_config"), health ? "health" : "xp"), "type") == "per_point" ? points : 1;
-            // Immediate pays the costs in ammo too, as the client's WellnessCenter.ImmediateProductionCost prices them.
+            long times = Js.Str(config, "type") == "per_point" ? points : 1;
             if (immediate)
             {
                 Game.SpendAmmo(c, Game.AmmoForSeconds(seconds) + Game.AmmoForCosts(c.Store, paid, times));
