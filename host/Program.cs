@@ -1,8 +1,9 @@
 // The start, in place of the engine's player: it plays the engine's part for the first scene and no more. It creates
 // the first scene's root objects (scenes are not written), pumps frames, and runs the console commands typed on
 // standard input, printing each answer and the console log to standard output; the engine's log goes to standard
-// error. The setting GAME_SERVER_PORT points the server, platform, asset_server, launch_message_url and
-// asset_version_url settings at another port.
+// error. The error panel has no screen here: what it shows is printed, and OK presses its button. The setting
+// GAME_SERVER_PORT points the server, platform, asset_server, launch_message_url and asset_version_url settings at
+// another port.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ public static class Program
 {
 	static readonly ConcurrentQueue<string> sTyped = new ConcurrentQueue<string>();
 	static volatile bool sInputEnded;
+	static bool sErrorShown;
 
 	public static int Main(string[] args)
 	{
@@ -37,19 +39,29 @@ public static class Program
 		{
 			FramePump.RunFrame();
 			PrintConsoleLog();
+			ShowErrorPanel();
 			if (!ready)
 			{
 				ready = SayWhenReady();
 			}
 			string line;
-			if (sTyped.TryPeek(out line) && (ready || IsQuit(line)))
+			if (sTyped.TryPeek(out line) && (ready || IsQuit(line) || IsOk(line)))
 			{
 				sTyped.TryDequeue(out line);
 				if (IsQuit(line))
 				{
 					break;
 				}
-				Run(line);
+				if (IsOk(line))
+				{
+					// A tap on the button: a stopped sign-in that it runs again is waited for as the first one was.
+					ErrorPanelWithButton().ExitButton.OnPointerClick(new PointerEventData(EventSystem.current));
+					ready = ready && !GoalManager.instance.IsRunning;
+				}
+				else
+				{
+					Run(line);
+				}
 			}
 			else if (ready && sInputEnded && sTyped.IsEmpty)
 			{
@@ -147,14 +159,47 @@ public static class Program
 		}
 		if (!GoalManager.instance.IsRunning)
 		{
-			// The error panel has no screen here, so what it shows is printed.
-			ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
-			string shown = error != null ? (error.Title.text + " " + error.ErrorLabel.text).Trim() : string.Empty;
-			Console.WriteLine("The sign-in stopped on an error" + (shown.Length > 0 ? ": " + shown : string.Empty)
-				+ " (server " + Config.GetString("server") + "). Type HELP for the commands, QUIT to leave.");
+			// What the error panel shows was printed when it opened.
+			Console.WriteLine("The sign-in stopped on an error (server " + Config.GetString("server")
+				+ "). Type HELP for the commands, QUIT to leave.");
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>Prints the error panel's title and text once each time it opens, and whether OK presses its button.</summary>
+	static void ShowErrorPanel()
+	{
+		ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
+		if (error == null || !error.Entered)
+		{
+			sErrorShown = false;
+			return;
+		}
+		if (sErrorShown)
+		{
+			return;
+		}
+		sErrorShown = true;
+		string title = error.Title.text.Trim();
+		string text = error.ErrorLabel.text.Trim();
+		string shown = title.Length > 0 && text.Length > 0 ? title + " - " + text : title + text;
+		Console.WriteLine("Error panel open" + (shown.Length > 0 ? ": " + shown : string.Empty)
+			+ (error.ExitButton.gameObject.activeInHierarchy ? " [type OK to press its button]" : string.Empty));
+	}
+
+	/// <summary>The open error panel, once its Start has given its button a listener, while the button is shown.</summary>
+	static ErrorPanel ErrorPanelWithButton()
+	{
+		ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
+		bool pressable = error != null && error.Entered && error.isInitialized && error.ExitButton.gameObject.activeInHierarchy;
+		return pressable ? error : null;
+	}
+
+	/// <summary>OK presses the error panel's button while it shows one.</summary>
+	static bool IsOk(string line)
+	{
+		return line.Trim().Equals("OK", StringComparison.OrdinalIgnoreCase) && ErrorPanelWithButton() != null;
 	}
 
 	/// <summary>QUIT or EXIT leaves, unless a game command has that name.</summary>

@@ -1,5 +1,6 @@
 using ServerData.Commerce;
 using ServerData.Items;
+using UI;
 using UI.Survivors;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,8 +12,8 @@ using Xunit;
 /// <summary>
 /// The start: the sign-in goals that the Login scene's AutoSignInPanel runs from its Start up to the game scene, the
 /// in-game console's admin commands answered from the server, a guest's sign-in to an account through the switch
-/// account panel, a refused sign-in's error panel, whose retry runs the goals again, and the minimum version the
-/// server stand-in names, which stops an older client.
+/// account panel, a refused sign-in's error panel, whose retry runs the goals again, the launch message the server
+/// stand-in serves, which waits on the error panel, and the minimum version it names, which stops an older client.
 /// </summary>
 public class SignInTests
 {
@@ -122,6 +122,41 @@ public class SignInTests
 		finally
 		{
 			File.WriteAllText(file, met);
+			EndSignIn(scene);
+		}
+	}
+
+	[Fact]
+	public void LaunchMessageForThisEnvironment_StopsTheSignInGoalsOnTheErrorPanel_WhoseButtonLetsThemGoOn()
+	{
+		TestGame.SignIn();
+		string file = Path.Combine(TestGame.Server.Store.DataDir, "launch", "game-status-message.txt");
+		string none = File.ReadAllText(file);
+		File.WriteAllText(file, "{\"enabledEnvironments\": [\"local\"], \"message\": {\"en\": {\"title\": \"Maintenance tonight\", "
+			+ "\"text\": \"The servers go down at 22:00 for one hour.\"}}}");
+		List<GameObject> scene = LoginScene();
+		try
+		{
+			TestGame.Pump(() => UIMgr.Instance.FindPanel<ErrorPanel>() != null && ErrorPanel.instance.Entered);
+			ErrorPanel error = ErrorPanel.instance;
+			scene.Add(error.gameObject);
+			TestGame.Pump(() => error.isInitialized);
+			// The goals wait on the panel.
+			FramePump.RunUntil(() => false, 0.2f);
+			Task check = GoalManager.instance.CurrentGoal.Tasks[1];
+
+			Assert.Equal("Maintenance tonight", error.Title.text);
+			Assert.Equal("The servers go down at 22:00 for one hour.", error.ErrorLabel.text);
+			Assert.Contains("TaskCheckLaunchMessage", check.Action.GetType().Name);
+			Assert.True(check.IsRunning);
+
+			error.ExitButton.OnPointerClick(new PointerEventData(EventSystem.current));
+
+			TestGame.Pump(AtGameSceneGoal, 20f);
+		}
+		finally
+		{
+			File.WriteAllText(file, none);
 			EndSignIn(scene);
 		}
 	}

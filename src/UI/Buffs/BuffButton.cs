@@ -1,4 +1,5 @@
 using ServerData.Buffs;
+using UI;
 using UI.Buffs;
 using UI.ToolTips;
 using UnityEngine;
