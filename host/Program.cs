@@ -170,8 +170,8 @@ public static class Program
 	/// <summary>Prints the error panel's title and text once each time it opens, and whether OK presses its button.</summary>
 	static void ShowErrorPanel()
 	{
-		ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
-		if (error == null || !error.Entered)
+		ErrorPanel error = OpenErrorPanel();
+		if (error == null)
 		{
 			sErrorShown = false;
 			return;
@@ -188,12 +188,18 @@ public static class Program
 			+ (error.ExitButton.gameObject.activeInHierarchy ? " [type OK to press its button]" : string.Empty));
 	}
 
+	/// <summary>The error panel while it is open, or null.</summary>
+	static ErrorPanel OpenErrorPanel()
+	{
+		ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
+		return error != null && error.Entered ? error : null;
+	}
+
 	/// <summary>The open error panel, once its Start has given its button a listener, while the button is shown.</summary>
 	static ErrorPanel ErrorPanelWithButton()
 	{
-		ErrorPanel error = UIMgr.Instance.FindPanel<ErrorPanel>();
-		bool pressable = error != null && error.Entered && error.isInitialized && error.ExitButton.gameObject.activeInHierarchy;
-		return pressable ? error : null;
+		ErrorPanel error = OpenErrorPanel();
+		return error != null && error.isInitialized && error.ExitButton.gameObject.activeInHierarchy ? error : null;
 	}
 
 	/// <summary>OK presses the error panel's button while it shows one.</summary>
