@@ -33,9 +33,9 @@ public class AccelerometerTilt : MonoBehaviour {
 
         Vector3 eulerAngles = Input.gyro.attitude.eulerAngles;
         
-        // Adds an offset every frame from the absolute x angle, so the position drifts until the
+        // Adds an offset every frame from the signed x angle, so the position drifts until the
         // clamp holds it; rate 0 leaves it still.
-        float x = eulerAngles.x * Time.smoothDeltaTime * rate;
+        float x = Mathf.DeltaAngle(0f, eulerAngles.x) * Time.smoothDeltaTime * rate;
 
         Vector3 pos = myTrans.localPosition;
         pos.x = Mathf.Clamp(pos.x + x, xTiltClamp.x, xTiltClamp.y);

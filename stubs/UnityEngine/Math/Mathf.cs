@@ -80,6 +80,13 @@ namespace UnityEngine
 			return a + (b - a) * t;
 		}
 
+		/// <summary>The shortest signed difference from current to target, in degrees (-180..180).</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
+
 		/// <summary>Wraps t into 0..length.</summary>
 		public static float Repeat(float t, float length)
 		{
