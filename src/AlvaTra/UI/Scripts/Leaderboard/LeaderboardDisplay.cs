@@ -32,12 +32,12 @@ namespace AlvaTra.UI.Scripts.Leaderboard {
         protected LeaderboardEntryComparer comparer = new LeaderboardEntryComparer();
 
         /// <summary>
-        /// Orders by rank descending, so rank 1 ends up last: Compare(rank 1, rank 3) returns
-        /// 3.CompareTo(1), which is positive.
+        /// Orders by rank ascending, so rank 1 comes first: Compare(rank 1, rank 3) returns
+        /// 1.CompareTo(3), which is negative.
         /// </summary>
         public class LeaderboardEntryComparer : IComparer<T> {
             public int Compare(T x, T y) {
-                return y.rank.CompareTo(x.rank);
+                return x.rank.CompareTo(y.rank);
             }
         }
     }
