@@ -562,7 +562,7 @@ public class AlvaTraCommands : MonoBehaviour
                 for (int i = 0; i < vars.Length; i++)
                     vars[i] = vars[i].Trim(); // remove whitespace
 
-                variables.Add(vars[0], vars[1].Trim());
+                variables[vars[0]] = vars[1].Trim();
                 return true;
             }
             else if (line.CompareTo("clear_variables") == 0){
@@ -577,7 +577,7 @@ public class AlvaTraCommands : MonoBehaviour
     {
         // crudely parse out commands. Format: {command [args]}
         string commandName = string.Empty;
-        string[] words = line.Split(new char[] { ' ', ',', '.', ':', '\t' }); // break line into words
+        string[] words = line.Split(new char[] { ' ', ',', ':', '\t' }); // break line into words
         int numargs = words.Length - 1; // args are all but command
         string[] args = new string[numargs];
 
