@@ -133,7 +133,7 @@ class AreaOfInterestManager : SingletonMonoBehaviour<AreaOfInterestManager, Crea
         int startX, startY, endX, endY;
         centerOfInterest.GetRangeOfInterest(out startX, out startY, out endX, out endY);
 
-        return BuildSetForAOIRange(startX, startY, endX, endY);
+        return BuildSetForAOIRange(startX, startY, endX + 1, endY + 1);
     }
 
     public HashSet<string> BuildSetForAOIRange(int startX, int startY, int endX, int endY)
