@@ -67,8 +67,8 @@ public class AssetBundleLoadAssetBundleOperation : AssetBundleLoadOperation
     /// </summary>
     override public bool Update()
     {
-        // The error is refreshed on every poll, and the operation counts as done only once the
-        // bundle is loaded.
+        // The error is refreshed on every poll; the bundle counts as loaded only once it is
+        // returned, and a reported error also completes the operation.
         LoadedAssetBundle bundle = AssetBundleManager.instance.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError, false);
 
         done = bundle != null;
@@ -77,7 +77,7 @@ public class AssetBundleLoadAssetBundleOperation : AssetBundleLoadOperation
 
     override public bool IsDone()
     {
-        return done;
+        return done || m_DownloadingError != null;
     }
 
     override public string PrintState()
