@@ -733,13 +733,14 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager, Cre
         }
 
         // this may not always be the correct error to report (i.e. timeout) 
-        downloadingErrors[dwt.assetBundleName] = download.error;
+        string error = string.IsNullOrEmpty(download.error) ? string.Format("{0} downloaded without an asset bundle", dwt.assetBundleName) : download.error;
+        downloadingErrors[dwt.assetBundleName] = error;
 
 		if(OnDownloadError != null)
-			OnDownloadError(dwt.assetBundleName, download.error);
+			OnDownloadError(dwt.assetBundleName, error);
 
 		if(OnDownloadFinished != null)
-			OnDownloadFinished(dwt.assetBundleName, download.error);
+			OnDownloadFinished(dwt.assetBundleName, error);
 
         downloadingWWW.Remove(dwt);
         download.Dispose();
