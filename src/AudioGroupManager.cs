@@ -362,12 +362,19 @@ public class AudioGroupManager : SingletonMonoBehaviour<AudioGroupManager, DontC
 			button.mixGroup = FindMixGroup(button.targetGroup);
 
 		AudioClip temp = null;
-		while(temp == null)
+		List<int> candidates = new List<int>();
+		for (int i = 0; i < clipSet.clips.Count; i++)
 		{
-			int index = Random.Range(0, clipSet.clips.Count);
-			if (index != clipSet.lastUsedClip)
-				temp = clipSet.clips[index];
+			if (i != clipSet.lastUsedClip && clipSet.clips[i] != null)
+				candidates.Add(i);
 		}
+		if (candidates.Count == 0 && clipSet.lastUsedClip >= 0 && clipSet.lastUsedClip < clipSet.clips.Count && clipSet.clips[clipSet.lastUsedClip] != null)
+			candidates.Add(clipSet.lastUsedClip);
+		if (candidates.Count == 0)
+			return;
+		int index = candidates[Random.Range(0, candidates.Count)];
+		clipSet.lastUsedClip = index;
+		temp = clipSet.clips[index];
 
 		if (!ReferenceEquals(button.mixGroup, null)) // null if no group assigned?
 		{
