@@ -280,6 +280,8 @@ public class BaseUIPanel : UIPanel
         base.OnEnter();
         // Every building or timer change reloads panel info from _building and redraws; OnExit
         // removes both handlers.
+        Character.Instance.BuildingsChanged -= OnForceUpdateDisplays;
+        Character.Instance.TimersChanged -= OnForceUpdateDisplays;
         Character.Instance.BuildingsChanged += OnForceUpdateDisplays;
         Character.Instance.TimersChanged += OnForceUpdateDisplays;
         UpdateDisplays();
