@@ -69,12 +69,11 @@ public class BattleReportPrefab : MonoBehaviour, IViewFor<MessageDetails> {
                 icon.woundedValue.color = num == 0 
                     ? UIConfig.UIColor.SecondaryText 
                     : UIConfig.UIColor.PrimaryText;
-                // A full-health troop changes neither icon, so icons left over from an earlier Set
-                // stay as they were.
+                // A full-health troop hides both icons, so icons from an earlier Set do not remain.
                 if (data.health == 0) {
                     icon.woundedIconDisplay.criticallyWoundedIcon.SetActive(true);
                     icon.woundedIconDisplay.woundedIcon.SetActive(false);
-                } else if (num > 0) {
+                } else {
                     icon.woundedIconDisplay.criticallyWoundedIcon.SetActive(false);
                     icon.woundedIconDisplay.woundedIcon.SetActive(num > 0);
                 }
@@ -87,7 +86,7 @@ public class BattleReportPrefab : MonoBehaviour, IViewFor<MessageDetails> {
         /// </summary>
         private void SetStatsList(BattleReport.PlayerOutcome outcome) {
             statsList.Clear();
-            statsList.Append((outcome.oldPower + outcome.newPower).ToString());
+            statsList.Append(outcome.newPower.ToString());
             statsList.Append(outcome.councilLeadership.ToString());
             statsList.Append(outcome.totalDamageDealt.ToString());
             // The "p" format multiplies by 100, so 0.5 is shown as 50 %.
@@ -171,9 +170,9 @@ public class BattleReportPrefab : MonoBehaviour, IViewFor<MessageDetails> {
         var vector = anchor;
         moraleCenterImage.anchorMin = vector;
         centerImageTransform.anchorMax = vector;
-        // With loot present, lootGrp is never set active here, so a group hidden by an earlier
-        // report stays hidden.
+        // With loot present, lootGrp is shown; otherwise it is hidden.
         if (report.resources != null && report.resources.Length > 0) {
+            lootGrp.SetActive(true);
             SetLoot(report.resources);
         } else {
             lootGrp.SetActive(false);
