@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
@@ -16,6 +17,17 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
 
     [HideInInspector]
     public bool isShowing;
+
+    private readonly Dictionary<object, Sequence> effectSequences = new Dictionary<object, Sequence>();
+
+    private void PauseEffectSequence(object effect)
+        {
+        Sequence seq;
+        if (effectSequences.TryGetValue(effect, out seq))
+            {
+            seq.Pause();
+            }
+        }
 
     public virtual void Awake()
         {
@@ -106,8 +118,8 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
         {
         Sequence mySequence = DOTween.Sequence();
         mySequence.SetEase(vse.SE.stateEffectEase);
-        // Vector effects are tweened through DOColor, so targetVector is used as a colour.
-        mySequence.Append(myMaterial.DOColor(vse.targetVector, vse.SE.materialProperty, vse.SE.duration));
+        // Vector effects are tweened through DOVector, so targetVector keeps its raw values.
+        mySequence.Append(myMaterial.DOVector(vse.targetVector, vse.SE.materialProperty, vse.SE.duration));
         mySequence.AppendInterval(vse.SE.loopDelay);
         if(vse.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
             {
@@ -145,14 +157,15 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
                 else if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
                     || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
                     {
-                    // A looping sequence is built once and stored on the shared state asset, then
-                    // restarted on later calls. Every player using the same asset therefore shares
-                    // one sequence bound to the first player's material.
-                    if (se.SE.effectSequence == null)
+                    // A looping sequence is built once per player and effect, then restarted on
+                    // later calls, so each player animates its own material.
+                    Sequence seq;
+                    if (!effectSequences.TryGetValue(se, out seq))
                         {
-                        se.SE.effectSequence = BuildFloatSequence(se);
+                        seq = BuildFloatSequence(se);
+                        effectSequences[se] = seq;
                         }
-                    se.SE.effectSequence.Restart(true);
+                    seq.Restart(true);
                     }
                 }
             }
@@ -169,11 +182,13 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
                 else if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
                     || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
                     {
-                    if (se.SE.effectSequence == null)
+                    Sequence seq;
+                    if (!effectSequences.TryGetValue(se, out seq))
                         {
-                        se.SE.effectSequence = BuildColorSequence(se);
+                        seq = BuildColorSequence(se);
+                        effectSequences[se] = seq;
                         }
-                    se.SE.effectSequence.Restart(true);
+                    seq.Restart(true);
                     }
                 }
             }
@@ -190,11 +205,13 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
                 else if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
                     || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
                     {
-                    if (se.SE.effectSequence == null)
+                    Sequence seq;
+                    if (!effectSequences.TryGetValue(se, out seq))
                         {
-                        se.SE.effectSequence = BuildVectorSequence(se);
+                        seq = BuildVectorSequence(se);
+                        effectSequences[se] = seq;
                         }
-                    se.SE.effectSequence.Restart(true);
+                    seq.Restart(true);
                     }
                 }
             }
@@ -213,12 +230,11 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
         for(int i = 0; i < state.floatEffects.Length; i++)
             {
             BlueprintBase_MaterialState.FloatStateEffect se = state.floatEffects[i];
-            // This runs before the null check below, so a null entry throws here. A looping effect
-            // that was never activated also has no sequence to pause.
-            if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
-                || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
+            // A looping effect that was never activated has no sequence to pause.
+            if(se != null && (se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
+                || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart))
                 {
-                se.SE.effectSequence.Pause();
+                PauseEffectSequence(se);
                 }
             if(se != null)
                 {
@@ -236,10 +252,10 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
         for(int i = 0; i < state.colorEffects.Length; i++)
             {
             BlueprintBase_MaterialState.ColorStateEffect se = state.colorEffects[i];
-            if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
-                || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
+            if(se != null && (se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
+                || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart))
                 {
-                se.SE.effectSequence.Pause();
+                PauseEffectSequence(se);
                 }
             if(se != null)
                 {
@@ -256,13 +272,13 @@ public class BlueprintBase_MSPlayer : MonoBehaviour
                 if(se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopYoYo
                     || se.SE.stateEffectMotion == BlueprintBase_MaterialState.StateEffectMotion.LoopRestart)
                     {
-                    se.SE.effectSequence.Pause();
+                    PauseEffectSequence(se);
                     }
                 if(se != null)
                     {
                     duration = overrideDuration.HasValue ? overrideDuration.Value : se.SE.duration;
                     Vector4 originalValue = originalMaterial.GetVector(se.SE.materialProperty);
-                    myMaterial.DOColor(originalValue, se.SE.materialProperty, duration).SetEase(se.SE.stateEffectEase);
+                    myMaterial.DOVector(originalValue, se.SE.materialProperty, duration).SetEase(se.SE.stateEffectEase);
                     }
                 }
             }

@@ -39,12 +39,6 @@ public class BlueprintBase_MaterialState : ScriptableObject
         public float duration;
         [SerializeField, Tooltip ("How long to wait between loops")]
         public float loopDelay;
-        /// <summary>
-        /// Built lazily on first activation and kept on the asset, shared by everything that uses
-        /// this state.
-        /// </summary>
-        [HideInInspector]
-        public Sequence effectSequence;
         }
 
     [Serializable]
