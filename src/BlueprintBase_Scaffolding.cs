@@ -81,9 +81,12 @@ public class BlueprintBase_Scaffolding : BlueprintBase_MSPlayer
     public Scaffold PlaceScaffold(ScaffoldType type, Vector3 pos, Vector3 rot, bool doFade = true)
         {
         ScaffoldSet set = GetSetFromType(type);
+        // GetSetFromType returns null for ScaffoldType.none, which places no scaffold.
+        if (set == null)
+            {
+            return null;
+            }
         Scaffold notPlacedScaffold = GetAvailableScaffold(set);
-        // GetSetFromType returns null for ScaffoldType.none, which would throw in
-        // GetAvailableScaffold.
         notPlacedScaffold.scaffoldTransform.position = pos;
         notPlacedScaffold.scaffoldTransform.rotation = RelativeQuantizedRightAngle(rot);
 
@@ -131,6 +134,10 @@ public class BlueprintBase_Scaffolding : BlueprintBase_MSPlayer
     /// <param name="scaffoldType">Scaffoldtype so that if it's the wrong one we don't lose it</param>
     public void RemoveScaffold(Scaffold scaffold, ScaffoldType scaffoldType, bool doFade = true)
         {
+        if (scaffold == null)
+            {
+            return;
+            }
         if (doFade)
             {
             ActivateMaterialStateEffect(complete);
