@@ -24,6 +24,7 @@ public class BottomContainerAnimation : MonoBehaviour {
 	}
 
 	public void SetOut () {
+		SetOriginalPosition();
 
 		bottomLayout.anchoredPosition = new Vector2(bottomLayout.anchoredPosition.x, startAnchor.anchoredPosition.y);
 	}
