@@ -53,10 +53,10 @@ namespace Core.UISystem
                 // instance rather than the shared asset.
                 AnimationSequence = InitializeTween(MaterialConfig.AnimationSequence, AnimationTarget.material);
                 Initialized = true;
-                // Stop restores the Renderer's shared material; the target needs a Renderer
-                // component, otherwise the lookup gives null and Stop throws.
+                // Stop restores the Renderer's shared material when the target has a Renderer
+                // component; an ordinary Image has none, so the lookup may give null.
                 myRenderer = AnimationTarget.GetComponent<Renderer>();
-                OriginalMaterial = myRenderer.sharedMaterial;
+                OriginalMaterial = myRenderer != null ? myRenderer.sharedMaterial : null;
             }
         }
 
@@ -77,7 +77,8 @@ namespace Core.UISystem
         {
             StopSequence(AnimationSequence);
 
-            myRenderer.sharedMaterial = OriginalMaterial;
+            if (myRenderer != null)
+                myRenderer.sharedMaterial = OriginalMaterial;
         }
 
         void StopSequence(Sequence s)
