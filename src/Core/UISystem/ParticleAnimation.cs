@@ -25,6 +25,19 @@ namespace Core.UISystem {
         private void Start()
         {
             TryCache();
+
+            if (Selectable != null)
+            {
+                Subscribe();
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (Selectable != null)
+            {
+                Unsubscribe();
+            }
         }
 
         /// <summary>
