@@ -54,10 +54,10 @@ namespace Core.UISystem
             {
                 AnimationSequence = DOTween.Sequence();
                 OriginalPosition = AnimationTarget.localPosition;
-                // StartPosition multiplies each axis, while the tweens add TargetPosition; with
-                // original (10,5,0) and first key (1,0,0), the start is (10,0,0) but the tween
+                // StartPosition adds the first key's offset, as the tweens add TargetPosition; with
+                // original (10,5,0) and first key (1,0,0), the start is (11,5,0) and the tween
                 // goes to (11,5,0).
-                StartPosition = Vector3.Scale(OriginalPosition, PositionConfig.AnimationSequence.SequenceKeys[0].TargetPosition);
+                StartPosition = OriginalPosition + PositionConfig.AnimationSequence.SequenceKeys[0].TargetPosition;
                 // Needs at least one key, or SequenceKeys[0] above throws.
                 AnimationSequence = PositionAnimation.InitializeTween(PositionConfig.AnimationSequence, AnimationTarget, OriginalPosition);
                 Initialized = true;
