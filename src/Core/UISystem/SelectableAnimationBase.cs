@@ -13,15 +13,17 @@ namespace Core.UISystem
     {
         public bool IsPlaying { get; private set; }
 
+        private Coroutine processRoutine;
+        private Coroutine updateRoutine;
+
         protected void StopAnimation()
         {
             if (IsPlaying)
             {
                 IsPlaying = false;
-                // Stopped by name, which only affects coroutines started by name; StartAnimation
-                // starts them by reference.
-                StopCoroutine("ProcessAnimation");
-                StopCoroutine("UpdateAnimation");
+                // Stopped by reference, matching how StartAnimation and ProcessAnimation start them.
+                if (processRoutine != null) StopCoroutine(processRoutine);
+                if (updateRoutine != null) StopCoroutine(updateRoutine);
             }
         }
 
@@ -40,7 +42,7 @@ namespace Core.UISystem
 
             if (sequenceData.SequenceKeys.Length > 1)
             {
-                StartCoroutine(ProcessAnimation(sequenceData));
+                processRoutine = StartCoroutine(ProcessAnimation(sequenceData));
             }
             else if (sequenceData.SequenceKeys.Length == 1)
             {
@@ -60,11 +62,13 @@ namespace Core.UISystem
                 {
                     // Index stays between 0 and Length-2 going forward, so index+1 is always in
                     // range.
-                    yield return StartCoroutine(UpdateAnimation(sequenceData.SequenceKeys[index], sequenceData.SequenceKeys[index + 1]));
+                    updateRoutine = StartCoroutine(UpdateAnimation(sequenceData.SequenceKeys[index], sequenceData.SequenceKeys[index + 1]));
+                    yield return updateRoutine;
                 }
                 else
                 {
-                    yield return StartCoroutine(UpdateAnimation(sequenceData.SequenceKeys[index], sequenceData.SequenceKeys[index - 1]));
+                    updateRoutine = StartCoroutine(UpdateAnimation(sequenceData.SequenceKeys[index], sequenceData.SequenceKeys[index - 1]));
+                    yield return updateRoutine;
                 }
 
                 if (sequenceData.Motion == AnimationMotion.SINGLE_PLAY)
