@@ -51,14 +51,14 @@ namespace Core.UISystem
         {
             Selectable = GetComponent<SelectableUIEventHandler>();
             // Captured once, before any animation has run. Every later enable reuses this value.
-            StartScale = transform.localScale;
+            StartScale = AnimationTarget.localScale;
         }
 
         protected virtual void OnEnable()
         {
-            // Puts this transform back to the captured scale, so an animation cut short by
+            // Puts the animation target back to the captured scale, so an animation cut short by
             // disabling does not carry over into the next enable.
-            transform.localScale = StartScale;
+            AnimationTarget.localScale = StartScale;
 
             // Subscribed only while enabled, and OnDisable removes it, so a disabled object starts
             // no animations.
