@@ -104,6 +104,10 @@ namespace Core.UISystem
                 {
                     State = SelectionState.PRESSED;
                 }
+                else
+                {
+                    State = SelectionState.HIGHLIGHTED;
+                }
                 return;
             }
 
