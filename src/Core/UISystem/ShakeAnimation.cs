@@ -23,7 +23,7 @@ namespace Core.UISystem
         {
             // Each Play creates a new tween and replaces this reference. An earlier tween is not
             // stopped here.
-            ShakeTween = transform.DOShakePosition(Duration, Strength);
+            ShakeTween = (Target != null ? Target : transform).DOShakePosition(Duration, Strength);
         }
 
         public override void Stop()
