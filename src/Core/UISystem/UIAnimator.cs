@@ -212,7 +212,7 @@ namespace Core.UISystem{
             
             toggleDisabledSequence = DOTween.Sequence();
             toggleDisabledSequence.SetAutoKill(false);
-            toggleDisabledSequence = ConvertEventConfig(animationConfig.PressedConfig, myTransform, originalPosition + togglePositionAnimationOffset, Vector3.Scale(originalScale,toggleScaleAnimationMultiplier));
+            toggleDisabledSequence = ConvertEventConfig(animationConfig.DisabledConfig, myTransform, originalPosition + togglePositionAnimationOffset, Vector3.Scale(originalScale,toggleScaleAnimationMultiplier));
             toggleDisabledSequence.Pause();
         }
 
