@@ -161,6 +161,11 @@ public class CouncilDetailsDisplay : MonoBehaviour
     
     private void OnStoryToggled(bool isStoryToggled)
     {
+        if (!isStoryToggled)
+        {
+            return;
+        }
+
         // Checks run in order: not owned, then no story chain, then an incomplete chain; a
         // completed chain does nothing.
         if (!_councilMember.Owned())
