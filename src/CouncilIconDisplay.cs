@@ -195,6 +195,11 @@ public class CouncilIconDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBa
         
         claimBtn.gameObject.SetActive(false);
         
+        if (unownedGroup != null)
+        {
+            unownedGroup.SetActive(false);
+        }
+        
         // Owned members and non-Council survivors keep the claim button hidden.
         if (council != null && !council.owned)
         {
