@@ -72,8 +72,10 @@ public class CouncilMemberUnlocked : MonoBehaviour
             // strip.
             bottomBox.localScale = new Vector3(0.001f, 0.1f, .1f);
             nameTextTransform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
+            unlockTextTransform.localScale = Vector3.one;
             councilArt.DOColor(Color.black, 0f);
             councilArt.DOFade(0f, 0f);
+            grit.DOFade(1f, 0f);
             bottomGroup.DOFade(1f, 0f);
 
             var theReveal = DOTween.Sequence();
