@@ -82,6 +82,10 @@ public class CouncilRosterDisplay : MonoBehaviour, VirtualList.IViewFor<ICouncil
         // behind.
         council = value;
 
+        // Stop any pulse left from a previous member and return the cell to its starting scale.
+        transform.DORewind();
+        transform.DOKill();
+
         // Static elements run first and always switch the shine off. The locked and unlocked
         // branches below may then switch it back on.
         UpdateStaticElements();
@@ -222,8 +226,8 @@ public class CouncilRosterDisplay : MonoBehaviour, VirtualList.IViewFor<ICouncil
             levelUpReadyObj.SetActive(true);
             levelObj.SetActive(false);
 
-            // The pulse loops forever (-1 loops, yoyo) and is never killed here. Each Set that
-            // reaches this point starts one more tween on the same transform.
+            // The pulse loops forever (-1 loops, yoyo). Set stops any earlier pulse on this
+            // transform before this point, so only one runs at a time.
             var seq = transform.DOScale(new Vector3(1.15f, 1.15f, 1f), .5f).SetLoops(-1, LoopType.Yoyo);
             DG.Tweening.DOTween.Play(seq);
 

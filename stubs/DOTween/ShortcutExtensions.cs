@@ -183,6 +183,18 @@ namespace DG.Tweening
 			return DOTween.Kill(target, complete);
 		}
 
+		/// <summary>Rewinds the tweens whose target is this component to their start values, paused; returns how many.</summary>
+		public static int DORewind(this Component target, bool includeDelay = true)
+		{
+			int count = 0;
+			foreach (Tween t in TweenManager.WithTarget(target))
+			{
+				t.DoRewind(includeDelay);
+				count++;
+			}
+			return count;
+		}
+
 		static Tweener Shake(object target, Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
 		{
 			ShakePlugin plugin = new ShakePlugin(duration, strength, vibrato, randomness, fadeOut);
