@@ -211,10 +211,9 @@ public class DetailsMailPanel : UIPanel
                 return;
             }
 
-            DateTime now     = DateTime.Now;
-            DateTime expires = now.AddSeconds(1488734429);
+            DateTime expires = TalreRia.TimeUtil.TimeSinceEpoch(message.expires).ToLocalTime();
 
-            expirationTxt.text = expires.ToString("yyyy-MM-dd hh:mm");
+            expirationTxt.text = expires.ToString("yyyy-MM-dd HH:mm");
         }
     }
 }
