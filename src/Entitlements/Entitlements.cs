@@ -34,9 +34,9 @@ namespace Entitlements {
 		// ------------------------------------------------
 		public string GetParam(string key) {
 			// Returns the value from the first history entry that has the key, or null if none
-			// does. This needs allParams to have been filled by Serialize.
+			// does. If Serialize found no history list, allParams is null and this returns null.
 			string val = null;
-			for (int i = 0; val == null && i < allParams.Count; i++) {
+			for (int i = 0; val == null && allParams != null && i < allParams.Count; i++) {
 				if (allParams[i] [key] != null)
 					val = allParams [i] [key].ToString ();
 			}
