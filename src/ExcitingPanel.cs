@@ -370,7 +370,7 @@ public class ExcitingPanel : UIPanel
                     //Show unlocking council unlock process
                     if (surver.rarity < 6)
                     {
-                        if (finalQuantity < useQuantity)
+                        if (finalQuantity <= useQuantity)
                         {
                             oEp.progressBar.SetProgressBarWithNums(oldQuantity, finalQuantity);
                             oEp.progressAmount = 1f;
@@ -440,6 +440,10 @@ public class ExcitingPanel : UIPanel
                 StartCoroutine(AnimateCollectible(oEp, endPositions[i].anchoredPosition, scaleTo));
             }
         }
+        if (numOfItem == 0)
+        {
+            afterAllAnimationDone();
+        }
     }
     private void SetEachItemTransform(RectTransform itemTransform)
     {
@@ -490,14 +494,14 @@ public class ExcitingPanel : UIPanel
         var timer = 0.0f;
         var animationTime = boxDropDuration;
 
-        // The frame time is read once and reused for every step, so the duration depends on the
-        // first frame's delta rather than elapsed time.
+        // The frame time is read again at every step, so the duration follows elapsed time.
         var dt = Time.deltaTime;
 
         while (timer < animationTime)
         {
             yield return null;
 
+            dt = Time.deltaTime;
             timer += dt;
 
             var lerpPercent = boxDropCurve.Evaluate(timer / animationTime);
@@ -577,6 +581,7 @@ public class ExcitingPanel : UIPanel
         {
             yield return null;
 
+            dt = Time.deltaTime;
             timer += dt;
 
             var lerpPercent = animationCurve.Evaluate(timer / animationTime);
@@ -605,6 +610,7 @@ public class ExcitingPanel : UIPanel
         {
             yield return null;
 
+            dt = Time.deltaTime;
             timer += dt;
 
             GetComponent<RectTransform>().localPosition = originalPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
