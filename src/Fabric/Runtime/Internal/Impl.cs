@@ -14,7 +14,7 @@ class Impl
     static
     Impl Make()
     {
-            #if UNITY_IPHONE || UNITY_ANDROID
+            #if UNITY_ANDROID
                 return new AndroidImpl();
             #else
                 return new Impl();
