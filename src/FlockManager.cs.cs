@@ -622,6 +622,7 @@ public class FlockManager : MonoBehaviour
 			// Any move of the flock centre since the last move makes every visible bird pick a new
 			// waypoint after a random delay.
 			bool changedBuffer = (posBuffer != lastPosBuffer);
+			lastPosBuffer = posBuffer;
 			while(node != null)
 			{
 				FlockChild curr = node.Value; //curr == child
