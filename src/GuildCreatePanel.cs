@@ -88,7 +88,9 @@ public class GuildCreatePanel : MonoBehaviour {
     }
 
     private void OnAbbreviationCheckFailure(NetMsg.Response response) {
-        SetAbbreviationUnavailable();
+        isGuildAbbrAvailable = false;
+        SetFeedback(guildAbbrAvailableFeedback, true, LanguageManager.Get("GuildAbbreviationNotAvailable"), Color.red);
+        UpdateGuildCreateButton();
     }
 
     private void HideAllFeedbackMessages() {
