@@ -79,6 +79,7 @@ public class HudMessagePanel : UIPanel
   {
     // The fade-out is chained on completion, so the total on-screen time is about fadeTime +
     // showTime + fadeTime.
+    this.FindOrCreate<CanvasGroup>().DOKill();
     this.FindOrCreate<CanvasGroup>().DOFade(1.0f, fadeTime).SetEase(Ease.InSine).OnComplete(FadeOut);
   }
 
@@ -196,6 +197,9 @@ public class HudMessagePanel : UIPanel
       _panel.showTime = _showTime;
       _panel.fadeTime = _fadeTime;
 
+      // An open panel is not entered again, so its fade is restarted here.
+      if (_panel.Entered)
+        _panel.FadeIn();
       _panel.Open();
     }
   }
