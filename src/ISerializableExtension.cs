@@ -30,7 +30,7 @@ public static class ISerializableExtension
 
 				// A null value cannot supply an enum type, so loading stops here and reports
 				// failure.
-				if (value == null)
+				if (obj == null)
 				{
 					return false;
 				}
