@@ -73,7 +73,9 @@ public class LandmarkBattleView : MonoBehaviour
 		// A locked landmark shows only the locked message; no timer is set for it here.
 		if( landmarkDescription.IsLocked )
 		{
+			scheduleGroup.SetActive( false );
 			leaderGroup.SetActive( false );
+			statusTimer.Clear();
 			statusMessage.text = LanguageManager.Get( "LandmarkLockedPopupMessage" );
 		}
 		else if( landmarkDescription.IsContested )
