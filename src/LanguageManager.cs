@@ -217,7 +217,8 @@ public class LanguageManager {
     }
 
     IEnumerator DownloadLanguage(LanguageLoader ll) {
-        var bundleName = "language_" + currentLanguage.ToString().ToLower();
+        var language = currentLanguage;
+        var bundleName = "language_" + language.ToString().ToLower();
         // When the bundle is not available yet, the local table is applied now, and the bundled
         // one is applied again after it loads.
         if (!AssetBundleManager.exists || !AssetBundleManager.instance.isReady || !AssetBundleManager.instance.ExistsAndBundleIsDownloaded(bundleName, bundleName)) {
@@ -228,8 +229,11 @@ public class LanguageManager {
         var op = AssetBundleManager.instance.LoadAssetAsync(bundleName, bundleName);
         while (!op.IsDone())
             yield return null;
-        table = AssetBundleManager.ConvertObject<LanguageTable>(op.GetAsset());
-        DoLanguageChange();
+        var loaded = AssetBundleManager.ConvertObject<LanguageTable>(op.GetAsset());
+        if (language == currentLanguage && loaded != null) {
+            table = loaded;
+            DoLanguageChange();
+        }
         GameObject.DestroyImmediate(ll.gameObject);
     }
 
