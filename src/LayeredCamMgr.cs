@@ -73,7 +73,8 @@ public class LayeredCamMgr : MonoBehaviour
 
 	public void RemoveShot(LayeredCamShot s)
 	{
-		layers[s.camLayer].cameras.Remove(s);
+		for (int i = 0; i < layers.Count; i++)
+			layers[i].cameras.Remove(s);
 	}
 
 	public void AddModifier(LayeredCamShotModifier modifier)
@@ -142,15 +143,17 @@ public class LayeredCamMgr : MonoBehaviour
 			if (l.activeCams.Count > 0)
 			{
 				l.activeCams[0].Extract(ref l.blendedData);
+				float runningWeight = l.activeCams[0].weight;
 
 				for (int wt = 1; wt < l.activeCams.Count; wt++)
 				{
 					s = l.activeCams[wt];
 					s.Extract(ref scratchData);
+					runningWeight += s.weight;
 
-					// Blends in order, each shot by its share of the layer total. Two shots of
-					// weight 1 give a total of 2, and the second lerps 0.5: an even mix.
-					l.blendedData.Interp(scratchData, Mathf.Clamp01(s.weight) / l.totalWeight);
+					// Blends in order, each shot by its share of the running total so far. Two shots of
+					// weight 1 give a running total of 2, and the second lerps 0.5: an even mix.
+					l.blendedData.Interp(scratchData, s.weight / runningWeight);
 				}
 			}
 		}
