@@ -192,6 +192,7 @@ public class LoadingBarPanel : MonoBehaviour
           myCanvas = GetComponent<Canvas>();
         }
         myCanvas.enabled = true;
+        panelGroup.DOKill();
 
         panelGroup.DOFade(1.0f, 0.3f).SetDelay(0.1f).OnComplete(() => panelGroup.SetVisible(true));
         displayed = true;
