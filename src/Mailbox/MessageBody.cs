@@ -28,9 +28,16 @@ namespace Mailbox
 
                 if (dict.TryGetValue("report_type", out tmp) == true)
                 {
-                    // Enum.Parse ignores case here but throws on a report_type that names no
-                    // BodyType member.
-                    BodyType type = (BodyType)Enum.Parse(typeof(BodyType), (String)tmp, true);
+                    // Enum.Parse ignores case here; a report_type that names no BodyType member
+                    // leaves the type null so the category is used instead.
+                    BodyType? type = null;
+                    try
+                    {
+                        type = (BodyType)Enum.Parse(typeof(BodyType), (String)tmp, true);
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
                     switch (type)
                     {
                     case BodyType.Battle:
