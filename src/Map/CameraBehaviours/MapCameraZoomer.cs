@@ -82,7 +82,7 @@ namespace Map.CameraBehaviours
         {
             // Examples: zoom 1.6 gives 1, zoom 22 gives 0, and zoom 11.8 gives 0.5.
             get { return 1.0f - ( ( CurrentZoom - MininumZoom ) / ( MaximumZoom - MininumZoom ) ); }
-            set { SetZoomScalar( value ); }
+            set { SetZoomScalar( 1.0f - value ); }
         }
 
 	    public void SetZoomScalar(float zoom)
