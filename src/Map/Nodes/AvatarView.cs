@@ -29,19 +29,19 @@ namespace Map.Nodes {
 		}
 
 		/// <summary>
-		/// The mode matches BadgeType values; the fetched badge mesh is not assigned here, and
+		/// The mode matches BadgeType values; the fetched badge mesh is assigned to BadgeMeshFilter, and
 		/// unknown modes do nothing.
 		/// </summary>
 		public void SetAvatar(int level, int avatarId, int mode) {
 			switch (mode) {
 				case (int)BadgeType.player:
-					Badges.GetBadgeMesh(level, avatarId, Badges.PlayerBadges);
+					BadgeMeshFilter.sharedMesh = Badges.GetBadgeMesh(level, avatarId, Badges.PlayerBadges);
 					break;
 				case (int)BadgeType.enemy:
-					Badges.GetBadgeMesh(level, avatarId, Badges.EnemyBadges);
+					BadgeMeshFilter.sharedMesh = Badges.GetBadgeMesh(level, avatarId, Badges.EnemyBadges);
 					break;
 				case (int)BadgeType.ally:
-					Badges.GetBadgeMesh(level, avatarId, Badges.AllyBadges);
+					BadgeMeshFilter.sharedMesh = Badges.GetBadgeMesh(level, avatarId, Badges.AllyBadges);
 					break;
 			}
 		}
