@@ -109,14 +109,15 @@ namespace Map.Nodes {
 		/// Neutral falls into the else branch and maps to the enemy badge.
 		/// </summary>
 		public void SetAlliance(PlayerAlliance alliance) {
+			int mode;
 			if (alliance == PlayerAlliance.PLAYER) {
-				lastMode = 0;
+				mode = 0;
 			} else if (alliance == PlayerAlliance.ALLY) {
-				lastMode = (int)AvatarView.BadgeType.ally;
+				mode = (int)AvatarView.BadgeType.ally;
 			} else {
-				lastMode = (int)AvatarView.BadgeType.enemy;
+				mode = (int)AvatarView.BadgeType.enemy;
 			}
-			SetAvatar(lastLevel, lastAvatar, lastMode);
+			SetAvatar(lastLevel, lastAvatar, mode);
 		}
 		#endregion IAllianceView
 
