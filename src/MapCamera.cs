@@ -227,7 +227,7 @@ public partial class MapCamera : MonoBehaviour {
         float z = 1f - percentZoom;
         DOTween.To(() => z, x => z = x, zoom, time);
         while (z != zoom) {
-            SetPercentZoom(z);
+            SetPercentZoom(1f - z);
             yield return null;
         }
     }
@@ -246,7 +246,7 @@ public partial class MapCamera : MonoBehaviour {
 
         // for longer travel OUT sequences
         if (withEaseZoom) {
-            sequence.Insert(0f, DOZoomOutPercent(100f));
+            sequence.Insert(0f, DOZoomOutPercent(1f));
             // The zoom back in starts one second before the end, so that a one-second tween ends
             // with the move. If time is under one second, the start falls before zero.
             sequence.Insert(time - 1f, DOZoomOutPercent(0f));
