@@ -64,6 +64,7 @@ public class MapCameraInputController
         _surface = surface;
         _minZoom = minZoom;
         _maxZoom = maxZoom;
+        cV._zoomDepthMove = _zoomDepthMove;
         // Zoom starts at minZoom, which CalculateZoomPosition turns into the starting local
         // position times minZoom.
         _currentZoom = _minZoom;
@@ -129,7 +130,7 @@ public class MapCameraInputController
     {
         // Gives 1 at minZoom and 0 at maxZoom; equal limits divide by zero.
         get { return 1f - ((_currentZoom - _minZoom) / (_maxZoom - _minZoom)); }
-        set { SetZoomScalar(value); }
+        set { SetZoomScalar(1f - value); }
     }
 
     public void SetZoomScalar(float zoom)
