@@ -208,7 +208,7 @@ public class MapDayNight : MonoBehaviour
 					if(cooldown <= 0)
 					{
 						//start a new storm
-						curStorm = (byte)(rainStorms.Length * (Hash(seed2) * 0.999f));
+						curStorm = (byte)(rainStorms.Length * ((Hash(seed2) * 0.5f + 0.5f) * 0.999f));
 						delta = Mathf.RoundToInt(Mathf.Lerp( rainTimeRange.x, rainTimeRange.y, Hash(seed) ));
 					}
 				}
@@ -285,10 +285,11 @@ public class MapDayNight : MonoBehaviour
 			prev = keys[0];
 		}
 		float nextTime = 1;
-		// After the last key, next wraps to the first key and nextTime stays 1.
+		// After the last key, next wraps to the first key of the following day.
 		if(next == null)
 		{
 			next = keys[0];
+			nextTime = next.time + 24f;
 		}
 		else
 		{
