@@ -179,7 +179,7 @@ public class MapNavData : MonoBehaviour
 			const int kSize = 64;
 
 			// Leaving the grid or hitting a blocked bit returns the distance covered so far.
-			if(nv.x < 0 || nv.y < 0 || nv.x >= kSize || nv.y > kSize)
+			if(nv.x < 0 || nv.y < 0 || nv.x >= kSize || nv.y >= kSize)
 				return d;
 
 			if(navData.GetBit(nv.x, nv.y))
@@ -203,7 +203,7 @@ public class MapNavData : MonoBehaviour
 				lx = Mathf.Min(lx, baseData.size-1);
 				ly = Mathf.Min(ly, baseData.size-1);
 
-				int	lxy	= ly * 16 + lx;
+				int	lxy	= ly * baseData.size + lx;
 				
 				baseData.SetBit(lxy, val);
 			}
@@ -252,7 +252,7 @@ public class MapNavData : MonoBehaviour
 				if(vx == 0f && vy == 0f)
 					continue;
 
-				float ao = Vector3.Dot(stv, new Vector3(x, 0, y).normalized);
+				float ao = Vector3.Dot(stv, new Vector3(vx, 0, vy).normalized);
 
 				float ac = ao + 2f;
 
