@@ -205,7 +205,7 @@ public partial class MapSquadController : MonoBehaviour
         }
 
         // Past it?
-        if (WorldTile.Distance(lerpedPosition, targetTile) > WorldTile.Distance(lerpedPosition, targetTile))
+        if (WorldTile.Distance(lerpedPosition, targetTile) > WorldTile.Distance(new WorldTile(_transform.position), targetTile))
         {
             return 0f;
         }
@@ -223,6 +223,9 @@ public partial class MapSquadController : MonoBehaviour
 
         WorldTile wt = new WorldTile(_transform.position);
         curRegion = wt.ToRegionVector();
+        MapNavData navData = GetCurrentNavData(wt);
+        if (navData != null)
+            curNavData = navData;
         Vector3 position = wt.ToWorldPositionCentered();
 
         RegionVector destinationRegion = endPos.ToRegionVector();
