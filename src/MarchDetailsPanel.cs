@@ -51,10 +51,13 @@ public class MarchDetailsPanel : UIPanel
     
     private void DisplayMyIncomingAttacks () {
 
-	    // With no threats the group and list keep whatever state they had before.
+	    // With no threats the group is hidden and the list cleared.
 	    if (Character.Instance.threats.Count > 0) {
 		    incomingGroup.gameObject.SetActive(true);
             incomingList.SetSource(new VirtualList.SimpleSource<RaidingPartyPublic, RaidingPartyDisplay>(Character.Instance.threats));
+        } else {
+            incomingList.Clear();
+            incomingGroup.gameObject.SetActive(false);
         }
     }
 
