@@ -38,8 +38,10 @@ public class MeshAnimation : ScriptableObject {
 				frames[i] = GenerateFrame(baseMesh, frameData, i);
 			}
 
-			// Released once all frames are built; frames being set keeps this from rerunning.
-			compressedFrameData = null;
+			// Released once all frames are built in a player; the editor keeps it, since frames reset between play sessions there.
+			if (!Application.isEditor) {
+				compressedFrameData = null;
+			}
 		}
 	}
 

@@ -45,6 +45,7 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string bundleIdentifier { get { return "com.company.game"; } }
 		public static string version { get { return "1.0"; } }
