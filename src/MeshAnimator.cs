@@ -98,7 +98,7 @@ public class MeshAnimator : MonoBehaviour {
 				changeStat = true;
 				if (anim.wrapMode == WrapMode.Loop) {
 					currentFrame = animFrames - 1;
-					frameTime = currentFrame / 30f;
+					frameTime = currentFrame;
 				} else {
 					currentAnimIndex = -1;
 					currentFrame = 0;
@@ -158,8 +158,8 @@ public class MeshAnimator : MonoBehaviour {
 			currentFrame = 0;
 			frameTime = 0;
 		} else {
-			currentFrame = ((anim.FrameCount - 1) / 30);
-			frameTime = currentFrame / 30f;
+			currentFrame = anim.FrameCount - 1;
+			frameTime = currentFrame;
 		}
 
 		currentAnimIndex = index;
