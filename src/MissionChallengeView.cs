@@ -16,6 +16,7 @@ public class MissionChallengeView : MonoBehaviour
 		{
 			if(i < requirements.Count)
 			{
+				StatItemDisplays[i].gameObject.SetActive(true);
 				if(showValues)
 				{
 					StatItemDisplays[i].SetStatIconNameWithTypeValue(requirements[i].Stat, 0);
