@@ -56,6 +56,12 @@ public class MissionReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.M
 
     private void SetReward(Mailbox.MessageDetails details)
     {
+        foreach (Transform child in lootList)
+        {
+            if (child != lootPrefab.transform)
+                Destroy(child.gameObject);
+        }
+
         if (details.rewards != null)
         {
             for (int i = 0; i < details.rewards.Length; ++i)
