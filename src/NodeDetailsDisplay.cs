@@ -32,6 +32,7 @@ public class NodeDetailsDisplay : MonoBehaviour {
 		// Each node type toggles its own groups; Mission and unlisted types leave them as the
 		// previous node set them.
 		if (_node.NodeType == ServerData.Map.Nodes.NodeType.Resource) {
+			rssGroup.SetActive(true);
 			powerGroup.SetActive(false);
 
 			// Resource nodes get a fixed English title rather than a LanguageManager lookup.
