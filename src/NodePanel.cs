@@ -1025,9 +1025,9 @@ public class NodePanel : UIPanel
         if (type == TroopSlotDisplay.Type.Council)
         {
             selectorHeaderTxt.text = "Select Council";
-            // The selector object is hidden while a council slot is focused, even though its list
-            // is still filled with council candidates.
-            survivorSelector.gameObject.SetActive(false);
+            // The selector object is shown while a council slot is focused, filled with council
+            // candidates.
+            survivorSelector.gameObject.SetActive(true);
             survivorSelector.Set(Character.Instance.RaidableCouncil(), SlottedTroops(type), SurvivorBase.Class.Council);
         }
         else if (type == TroopSlotDisplay.Type.Survivor)
