@@ -27,7 +27,7 @@ public class Objective : ISerializable, ISerializeIdentifiable, IChapter
 
 	public List<ObjectiveRequirement> requirements = new List<ObjectiveRequirement>();
 	public List<IChapterRequirement> chapterRequirements = new List<IChapterRequirement>();
-	private string requirementsDescription;
+	private string requirementsDescription = string.Empty;
 	private float completionPercentage;
 	public Dictionary<string, string> metadata;
 
