@@ -643,6 +643,12 @@ public abstract class PlanarShadowCommon : ResourceAllocator.Component
 
 			// Recompute shadow bounds
 			m_ShadowBounds_Len = m_ShadowBounds_Max - m_ShadowBounds_Min;
+
+			// Recompute frustum values to match the quantized bounds
+			m_ShadowDims.Set( m_ShadowBounds_Min.x
+							, m_ShadowBounds_Min.z
+							, m_ShadowBounds_Len.x
+							, m_ShadowBounds_Len.z );
 		}
 
 		// Fix the bounding center depending on the shadow orientation
