@@ -157,11 +157,12 @@ public class PlayerNamePanel : UIPanel
     }
 
     /// <summary>
-    /// Appends fades to narrativeSequence, so the fades run one after another: image first, then
-    /// text.
+    /// Starts a new narrativeSequence and appends fades to it, so the fades run one after another:
+    /// image first, then text.
     /// </summary>
     public void NarrativeEntranceAnimation()
     {
+        narrativeSequence = DOTween.Sequence();
         narrativeSequence.Append(narrativeImageGroup.DOFade(1, .3f));
         narrativeSequence.Append(narrativeTxtGroup.DOFade(1, .3f));
     }
