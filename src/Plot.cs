@@ -44,7 +44,7 @@ public class Plot : MonoBehaviour
             case PlotInfo.State.Filled:
                 // Reuse needs both Id and description id to match, so an upgrade to another kind
                 // swaps the prefab.
-                if (!object.ReferenceEquals(plotBaseButton, null) &&
+                if (plotBaseButton != null &&
                     plotBaseButton.button.Building.Id() == plotBuilding.Id() &&
                     plotBaseButton.button.Building.Desc().id == plotBuilding.Desc().id)
                 {
@@ -55,9 +55,9 @@ public class Plot : MonoBehaviour
                 {
                     // Scaffolding is removed before recycling so the pooled prefab does not leave
                     // a scaffold behind.
-                    if (!object.ReferenceEquals(_currentBuilding, null))
+                    if (_currentBuilding != null)
                     {
-                        if (!object.ReferenceEquals(plotBaseButton, null))
+                        if (plotBaseButton != null)
                         {
                             plotBaseButton.scaffoldingController.RemoveScaffold();
                         }
