@@ -213,12 +213,12 @@ public class ProgressItem : MonoBehaviour
         //Animation properties
         float timer = 0;
         float animationTime = interval;
-        // The frame time is read once and added every frame, so the real length of the animation
-        // changes with the frame rate at the start.
+        // The frame time is read again and added every frame.
         float dt = Time.deltaTime;
         while (timer < animationTime)
         {
             yield return null;
+            dt = Time.deltaTime;
             timer += dt;
             float lerpPercent = animationCurve.Evaluate(timer / animationTime);
             if (materialFill != null)
@@ -252,6 +252,7 @@ public class ProgressItem : MonoBehaviour
         while (timer < animationTime)
         {
             yield return null;
+            dt = Time.deltaTime;
             timer += dt;
             float lerpPercent = animationCurve.Evaluate(timer / animationTime);
 
