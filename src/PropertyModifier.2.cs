@@ -267,7 +267,7 @@ public class PropertyModifierTweener
 			PropertyEntry.Modifier modifier = entry.AddModifier( PropertyEntry.Modifier.Mode.Add, value );
 
 			// Punch (tween) out the new value! Tween it back to the target value.
-			tween = DOTween.To(() => modifier.modifierValue, x => modifier.modifierValue = x, entry.initialValue, fadeTime).SetEase(ease).OnComplete( () => { Clear(modifier); } ).OnKill( () => { Clear(modifier); } );
+			tween = DOTween.To(() => modifier.modifierValue, x => modifier.modifierValue = x, (entry.evalMode == PropertyEntry.EvalMode.Cumulative) ? 0.0f : entry.initialValue, fadeTime).SetEase(ease).OnComplete( () => { Clear(modifier); } ).OnKill( () => { Clear(modifier); } );
 		}
 	}
 
