@@ -265,6 +265,11 @@ public class RaidingPartyDisplay : MonoBehaviour, VirtualList.IViewFor<RaidingPa
 		// Read again on confirm, since items may have changed while the popup was open; the first
 		// recall found is used.
 		var recalls = GetRecalls();
+		if (recalls.Count == 0)
+		{
+			UIMgr.Instance.IsUILocked = false;
+			return;
+		}
         
 		// One recall item is used; both outcomes unlock the UI.
 		ConsumableMessages.UseConsumeableOnRaidingParty(recalls[0].Symbol, 1, _party.id, _ => { UIMgr.Instance.IsUILocked = false; }, ErrorPanel.DoStandardErrorUnlockUI);
