@@ -34,7 +34,10 @@ public class RecruitDisplay : MonoBehaviour, VirtualList.IViewFor<Survivor>
 		// is harmless.
 		if (_survivor != null)
 		{
-			this.portrait.ImageRef = null;
+			if (this.portrait != null)
+			{
+				this.portrait.ImageRef = null;
+			}
 			_survivor = null;
 		}
 	}
