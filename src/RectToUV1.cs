@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Puts into uv1 each vertex position scaled by the rect size. Each axis is then mirrored according
+/// Puts into uv1 each vertex position divided by the rect size. Each axis is then mirrored according
 /// to the pivot, blending between the plain and flipped values.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
@@ -19,7 +19,7 @@ public class RectToUV1 : BaseMeshEffect
         for (int i = 0; i < vh.currentVertCount; i++)
         {
             vh.PopulateUIVertex(ref vert, i);
-            Vector2 fakeUV = new Vector2(vert.position.x * r.width, vert.position.y * r.height);
+            Vector2 fakeUV = new Vector2(vert.position.x / r.width, vert.position.y / r.height);
 
             vert.uv1 = LerpUV(rt, fakeUV);
 
