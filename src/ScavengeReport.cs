@@ -55,7 +55,7 @@ public class ScavengeReport : BaseReport
 		{
 			// Zero rewards gives the "nothing" header, exactly one names that reward and its
 			// quantity, and more gives the generic plural header.
-			if (spoils.Length == 0)
+			if (spoils == null || spoils.Length == 0)
 			{
                 return LanguageManager.Get("ScavengeReportHeaderNothing");
 			}
