@@ -243,7 +243,7 @@ public class SceneFader : SingletonMonoBehaviour<SceneFader, CreateOnRequest>
     {
         // Both fades start in the same frame, and FadeIn waits for delay before it begins. Action
         // a is handed to both, so it is invoked once per fade.
-        FadeOut(fadeInTime, color, 0.0f, stayEnabled, ease, a);
+        FadeOut(fadeOutTime, color, 0.0f, true, ease, a);
         FadeIn(fadeInTime, color, delay, stayEnabled, ease, a);
     }
 
