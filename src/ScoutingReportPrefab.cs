@@ -70,6 +70,8 @@ public class ScoutingReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.
                 scoutElseGroup.SetActive(false);
             }
 
+            lootList.ClearChildren();
+
             // Unlike the other reports, scouted resources are passed false as the loot display
             // flag.
             if (report.resources != null)
