@@ -101,7 +101,7 @@ public class SelectableUIEventHandler : MonoBehaviour, IPointerClickHandler, IPo
 
         // The baseline is taken on enable, so a change made while disabled is not reported as a
         // transition.
-        previousInteractable = Selectable.interactable;
+        previousInteractable = IsInteractable;
 
         StateMachine.SelectionStateChanged += OnSelectionStateChanged;
         StateMachine.SelectionInteractableChanged += OnInteractableChanged;
