@@ -15,10 +15,11 @@ namespace ServerData.Map.Nodes
 		}
 	
 		/// <summary>
-		/// Unlike other nodes, base OnRecycle is not called here.
+		/// Like other nodes, base OnRecycle is called here.
 		/// </summary>
 		public override void OnRecycle()
 		{
+            base.OnRecycle();
             InfestedCacheId = 0;
 		}
 	}
