@@ -17,10 +17,11 @@ namespace ServerData.Map.Nodes
 		}
 
         /// <summary>
-        /// Base OnRecycle is not called here.
+        /// Base OnRecycle is called here.
         /// </summary>
         public override void OnRecycle()
         {
+            base.OnRecycle();
             MissionId = 0;
         }
 
