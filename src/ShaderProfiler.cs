@@ -180,6 +180,7 @@ public class ShaderProfiler : MonoBehaviour
     {
         material = new Material(Shader.Find("Diffuse"));
         Prefill();
+        lastTime = Time.realtimeSinceStartup;
     }
 
     static Comparison<ResultDisplay> abs;
@@ -189,8 +190,8 @@ public class ShaderProfiler : MonoBehaviour
     }
 
     /// <summary>
-    /// Profiles one test per call; after the last test a call only resets the index and counts a
-    /// finished round, so that frame records nothing.
+    /// Profiles one test per call; after the last test a call only resets the index, counts a
+    /// finished round and restarts the clock, so that frame records nothing.
     /// </summary>
     void Profile(int passCount)
     {
@@ -242,6 +243,7 @@ public class ShaderProfiler : MonoBehaviour
         {
             curIdx = 0;
             curPass++;
+            lastTime = Time.realtimeSinceStartup;
         }
         
         resultDisplay.Clear();
