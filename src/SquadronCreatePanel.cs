@@ -39,6 +39,11 @@ public class SquadronCreatePanel : MonoBehaviour
 
     }
 
+    private void OnSquadNameEndEdit(string a)
+    {
+        CheckSquadName();
+    }
+
     private void CheckSquadName()
     {
         // The limit is a literal 3 while the message shows MIN_NAME_LENGTH, so changing the field
@@ -131,11 +136,10 @@ public class SquadronCreatePanel : MonoBehaviour
         {
             CheckSquadName();
         }
-		// A listener is added on every Show and none is ever removed, so after N opens one edit
-		// runs N name checks.
-		squadInputName.onEndEdit.AddListener((a) => {
-            CheckSquadName();
-		});
+		// The previous listener is removed before adding, so one edit runs one name check however
+		// often the panel opens.
+		squadInputName.onEndEdit.RemoveListener(OnSquadNameEndEdit);
+		squadInputName.onEndEdit.AddListener(OnSquadNameEndEdit);
 
 		// Hide clears these arrow listeners, so adding them here again keeps one per arrow across
 		// repeated opens.
