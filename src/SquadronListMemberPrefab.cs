@@ -64,7 +64,7 @@ public class SquadronListMemberPrefab : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the guild leader gets a remove button, and never for a leader row.
+    /// Only the squad leader gets a remove button, and never for a leader row.
     /// </summary>
     public void Set(TalreRia.Guilds.GuildMember member)
     {
@@ -73,9 +73,9 @@ public class SquadronListMemberPrefab : MonoBehaviour
 
         SetMemberRankText();
 
-        // The check uses the guild rank, not the squad rank, while the kick goes to the squad id
+        // The check uses the squad rank, matching the squad id that the kick goes to
         // set below.
-        if (Account.Instance.guildInfo.rank == "LEADER" && _memberRank != "LEADER")
+        if (Account.Instance.squadInfo.rank == "LEADER" && _memberRank != "LEADER")
         {
             memberRemoveButton.gameObject.SetActive(true);
             memberRemoveButton.onClick.AddListener(RemoveMember);
