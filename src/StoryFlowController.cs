@@ -225,6 +225,6 @@ public class StoryFlowController
         var dialog = GetCurrentDialogueConversation();
         if (readIndex == 0 || dialog.Lines.Count <= 1)
             return DialogueLine.NullDialogLine;
-        return dialog.Lines[readIndex - 1];
+        return dialog.Lines[Mathf.Clamp(readIndex, 0, dialog.Lines.Count - 1) - 1];
     }
 }
