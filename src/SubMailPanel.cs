@@ -125,6 +125,7 @@ public class SubMailPanel : UIPanel
 
     private void ClearActiveRequest()
     {
+        CancelInvoke(nameof(ForgetActiveRequest));
         if (_activeRequest != null)
         {
             _activeRequest.Complete -= OnRequestComplete;
