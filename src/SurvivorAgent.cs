@@ -100,8 +100,8 @@ public class SurvivorAgent : WandererAgent {
 			Transform t =other._transform;
 
 			sep += GetSeparationVector(t, controller);
-			avg += prevForward;
-			cent += prevPos;
+			avg += t.forward;
+			cent += t.position;
 		}
 
 		float scalar = 1.0f / controller.survivors.Count;
@@ -175,7 +175,7 @@ public class SurvivorAgent : WandererAgent {
 
 	void TickTargetTimer(float dt) {
 		targetTime -= dt;
-		isTargeted = targetTime <= 0.0f;
+		isTargeted = targetTime > 0.0f;
 	}
 
 	public override void Poll ()
