@@ -110,7 +110,9 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
     /// </summary>
     public void Cleanup () {
         if ( _survivor != null ) {
-            portrait.ImageRef = null;
+            if ( portrait != null ) {
+                portrait.ImageRef = null;
+            }
             if ( councilPortrait != null ) {
                 councilPortrait.ImageRef = null;
             }
@@ -189,7 +191,7 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
     /// </summary>
     public void OnFingerHeldDown ( InputFinger finger ) {
         Debug.Log ( "tap and hold begin" );
-        if ( finger.IsGameObjectHit ( classIcon.gameObject ) ) {
+        if ( classIcon != null && finger.IsGameObjectHit ( classIcon.gameObject ) ) {
             Tooltip.instance.Show ( _survivor.clazz.ToString (), string.Empty );
             return;
         } else if ( finger.IsGameObjectHit ( healthObj ) ) {
@@ -203,19 +205,19 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
 
         Debug.Log ( "tap and hold accept" );
 
-        if ( finger.IsGameObjectHit ( accuracyItem.gameObject ) ) {
+        if ( accuracyItem != null && finger.IsGameObjectHit ( accuracyItem.gameObject ) ) {
             Tooltip.instance.Show ( "Accuracy", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( attackItem.gameObject ) ) {
+        if ( attackItem != null && finger.IsGameObjectHit ( attackItem.gameObject ) ) {
             Tooltip.instance.Show ( "Attack", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( avoidanceItem.gameObject ) ) {
+        if ( avoidanceItem != null && finger.IsGameObjectHit ( avoidanceItem.gameObject ) ) {
             Tooltip.instance.Show ( "Avoidance", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( defenseItem.gameObject ) ) {
+        if ( defenseItem != null && finger.IsGameObjectHit ( defenseItem.gameObject ) ) {
             Tooltip.instance.Show ( "Defense", string.Empty );
             return;
         }
@@ -224,23 +226,23 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
             Tooltip.instance.Show ( "Health", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( powerItem.gameObject ) ) {
+        if ( powerItem != null && finger.IsGameObjectHit ( powerItem.gameObject ) ) {
             Tooltip.instance.Show ( "Power", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( leadershipItem.gameObject ) ) {
+        if ( leadershipItem != null && finger.IsGameObjectHit ( leadershipItem.gameObject ) ) {
             Tooltip.instance.Show ( "Leadership", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( loadItem.gameObject ) ) {
+        if ( loadItem != null && finger.IsGameObjectHit ( loadItem.gameObject ) ) {
             Tooltip.instance.Show ( "Resource Load", "The amount of resources this survivor can carry" );
             return;
         }
-        if ( finger.IsGameObjectHit ( gatherSpdItem.gameObject ) ) {
+        if ( gatherSpdItem != null && finger.IsGameObjectHit ( gatherSpdItem.gameObject ) ) {
             Tooltip.instance.Show ( "Gather Speed", string.Empty );
             return;
         }
-        if ( finger.IsGameObjectHit ( marchSpdItem.gameObject ) ) {
+        if ( marchSpdItem != null && finger.IsGameObjectHit ( marchSpdItem.gameObject ) ) {
             Tooltip.instance.Show ( "March Speed", string.Empty );
             return;
         }
