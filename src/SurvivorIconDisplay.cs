@@ -79,6 +79,15 @@ public class SurvivorIconDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorB
         if( ownedGroup != null ) {
             ownedGroup.SetActive ( true );
         }
+        if ( unownedGroup != null ) {
+            unownedGroup.SetActive ( false );
+        }
+        if ( lockedGroup != null ) {
+            lockedGroup.SetActive ( false );
+        }
+        if ( unlockedGroup != null ) {
+            unlockedGroup.SetActive ( false );
+        }
         if ( woundedGroup != null ) {
             woundedGroup.SetActive ( false );
         }
@@ -109,14 +118,17 @@ public class SurvivorIconDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorB
         if ( classIcon != null && survivor.ClassIcon != null ) {
             classIcon.ImageRef = survivor.ClassIcon;
         }
-        // Only the first talent is shown. With no talents, the previous survivor's text and icon
-        // stay on the reused tile.
+        // Only the first talent is shown. With no talents, the text and icon are cleared.
         if( talentTxt != null && survivor.talents.Count > 0 ) {
             talentTxt.text = survivor.talents[0].name;
 
+        } else if ( talentTxt != null ) {
+            talentTxt.text = string.Empty;
         }
         if( talentIcon != null && survivor.talents.Count > 0) {
             talentIcon.ImageRef = survivor.talents[0].icon;
+        } else if ( talentIcon != null ) {
+            talentIcon.ImageRef = null;
         }
         if( survivor.Wounded) {
             if( woundedGroup != null ) {
