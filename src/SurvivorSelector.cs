@@ -215,9 +215,8 @@ public class SurvivorSelector : MonoBehaviour, IListSource
 
         _exclude.Remove(survivor);
 
-        // Non-council survivors map to a class value that is neither Council nor Survivor, so
-        // FilterAndSort adds nothing for them.
-        SurvivorBase.Class newClass = (survivor.Council) ? SurvivorBase.Class.Council : (SurvivorBase.Class)998;
+        // Non-council survivors refilter in survivor mode, using the active class filter.
+        SurvivorBase.Class newClass = (survivor.Council) ? SurvivorBase.Class.Council : SurvivorBase.Class.Survivor;
 
         FilterAndSort(newClass);
 
