@@ -240,6 +240,10 @@ public class SwitchAccountPanel : UIPanel {
                         this.OnTokenRetrieved(token);
                     }
                 }
+                else
+                {
+                    this.OnTokenRetrieved(token);
+                }
             }, OnPlatformRequestFail);
         }
         else
