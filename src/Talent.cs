@@ -75,11 +75,11 @@ public class Talent : ISerializable, ISerializeIdentifiable, IBuff {
 	}
 
 	/// <summary>
-	/// Invalid role or location acts as a wildcard, so a talent with both Invalid applies
-	/// everywhere.
+	/// Any role or Invalid location acts as a wildcard, so a talent with role Any and location
+	/// Invalid applies everywhere.
 	/// </summary>
 	public bool IsBlackboardRelevant(Talent.Blackboard blackboard) {
-		if(role != TalentRole.Invalid && role != blackboard.role) {
+		if(role != TalentRole.Any && role != blackboard.role) {
 			return false;
 		}
 

@@ -7,6 +7,5 @@ public enum TalentRole
     /// </summary>
     Any,
     Attacker,
-    Defender,
-    Invalid = Any
+    Defender
 }
