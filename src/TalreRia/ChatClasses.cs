@@ -272,7 +272,7 @@ namespace TalreRia
                         string uuid = (string)tempObj;
                         if ( singleUUIDDict.TryGetValue("state", out tempObj) )
                         {
-                            uuidDict.Add( uuid, (string)tempObj );
+                            uuidDict.Add( uuid, ( tempObj == null || tempObj is string ) ? (string)tempObj : MiniJSON.Json.Serialize( tempObj ) );
                         }
                         else
                         {
