@@ -145,10 +145,11 @@ namespace TalreRia {
             string privateChannel;
             // The larger dbid comes first, so both players build the same channel name. For
             // example, dbids 7 and 12 give "playerHist.12.7".
-            if (chatMsg.sourceDbid > Account.Instance.dbid) {
-              privateChannel = "playerHist." + chatMsg.sourceDbid.ToString() + "." + Account.Instance.dbid.ToString();
+            var partnerDbid = (Account.Instance.dbid == chatMsg.sourceDbid) ? chatMsg.destinationDbid : chatMsg.sourceDbid;
+            if (partnerDbid > Account.Instance.dbid) {
+              privateChannel = "playerHist." + partnerDbid.ToString() + "." + Account.Instance.dbid.ToString();
             } else {
-              privateChannel = "playerHist." + Account.Instance.dbid.ToString() + "." + chatMsg.sourceDbid.ToString();
+              privateChannel = "playerHist." + Account.Instance.dbid.ToString() + "." + partnerDbid.ToString();
             }
             SingletonMonoBehaviour<PubnubSubscriptionManager,CreateOnRequest>.instance.EnqueueOperation(new PubNubOp(PubNubOp.PNO.OpPrivateHistory,privateChannel));
           }
