@@ -106,12 +106,12 @@ namespace TalreRia {
     }
 
     public string DisplayName() {
-      if (messageParams != null) {
+      if (messageParams != null && messageParams.Length > 0) {
         // The display name comes from the "display_name" key in the first message parameter, with
         // sourceName as the fallback.
         IDictionary<string,object> dict = MiniJSON.Json.Deserialize(messageParams[0]) as IDictionary<string,object>;
         object value;
-        if (dict.TryGetValue("display_name", out value)) {
+        if (dict != null && dict.TryGetValue("display_name", out value)) {
           return (string) value;
         }
       }
