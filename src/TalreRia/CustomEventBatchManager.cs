@@ -136,12 +136,26 @@ namespace TalreRia
 
 			string endpoint = string.Format( "{0}{1}{2}{3}{4}{5}{6}?blah=blah", CustomEvent.server, "report/custom_batch/", CustomEvent.cid, "/", CustomEvent.pid, "/", CustomEvent.gt );
 
-			//This might be dangerous, but assume that it sends everything, and clear out the list to check for the next sending!!!
+			//Clear out the list to check for the next sending; a failed send puts its events back!!!
+			List<Dictionary<string, object>> sentBatch = new List<Dictionary<string, object>>( customEventBatchData );
 			customEventBatchData.Clear();
 			SaveBatchToDisk();
 
 			WWW www = new WWW( endpoint, data, headers );
+			StartCoroutine( RestoreBatchOnError( www, sentBatch ) );
 			return www;
+		}
+
+		private IEnumerator RestoreBatchOnError( WWW www, List<Dictionary<string, object>> sentBatch )
+		{
+			yield return www;
+
+			if( !string.IsNullOrEmpty( www.error ) )
+			{
+				customEventBatchData.InsertRange( 0, sentBatch );
+				SaveBatchToDisk();
+				AttemptBatchSendSchedule();
+			}
 		}
 
 		private void SaveBatchToDisk()
