@@ -30,7 +30,7 @@ namespace TalreRia
             {
                 for( int j = 0; j < goals[ i ].Tasks.Length; j++ )
                 {
-                    goals[ i ].Tasks[ j ].PrintAuditLog();
+                    if( goals[ i ].Tasks[ j ] != null ) { goals[ i ].Tasks[ j ].PrintAuditLog(); }
                 }
             }
         }
@@ -95,6 +95,15 @@ namespace TalreRia
             this.pendingGoals = new Queue<Goal>( goals );
             CurrentGoal = null;
             IsRunning = true;
+            if( pendingGoals.Count == 0 )
+            {
+                IsRunning = false;
+
+                if( OnFinished != null )
+                {
+                    OnFinished( true );
+                }
+            }
             return true;
         }
 
@@ -202,7 +211,7 @@ namespace TalreRia
             {
                 if( tasks[ i ] != null )
                 {
-                    // Null delegates leave null slots, which ExecuteTasks does not check for.
+                    // Null delegates leave null slots, which ExecuteTasks skips.
                     Tasks[ i ] = new Task( tasks[ i ], TaskStatusChanged );
                 }
             }
@@ -251,7 +260,7 @@ namespace TalreRia
                 for( int i = 0; i < Tasks.Length; i++ )
                 {
                     var task = Tasks[ i ];
-                    task.Run( Manager );
+                    if( task != null ) { task.Run( Manager ); }
                 }
             }
 
@@ -262,6 +271,7 @@ namespace TalreRia
                 for( int i = 0; i < Tasks.Length; i++ )
                 {
                     var task = Tasks[ i ];
+                    if( task == null ) { continue; }
                     if( task.IsRunning == true )
                     {
                         tasksRunning = true;
