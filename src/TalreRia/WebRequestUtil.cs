@@ -110,7 +110,7 @@ namespace TalreRia
                 if (www.responseHeaders.TryGetValue("STATUS", out stat))
                 {
                     //STATUS CODE HEADER
-                    string code = Regex.Match(stat, @"\d+[100-600]").Value;
+                    string code = Regex.Match(stat, @"\d{3}").Value;
                     int statCode;
                     if (int.TryParse(code, out statCode) 
                         && Enum.IsDefined(typeof(HttpStatusCode), statCode))
@@ -143,7 +143,7 @@ namespace TalreRia
                 if (headers.TryGetValue("STATUS", out stat))
                 {
                     //STATUS CODE HEADER
-                    string code = Regex.Match(stat, @"\d+[100-600]").Value;
+                    string code = Regex.Match(stat, @"\d{3}").Value;
                     int statCode;
                     if (int.TryParse(code, out statCode)
                         && Enum.IsDefined(typeof(HttpStatusCode), statCode))
