@@ -724,7 +724,7 @@ namespace TrilleonAutomation {
                 UnityConsoleBroker.SendCommand("obj_nxt", string.Empty);
 
                 // Fail-safe for objective completion after a failure. Continues main queue operations.
-                yield return StartCoroutine(SelectNextObjective("Cleaning up after objective test failure [{0}]", AutomationMaster.CurrentTestContext.testName));
+                yield return StartCoroutine(SelectNextObjective(String.Format("Cleaning up after objective test failure [{0}]", AutomationMaster.CurrentTestContext.testName)));
                 yield return StartCoroutine(Q.help.DismissAnyOpenPopupsOrDialogueOnSetup());
             }
             yield return null;
