@@ -16,8 +16,8 @@ namespace UI.Nodes {
 			Description = description;
 		}
 
-		public string Title { get { return Description.Name; } }
-		public string TargetName { get { return Description.Name; } }
+		public string Title { get { return Description != null ? Description.Name : string.Empty; } }
+		public string TargetName { get { return Description != null ? Description.Name : string.Empty; } }
 		/// <summary>
 		/// True when the node sits on the player's own tile.
 		/// </summary>
@@ -26,8 +26,8 @@ namespace UI.Nodes {
 		/// Guildmates can be neither scouted nor attacked, and neither can the home tile or a tile
 		/// being scavenged.
 		/// </summary>
-		public bool IsScoutable { get { return IsTargetable && !Description.IsGuildmate; } }
-		public bool IsAttackable { get { return IsTargetable && !Description.IsGuildmate; } }
+		public bool IsScoutable { get { return IsTargetable && (Description == null || !Description.IsGuildmate); } }
+		public bool IsAttackable { get { return IsTargetable && (Description == null || !Description.IsGuildmate); } }
 		public bool IsReinforceable { get { return false; } }
 		public bool IsScavengeable { get { return false; } }
 		public NodeType NodeType { get { return NodeType.Character; } }
