@@ -26,11 +26,20 @@ namespace UI.Notifications
 		{
 			// Only listens while enabled; events raised while disabled are never queued.
 			GameEventManager.AddListener<NotificationGameEvent>(OnNotificationGameEvent);
+			if (QueuedNotifications.Count > 0 && ProcessQueueCoroutine == null)
+			{
+				ProcessQueueCoroutine = StartCoroutine(ProcessNotificationQueue());
+			}
 		}
 
 		void OnDisable()
 		{
 			GameEventManager.RemoveListener<NotificationGameEvent>(OnNotificationGameEvent);
+			if (ProcessQueueCoroutine != null)
+			{
+				StopCoroutine(ProcessQueueCoroutine);
+				ProcessQueueCoroutine = null;
+			}
 		}
 
 		void OnNotificationGameEvent(NotificationGameEvent notificationEvent)
