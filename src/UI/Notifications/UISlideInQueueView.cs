@@ -113,13 +113,14 @@ namespace UI.Notifications
                 float startPosition = firstTransform.anchoredPosition.y;
                 float timer = 0;
 
-                // The frame delta is taken once, so the step length is fixed for the whole
-                // animation.
+                // The timer advances by each frame's delta, so the step length follows the
+                // frame time.
                 float dt = Time.deltaTime;
 
                 while (timer < NotificationAnimateTime)
                 {
                     yield return null;
+                    dt = Time.deltaTime;
                     timer += dt;
 
                     firstTransform.anchoredPosition = new Vector2(firstTransform.anchoredPosition.x,
@@ -146,6 +147,7 @@ namespace UI.Notifications
 			while (timer < NotificationAnimateTime)
 			{
 				yield return null;
+				dt = Time.deltaTime;
 				timer += dt;
 
 				notification.anchoredPosition = new Vector2(
