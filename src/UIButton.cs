@@ -98,9 +98,8 @@ public class UIButton : MonoBehaviour
 		RectSnapshot snapshot = new RectSnapshot();
 		// local coords used in case objects are moving around for any reason
 		snapshot.position = myRect.localPosition;
-		// Rotation is read in world space here but Reset writes it back as localRotation, so the
-		// two agree only when the parents are unrotated.
-		snapshot.rotation = myRect.rotation;
+		// Rotation is read in local space, matching how Reset writes it back as localRotation.
+		snapshot.rotation = myRect.localRotation;
 		snapshot.scale = myRect.localScale;
 		return snapshot;
 	}
@@ -113,13 +112,16 @@ public class UIButton : MonoBehaviour
 
 		for (int i = 0; i < effectedUIElements.Length; i++) {
 			StateEffectedUIElement element = effectedUIElements[i];
+			if (element.highlighted != fx && element.pressed != fx && element.disabled != fx && element.toggled != fx) {
+				continue;
+			}
 			switch (fx.effectType) {
 				case SEVisual.Scale:
 					// Scale targets are snapshot scale plus effectAmount on every axis. Example:
 					// snapshot 1 and amount 0.1 give 1.1, not a multiple.
 					effect.Insert(0f, element.element.DOScaleX(element.elementSnapshot.scale.x + fx.effectAmount, fx.duration));
 					// Scale tweens are inserted at time zero so all three axes run together, while
-					// slides are appended one after another across elements.
+					// slides are appended one after another.
 					effect.Insert(0f, element.element.DOScaleY(element.elementSnapshot.scale.y + fx.effectAmount, fx.duration));
 					effect.Insert(0f, element.element.DOScaleZ(element.elementSnapshot.scale.z + fx.effectAmount, fx.duration));
 					break;
@@ -153,9 +155,8 @@ public class UIButton : MonoBehaviour
 							fx.matSettings.priorColor = element.elementMat.GetColor(fx.matSettings.propertyName);
 						}
 						element.elementImage.material = element.elementMat;
-						// This tweens towards the captured prior colour rather than targetColor,
-						// so the sequence may show no visible change.
-						Color val = fx.matSettings.priorColor.Value;
+						// This tweens towards targetColor.
+						Color val = fx.matSettings.targetColor;
 						effect.Append(element.elementMat.DOColor(val, fx.duration));
 					}
 					break;
@@ -619,9 +620,9 @@ public class UIButton : MonoBehaviour
 		if (fx.effectType != SEVisual.None || fx != null) {
 			duration = fx.duration;
 		}
-		// A looped effect holds a Sequence built only on activation, so pausing here needs a prior
-		// ActivateStateEffect on the same fx.
-		if(fx.effectMotion == SEMotion.LoopYoYo || fx.effectMotion == SEMotion.LoopRestart) {
+		// A looped effect holds a Sequence built only on activation, so there is nothing to pause
+		// until ActivateStateEffect has run on the same fx.
+		if((fx.effectMotion == SEMotion.LoopYoYo || fx.effectMotion == SEMotion.LoopRestart) && fx.effectSequence != null) {
 			fx.effectSequence.Pause();
 		}
 
