@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class UIMaterialRandomizedProperties : MonoBehaviour, IMaterialModifier
 {
     Image myImage;
+    Material modifiedMat;
 
     [Header("Randomized Property Arrays")]
     public ColorProperty[] colorProperties;
@@ -63,6 +64,27 @@ public class UIMaterialRandomizedProperties : MonoBehaviour, IMaterialModifier
     {
     }
 
+    private void OnDestroy()
+    {
+        ReleaseModifiedMaterial();
+    }
+
+    private void ReleaseModifiedMaterial()
+    {
+        if (modifiedMat != null)
+        {
+            if (Application.isPlaying)
+            {
+                Destroy(modifiedMat);
+            }
+            else
+            {
+                DestroyImmediate(modifiedMat);
+            }
+            modifiedMat = null;
+        }
+    }
+
     public void Randomize(Material mat)
     {
         TryCache();
@@ -77,7 +99,8 @@ public class UIMaterialRandomizedProperties : MonoBehaviour, IMaterialModifier
     {
         // Work on a copy so the base material, and any other graphic sharing it, is left
         // unchanged; each rebuild makes a new material.
-        Material modifiedMat = new Material(baseMaterial);
+        ReleaseModifiedMaterial();
+        modifiedMat = new Material(baseMaterial);
         Randomize(modifiedMat);
 
         return modifiedMat;
