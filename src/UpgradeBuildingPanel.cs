@@ -168,6 +168,7 @@ public class UpgradeBuildingPanel : UIPanel
     protected override void OnExit()
     {
         base.OnExit();
+        Timer.instance.EverySecond -= UpdateProductionRemaining;
         requirementRoot.ClearChildren();
         upgradeRoot.GetComponent<RectTransform>().ClearChildren();
     }
