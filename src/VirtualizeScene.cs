@@ -397,6 +397,8 @@ public class VirtualizeScene : MonoBehaviour
     private void OnDisable()
     {
         ClearLoadedRenderNodes();
+        foreach (Region cell in loadedCells)
+            cell.drawing = false;
     }
 
     bool Visit(int x, int y, IntVector4 bounds)
