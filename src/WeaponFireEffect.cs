@@ -17,7 +17,7 @@ public class WeaponFireEffect : MonoBehaviour
     
     public void Fire(Transform source, Vector3 target)
     {
-        bulletStartPos = bullet.transform.position;
+        bulletStartPos = bullet.transform.localPosition;
         target.y +=  0.6f;
         bulletEndPos = target;
         transform.position = source.position;
@@ -66,7 +66,7 @@ public class WeaponFireEffect : MonoBehaviour
     {
         yield return Yielders.Seconds(1.0f);
         hitEffect.Stop();
-        bullet.transform.position = bulletStartPos;
+        bullet.transform.localPosition = bulletStartPos;
 
         // Returns the whole effect to the pool only after the 1-second hit effect, with the bullet
         // reset for the next use.
