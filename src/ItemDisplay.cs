@@ -207,14 +207,14 @@ public class ItemDisplay : MonoBehaviour, IViewFor<IItem>
     {
         float timer = 0f;
         float animationTime = duration;
-        // The frame time is read once, so each step adds the first frame's delta; with 0.02 the
-        // 0.5-second count takes 25 frames however fast later frames run.
+        // The frame time is read again at every step, so the count follows elapsed time.
         float dt = Time.deltaTime;
 
         while (timer < animationTime)
         {
             yield return null;
 
+            dt = Time.deltaTime;
             timer += dt;
 
             // calculate score on the spot

@@ -123,8 +123,7 @@ namespace Core.UISystem
             if (currentFrameData.Duration > 0)
             {
                 float timer = 0.0f;
-                // Delta time is read once and reused each frame, so the timing follows the first
-                // frame's step.
+                // Delta time is read again after each frame, so the timing follows elapsed time.
                 float dt = Time.deltaTime;
 
                 while (timer <= currentFrameData.Duration)
@@ -135,6 +134,7 @@ namespace Core.UISystem
                     float lerpPercent = (timer / currentFrameData.Duration);
                     ApplyAnimation(currentFrameData, nextFrameData, lerpPercent);
                     yield return null;
+                    dt = Time.deltaTime;
                 }
             }
 

@@ -40,8 +40,7 @@ namespace UI.HUD
 			Vector3 startPosition = collectObject.Position;
 
 			float timer = 0f;
-			// Frame time is captured once and reused every step, so the flight takes a number of
-			// frames, not wall time: at 0.016 s and duration 2, about 125 frames.
+			// Frame time is read again at every step, so the flight follows elapsed time.
 			float dt = Time.deltaTime;
 
 			while (timer < duration)
@@ -49,6 +48,7 @@ namespace UI.HUD
 				yield return null;
 
 				// Lerp can pass 1 on the last step, which LerpUnclamped and the curve will accept.
+				dt = Time.deltaTime;
 				timer += dt;
 				float lerp = timer / duration;
 				// Target position is read every frame, so the object follows a moving target.
