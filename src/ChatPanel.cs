@@ -81,7 +81,7 @@ public class ChatPanel : UIPanel {
             {
                 ChatMember chatMember = new ChatMember();
 				IDictionary<string,object> dict = MiniJSON.Json.Deserialize(chats[i].messageParams[0]) as IDictionary<string,object>;
-                JsonSerializable.Deserialize(chatMember, dict, JsonSerializable.ListMode.kMerge);
+                if (dict != null) JsonSerializable.Deserialize(chatMember, dict, JsonSerializable.ListMode.kMerge);
 
                 //populate message object
                 if (chats[i].sourceDbid == Account.Instance.dbid)
