@@ -23,7 +23,7 @@ public class PlattleOwnerBuildingButton : BuildingButton
         {
             for (int j = 0; j < shelves[i].Plots.Length; j++)
             {
-                if (object.ReferenceEquals(shelves[i].Plots[j].plotBaseButton, null))
+                if (shelves[i].Plots[j].plotBaseButton == null)
                     continue;
 
                 if (shelves[i].Plots[j].plotBaseButton.Building.Id() == building.Id())
