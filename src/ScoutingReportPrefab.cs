@@ -33,7 +33,7 @@ public class ScoutingReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.
         if (report != null)
         {
             locationTxt.text =
-                $"{report.Location} {details.CreatedLocalTime:yyyy-MM-dd hh:mm}";
+                $"{report.Location} {details.CreatedLocalTime:yyyy-MM-dd HH:mm}";
 
             playerAvatar.ImageRef =
                 ServerData.AvatarUtility.ImageRef(report.scoutedCharacterAvatar);

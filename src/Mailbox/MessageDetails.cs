@@ -88,8 +88,8 @@ namespace Mailbox
 
         public string GetDateString()
         {
-            // Uses UTC creation time in 12-hour format without AM or PM, so 13:05 shows as 01:05.
-            return CreatedTime.ToString("yyyy-MM-dd hh:mm");
+            // Uses UTC creation time in 24-hour format.
+            return CreatedTime.ToString("yyyy-MM-dd HH:mm");
         }
 
         public void SetCategory(Category parent)
