@@ -9,7 +9,8 @@ using Xunit;
 /// <summary>
 /// The data layer every model rests on: a new player's character as the server sends it loads into Character, later
 /// partial replies merge into it, kReplace rebuilds, timers count down from the server's offsets and price their
-/// speed-up, the rarity caps of the formula classes, and the reading rules (enums, skipped elements) the models use.
+/// speed-up, the rarity caps of the formula classes, the empty chapter of a finished story chain, and the reading rules
+/// (enums, skipped elements) the models use.
 /// </summary>
 public class DataLayerTests
 {
@@ -158,6 +159,18 @@ public class DataLayerTests
 		Assert.True(LoadSurvivor(@"{""id"": 1, ""clazz"": ""Sniper"", ""rarity"": 6}").AtMaxRarity);
 		Assert.False(LoadSurvivor(@"{""id"": 2, ""clazz"": ""Council"", ""rarity"": 5}").AtMaxRarity);
 		Assert.True(LoadSurvivor(@"{""id"": 2, ""clazz"": ""Council"", ""rarity"": 6}").AtMaxRarity);
+	}
+
+	[Fact]
+	public void StoryChain_PastItsLastObjective_HandsOutAChapterWithAnEmptyRequirementsDescription()
+	{
+		// A chain past its last objective comes back completed, with no active objective.
+		Character character = Load(Json(@"{""objective_chains"": [{""id"": 1, ""symbol"": ""main"", ""status"": ""completed"", ""active_objective"": null}]}"));
+
+		ObjectiveChain chain = character.ObjectiveChainForSymbol("main");
+		Assert.True(chain.IsComplete());
+		// The story panels show this text as the current chapter's description.
+		Assert.Equal(string.Empty, chain.CurrentChapter.GetRequirementsDescription());
 	}
 
 	[Fact]

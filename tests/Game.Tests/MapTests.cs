@@ -13,8 +13,8 @@ using Xunit;
 
 /// <summary>
 /// The world map: the area-of-interest request that follows a camera focus change and fills NodeDataManager, the
-/// selection of a touched node and its deselection by a tap elsewhere, the path finder on a nav grid, and the
-/// WorldTile to world position conversions everything on the map places itself by.
+/// selection of a touched node and its deselection by a tap elsewhere, the path finder on a nav grid, a survivor
+/// agent's target lock, and the WorldTile to world position conversions everything on the map places itself by.
 /// </summary>
 public class MapTests
 {
@@ -265,6 +265,41 @@ public class MapTests
 			navData.navData.SetBit(3, 7, true);
 			Assert.False(finder.FindPath(navData, ref start, ref end, path, region));
 			Assert.Empty(path);
+		}
+		finally
+		{
+			Object.DestroyImmediate(go);
+		}
+	}
+
+	[Fact]
+	public void SurvivorAgent_IdleIsAValidTarget_OnceTargetedIsNotUntilItsTargetTimeRunsOut()
+	{
+		GameObject go = new GameObject("Survivor");
+		try
+		{
+			// Filled in before Awake, as the survivor prefab comes.
+			go.SetActive(false);
+			MeshAnimSet animSet = ScriptableObject.CreateInstance<MeshAnimSet>();
+			animSet.animations = new MeshAnimation[0];
+			go.AddComponent<MeshAnimator>().animSet = animSet;
+			SurvivorAgent agent = go.AddComponent<SurvivorAgent>();
+			agent.animCfg = ScriptableObject.CreateInstance<AgentAnimConfig>();
+			go.SetActive(true);
+
+			agent.Poll();
+			Assert.True(agent.IsValidTarget(null));
+
+			// A shot holds the target for 1.5 s, counted down by each Poll.
+			agent.SetTargeted();
+			float targetedAt = Time.time;
+			while (!agent.IsValidTarget(null))
+			{
+				Assert.True(Time.time - targetedAt < 2f, "still targeted after 2 s");
+				FramePump.RunFrame();
+				agent.Poll();
+			}
+			Assert.True(Time.time - targetedAt >= 1.49f, "a valid target again before its target time ran out");
 		}
 		finally
 		{

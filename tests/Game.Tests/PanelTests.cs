@@ -15,9 +15,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The panels and launch contexts that join a screen to its job: a raid and a reinforcement sent from a map node, an
-/// inventory item used, the flag editor's submit, the fortifications' repair button, an empty plot's action, the
-/// upgrade panel's finish-now button, and the cheat confirm of a purchase in god mode.
+/// The panels and launch contexts that join a screen to its job: a raid and a reinforcement sent from a map node, the
+/// node panel's council slot listing the raidable council, an inventory item used, the flag editor's submit, the
+/// fortifications' repair button, an empty plot's action, the upgrade panel's finish-now button, the cheat confirm of a
+/// purchase in god mode, a new account's welcome Continue through to the name page, the reward reveal's close button
+/// when no rewards came, and an opened mail's expiry.
 /// </summary>
 public class PanelTests
 {
@@ -68,6 +70,50 @@ public class PanelTests
 			Assert.Equal(RaidingPartyType.Reinforcing, party.type);
 			Assert.Equal(node.Tile, party.TargetTile);
 			BringHome(party);
+		}
+	}
+
+	[Fact]
+	public void NodePanelCouncilSlotTapped_ShowsTheTroopSelectorWithTheRaidableCouncil()
+	{
+		using (MapWorld map = new MapWorld())
+		{
+			INodeData node = map.NodeNearBase();
+			// Wired as in the prefab: the party's stat cells, a council slot, and the selector's all-classes toggle,
+			// scroll content and list cell, whose rank badge has no icon (its config asset is not loaded here).
+			GameObject stat = BlankPrefab("StatItem", "StatItem");
+			NodePanel panel = Object.Instantiate(BlankPrefab("NodePanel", "UnityEngine.Canvas", "NodePanel")).GetComponent<NodePanel>();
+			panel.statItemObjs = new[]
+			{
+				Object.Instantiate(stat, panel.transform).GetComponent<StatItem>(),
+				Object.Instantiate(stat, panel.transform).GetComponent<StatItem>(),
+				Object.Instantiate(stat, panel.transform).GetComponent<StatItem>()
+			};
+			TroopSlotDisplay council = Object.Instantiate(BlankPrefab("TroopSlotDisplay", "TroopSlotDisplay"), panel.transform).GetComponent<TroopSlotDisplay>();
+			council.type = TroopSlotDisplay.Type.Council;
+			panel.troopSlotDisplays = new[] { council };
+			SurvivorSelector selector = panel.survivorSelector;
+			selector.typeToggleBtns = new[] { selector.gameObject.AddComponent<Toggle>() };
+			selector.list.scrollRect.gameObject.AddComponent<RectTransform>();
+			selector.list.scrollRect.content = new GameObject("content").AddComponent<RectTransform>();
+			selector.list.scrollRect.content.SetParent(selector.list.scrollRect.transform, false);
+			selector.list.prefab = BlankPrefab("TroopSelectItem", "UnityEngine.RectTransform", "TroopSelectItem");
+			selector.list.prefab.GetComponent<TroopSelectItem>().rarityDisplay.ClassIcon = null;
+			try
+			{
+				NodePanel.View(node);
+				FramePump.RunFrame();
+
+				council.emptySelectBtn.onClick.Invoke();
+
+				Assert.True(selector.gameObject.activeSelf);
+				Assert.Equal(Character.Instance.RaidableCouncil().Count, selector.Count);
+			}
+			finally
+			{
+				panel.Close();
+				Object.DestroyImmediate(panel.gameObject);
+			}
 		}
 	}
 
@@ -274,6 +320,75 @@ public class PanelTests
 		finally
 		{
 			character.GodMode = false;
+		}
+	}
+
+	[Fact]
+	public void PlayerNameWelcomeContinue_LeadsThroughTheIntro_ToTheNamePage()
+	{
+		PlayerNamePanel panel = Object.Instantiate(BlankPrefab("PlayerNamePanel", "UnityEngine.Canvas", "PlayerNamePanel")).GetComponent<PlayerNamePanel>();
+		try
+		{
+			PlayerNamePanel.View();
+			TestGame.Pump(() => panel.isInitialized);
+			Assert.True(panel.welcomepage.activeSelf);
+
+			for (int i = 0; i < 3; i++)
+			{
+				panel.continueBtn.GetComponent<Button>().onClick.Invoke();
+			}
+
+			Assert.False(panel.welcomepage.activeSelf);
+			Assert.True(panel.namePage.activeSelf);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void ExcitingPanelOpenedForAsyncRewardsThatAreNone_ShowsTheCloseButtonOnceTheBoxHasDropped()
+	{
+		// The box drops by its RectTransform along its curve, neither of which a blank prefab holds: it gets both.
+		ExcitingPanel blank = BlankPrefab("ExcitingPanel", "UnityEngine.Canvas", "ExcitingPanel").GetComponent<ExcitingPanel>();
+		blank.boxBtn.gameObject.AddComponent<RectTransform>();
+		blank.boxDropCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		ExcitingPanel panel = Object.Instantiate(blank.gameObject).GetComponent<ExcitingPanel>();
+		try
+		{
+			ExcitingPanel.OpenForAsyncRewards(0, 10f);
+			TestGame.Pump(() => !panel.boxBtn.enabled);
+
+			Assert.True(panel.closeBtn.gameObject.activeSelf);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void DetailsMailOpened_ShowsTheMailsOwnExpiry()
+	{
+		Admin("give_by_mail", "items[food]", "1");
+		Mailbox.Category messages = Account.Instance.mailbox.CategoryForStore("GAME.MESSAGE");
+		TestGame.Call((ok, error) => MailboxMessages.ListWithBody("received", messages.store, 0, 15, ok, error));
+		Mailbox.MessageDetails mail = messages.messages.Find(m => m.subject == "A delivery");
+		GameObject prefab = BlankPrefab("DetailsMailPanel", "UnityEngine.Canvas", "DetailsMailPanel");
+		MailPrefabFactory factory = ScriptableObject.CreateInstance<MailPrefabFactory>();
+		factory.simpleMailPrefab = BlankPrefab("SimpleMailPrefab", "SimpleMailPrefab").GetComponent<SimpleMailPrefab>();
+		prefab.GetComponent<DetailsMailPanel>().prefabFactory = factory;
+		DetailsMailPanel panel = Object.Instantiate(prefab).GetComponent<DetailsMailPanel>();
+		try
+		{
+			DetailsMailPanel.Open(mail, null);
+
+			Assert.Equal(TalreRia.TimeUtil.TimeSinceEpoch(mail.expires).ToLocalTime().ToString("yyyy-MM-dd HH:mm"), panel.expirationTxt.text);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
 		}
 	}
 

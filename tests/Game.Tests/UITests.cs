@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Threading;
+using Core.Utility.GameEvents;
+using TMPro;
+using UI.Notifications;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,7 +10,9 @@ using Xunit;
 /// <summary>
 /// The UI framework that every screen stands on: UIMgr's layers (going to a panel enters it and exits the one it
 /// replaces, a modal layer and the UI lock make the panels below inactive and give them back, escape reaches only the
-/// top layer) and a panel that shows a model (the error panel showing a server error reply).
+/// top layer), a panel that shows a model (the error panel showing a server error reply), and the feedback on top:
+/// button sounds (a set of one clip plays, a set of two alternates), the toasts (those queued around a deactivation still
+/// show) and the HUD message (a second one stays up for its own show time).
 /// </summary>
 public class UITests
 {
@@ -185,6 +191,88 @@ public class UITests
 			{
 				Object.DestroyImmediate(panel.gameObject);
 			}
+		}
+	}
+
+	[Fact]
+	public void ButtonSounds_ASetOfOneClipPlaysWithoutFreezing_AndASetOfTwoAlternates()
+	{
+		AudioGroupManager audio = new GameObject("AudioGroupManager").AddComponent<AudioGroupManager>();
+		try
+		{
+			audio.mixerGroups = new AudioGroupManager.MixGroup[0];
+			audio.mixBlends = new AudioGroupManager.MixBlend[0];
+			UIButtonSoundSet sounds = ScriptableObject.CreateInstance<UIButtonSoundSet>();
+			sounds.pressedClips = new ClipSet { clips = new List<AudioClip> { new AudioClip() } };
+			sounds.highlightedClips = new ClipSet { clips = new List<AudioClip> { new AudioClip(), new AudioClip() } };
+
+			// A set starts with lastUsedClip 0, the only index that a set of one clip has.
+			Thread play = new Thread(() => audio.PlayJukeboxClip(sounds, sounds.pressedClips)) { IsBackground = true };
+			play.Start();
+			Assert.True(play.Join(2000));
+			audio.PlayJukeboxClip(sounds, sounds.highlightedClips);
+			Assert.Equal(1, sounds.highlightedClips.lastUsedClip);
+			audio.PlayJukeboxClip(sounds, sounds.highlightedClips);
+			Assert.Equal(0, sounds.highlightedClips.lastUsedClip);
+		}
+		finally
+		{
+			Object.DestroyImmediate(audio.gameObject);
+		}
+	}
+
+	[Fact]
+	public void NotificationToasts_QueuedAroundADeactivation_AreShownOnceActiveAgain()
+	{
+		GameObject toast = new GameObject("Toast", typeof(RectTransform));
+		GameObject root = new GameObject("Notifications", typeof(RectTransform));
+		try
+		{
+			Notification prefab = toast.AddComponent<Notification>();
+			prefab.MessageLabel = toast.AddComponent<TextMeshProUGUI>();
+			GameObject image = new GameObject("Image");
+			image.transform.SetParent(toast.transform);
+			prefab.Image = image.AddComponent<WebSprite>();
+			NotificationController controller = root.AddComponent<NotificationController>();
+			controller.QueueView = root.AddComponent<UISlideInQueueView>();
+			controller.NotificationRoot = root.GetComponent<RectTransform>();
+			controller.StandardTextNotificationPrefab = prefab;
+			controller.TimeBetweenNotifications = 0.05f;
+
+			GameEventManager.Raise(new NotificationGameEvent("first"));
+			GameEventManager.Raise(new NotificationGameEvent("second"));
+			root.SetActive(false);
+			root.SetActive(true);
+			GameEventManager.Raise(new NotificationGameEvent("third"));
+
+			FramePump.RunUntil(() => root.GetComponentsInChildren<Notification>().Length == 3, 2f);
+			Assert.Equal(new[] { "first", "second", "third" }, System.Array.ConvertAll(root.GetComponentsInChildren<Notification>(), n => n.Text));
+		}
+		finally
+		{
+			Object.DestroyImmediate(root);
+			Object.DestroyImmediate(toast);
+		}
+	}
+
+	[Fact]
+	public void HudMessagePanel_ASecondMessageShownDuringTheFirst_StaysUpForItsOwnShowTime()
+	{
+		HudMessagePanel panel = HudMessagePanel.instance;
+		try
+		{
+			HudMessagePanel.Build().Message("first").ShowTime(0.3f).FadeTime(0.05f).Show();
+			FramePump.RunFor(0.15f);
+			HudMessagePanel.Build().Message("second").ShowTime(2f).FadeTime(0.05f).Show();
+			FramePump.RunFor(0.8f);
+
+			Assert.True(panel.Entered);
+			Assert.Equal("second", panel.messageTxt.text);
+		}
+		finally
+		{
+			panel.Close();
+			Object.DestroyImmediate(panel.gameObject);
 		}
 	}
 }
