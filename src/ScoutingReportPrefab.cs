@@ -33,7 +33,7 @@ public class ScoutingReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.
         if (report != null)
         {
             locationTxt.text =
-                $"{report.Location} {details.CreatedLocalTime:yyyy-MM-dd hh:mm}";
+                $"{report.Location} {details.CreatedLocalTime:yyyy-MM-dd HH:mm}";
 
             playerAvatar.ImageRef =
                 ServerData.AvatarUtility.ImageRef(report.scoutedCharacterAvatar);
@@ -69,6 +69,8 @@ public class ScoutingReportPrefab : MonoBehaviour, VirtualList.IViewFor<Mailbox.
             {
                 scoutElseGroup.SetActive(false);
             }
+
+            lootList.ClearChildren();
 
             // Unlike the other reports, scouted resources are passed false as the loot display
             // flag.
