@@ -82,8 +82,8 @@ public class SurvivorSelector : MonoBehaviour, IListSource
                         {
                             var classTag = toggle.gameObject.GetComponent<SurvivorClassTag>();
                             
-                            newFilterClass = (classTag == null) ? (SurvivorBase.Class)999 : classTag.clazz;
-                            _sortType      = (classTag == null) ? (SurvivorBase.Stat)999 : classTag.statType;
+                            newFilterClass = (classTag == null) ? SurvivorBase.Class.Invalid : classTag.clazz;
+                            _sortType      = (classTag == null) ? SurvivorBase.Stat.Invalid : classTag.statType;
                         }
                     }
                 }
