@@ -37,8 +37,7 @@ namespace TalreRia
 		/// </summary>
 		public static DateTime TimeSinceEpoch(long milliseconds)
 		{
-			DateTime secondsSinceEpoch = epoch.AddMilliseconds(milliseconds);
-			return secondsSinceEpoch;
+			return epoch.AddMilliseconds(milliseconds);
 		}
 
 		public static string FormatTimeAgo(DateTime timeAgo)
