@@ -71,18 +71,8 @@ public class UIMaterialRandomizedProperties : MonoBehaviour, IMaterialModifier
 
     private void ReleaseModifiedMaterial()
     {
-        if (modifiedMat != null)
-        {
-            if (Application.isPlaying)
-            {
-                Destroy(modifiedMat);
-            }
-            else
-            {
-                DestroyImmediate(modifiedMat);
-            }
-            modifiedMat = null;
-        }
+        ResourceAllocator.SafeDestroy(modifiedMat);
+        modifiedMat = null;
     }
 
     public void Randomize(Material mat)
