@@ -495,14 +495,11 @@ public class ExcitingPanel : UIPanel
         var animationTime = boxDropDuration;
 
         // The frame time is read again at every step, so the duration follows elapsed time.
-        var dt = Time.deltaTime;
-
         while (timer < animationTime)
         {
             yield return null;
 
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
 
             var lerpPercent = boxDropCurve.Evaluate(timer / animationTime);
             dropBox.anchoredPosition = Vector2.LerpUnclamped(startPos, targetPosition, lerpPercent);
@@ -575,14 +572,11 @@ public class ExcitingPanel : UIPanel
         var timer = 0.0f;
         var animationTime = animationDuration;
 
-        var dt = Time.deltaTime;
-
         while (timer < animationTime)
         {
             yield return null;
 
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
 
             var lerpPercent = animationCurve.Evaluate(timer / animationTime);
             itemRect.anchoredPosition = Vector2.LerpUnclamped(startPos, targetPosition, lerpPercent);
@@ -604,14 +598,11 @@ public class ExcitingPanel : UIPanel
 
         Vector3 originalPos = GetComponent<RectTransform>().localPosition;
 
-        var dt = Time.deltaTime;
-
         while (timer < animationTime)
         {
             yield return null;
 
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
 
             GetComponent<RectTransform>().localPosition = originalPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
         }

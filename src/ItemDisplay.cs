@@ -208,14 +208,11 @@ public class ItemDisplay : MonoBehaviour, IViewFor<IItem>
         float timer = 0f;
         float animationTime = duration;
         // The frame time is read again at every step, so the count follows elapsed time.
-        float dt = Time.deltaTime;
-
         while (timer < animationTime)
         {
             yield return null;
 
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
 
             // calculate score on the spot
             float lerpPercent = timer / animationTime;

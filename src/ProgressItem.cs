@@ -214,12 +214,10 @@ public class ProgressItem : MonoBehaviour
         float timer = 0;
         float animationTime = interval;
         // The frame time is read again and added every frame.
-        float dt = Time.deltaTime;
         while (timer < animationTime)
         {
             yield return null;
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
             float lerpPercent = animationCurve.Evaluate(timer / animationTime);
             if (materialFill != null)
             {
@@ -248,12 +246,10 @@ public class ProgressItem : MonoBehaviour
         //Animation properties
         float timer = 0;
         float animationTime = interval;
-        float dt = Time.deltaTime;
         while (timer < animationTime)
         {
             yield return null;
-            dt = Time.deltaTime;
-            timer += dt;
+            timer += Time.deltaTime;
             float lerpPercent = animationCurve.Evaluate(timer / animationTime);
 
             var startFloat = (float)startInt / totalInt;

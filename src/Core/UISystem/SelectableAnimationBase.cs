@@ -123,18 +123,15 @@ namespace Core.UISystem
             if (currentFrameData.Duration > 0)
             {
                 float timer = 0.0f;
-                // Delta time is read again after each frame, so the timing follows elapsed time.
-                float dt = Time.deltaTime;
-
+                // Delta time is read at every step, so the timing follows elapsed time.
                 while (timer <= currentFrameData.Duration)
                 {
-                    timer += dt;
+                    timer += Time.deltaTime;
                     // The percent can go a little above 1 on the final step; the call after the
                     // loop then sets it to exactly 1.
                     float lerpPercent = (timer / currentFrameData.Duration);
                     ApplyAnimation(currentFrameData, nextFrameData, lerpPercent);
                     yield return null;
-                    dt = Time.deltaTime;
                 }
             }
 

@@ -41,15 +41,12 @@ namespace UI.HUD
 
 			float timer = 0f;
 			// Frame time is read again at every step, so the flight follows elapsed time.
-			float dt = Time.deltaTime;
-
 			while (timer < duration)
 			{
 				yield return null;
 
 				// Lerp can pass 1 on the last step, which LerpUnclamped and the curve will accept.
-				dt = Time.deltaTime;
-				timer += dt;
+				timer += Time.deltaTime;
 				float lerp = timer / duration;
 				// Target position is read every frame, so the object follows a moving target.
 				collectObject.Position = Vector3.LerpUnclamped(startPosition, target.Position, curve.Evaluate(lerp));

@@ -115,13 +115,10 @@ namespace UI.Notifications
 
                 // The timer advances by each frame's delta, so the step length follows the
                 // frame time.
-                float dt = Time.deltaTime;
-
                 while (timer < NotificationAnimateTime)
                 {
                     yield return null;
-                    dt = Time.deltaTime;
-                    timer += dt;
+                    timer += Time.deltaTime;
 
                     firstTransform.anchoredPosition = new Vector2(firstTransform.anchoredPosition.x,
                         Mathf.LerpUnclamped(startPosition, 0, SlideUpCurve.Evaluate(timer / NotificationAnimateTime)));
@@ -142,13 +139,10 @@ namespace UI.Notifications
 			float startPosition = notification.anchoredPosition.x;
 			float timer = 0;
 
-			float dt = Time.deltaTime;
-
 			while (timer < NotificationAnimateTime)
 			{
 				yield return null;
-				dt = Time.deltaTime;
-				timer += dt;
+				timer += Time.deltaTime;
 
 				notification.anchoredPosition = new Vector2(
 					Mathf.LerpUnclamped(startPosition, targetPosition,
