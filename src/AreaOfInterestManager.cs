@@ -70,7 +70,7 @@ class AreaOfInterestManager : SingletonMonoBehaviour<AreaOfInterestManager, Crea
     }
 
     /// <summary>
-    /// The busy flag is cleared only by the success callback in PullDownMapDataForRange.
+    /// The busy flag is cleared by either callback in PullDownMapDataForRange.
     /// </summary>
     private void ChangeRangeOfInterest(ref AreaOfInterestVector centerOfInterest)
     {
@@ -90,7 +90,11 @@ class AreaOfInterestManager : SingletonMonoBehaviour<AreaOfInterestManager, Crea
             delegate (NetMsg.Response request)
             {
                 FinishCenterOfInterestChange();
-            }, ErrorPanel.DoStandardError
+            }, delegate (NetMsg.Response request)
+            {
+                FinishCenterOfInterestChange();
+                ErrorPanel.DoStandardError(request);
+            }
         );
     }
 
