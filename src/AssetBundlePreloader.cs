@@ -80,9 +80,13 @@ public class AssetBundlePreloader
 	int CountLeft( AssetBundleManager mgr, AssetBundleManifest manifest, List<string> paths, List<string> loads )
     {
         int count = 0;
+        string error;
         for( int i = 0; i < loads.Count; i++ )
         {
-            if( !Caching.IsVersionCached( paths[i], manifest.GetAssetBundleHash( loads[i] ) ) )
+            // A bundle the manager has loaded or given up on is no longer waited for: a retried
+            // download does not go through the cache, and a failed one never reaches it.
+            if( !Caching.IsVersionCached( paths[i], manifest.GetAssetBundleHash( loads[i] ) )
+                && mgr.GetLoadedAssetBundle( loads[i], out error ) == null && error == null )
             {
                 count++;
             }
