@@ -59,8 +59,10 @@ public class StatEntry : ISerializable, ISerializeIdentifiable {
 	}
 
 	public void Serialize(IStreamSerializer s) {
-		s.Serialize("id", ref id);
+		// The server names a stat by its number, which is also its id. The id is written last, so
+		// the saved "id" stays that number and is not replaced by the stat's name.
 		s.SerializeEnum("id", ref stat);
+		s.Serialize("id", ref id);
 		s.Serialize("value", ref value);
 		s.Serialize("max", ref max);
 		s.Serialize("next_max", ref nextMax);
