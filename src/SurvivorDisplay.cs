@@ -555,7 +555,8 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
 
             return;
 		}
-        // The UI stays locked from here. Nothing in this class unlocks it.
+        // Locked while the promotion display is set; nothing here sends a request whose reply would
+        // unlock it, so it is unlocked again below.
         UIMgr.Instance.IsUILocked = true;
 
         ExcitingPanel excitingPanel = UIMgr.Instance.FindPanel<ExcitingPanel>();
@@ -566,6 +567,7 @@ public class SurvivorDisplay : MonoBehaviour, VirtualList.IViewFor<SurvivorBase>
                 excitingPanel.promotionPrefab.totalCount = _survivor.NextPromotionCost.Amount;
             }
         }
+        UIMgr.Instance.IsUILocked = false;
     }
 
     void OnRarityIncrease () {
