@@ -337,7 +337,7 @@ public class SwitchAccountPanel : UIPanel {
     }
     /// <summary>
     /// Saves the merged account's token and reloads the player before closing with a welcome
-    /// message.
+    /// message, and tells a completion handler set through Builder that the sign-in succeeded.
     /// </summary>
     private void OnMergeSuccessful(AccessToken token, long dbid, string userName)
     {
@@ -346,6 +346,10 @@ public class SwitchAccountPanel : UIPanel {
             UIMgr.Instance.IsUILocked = false;
             this.Close();
             ErrorPanel.DoStandardError("Welcome", string.Format("Welcome {0}! You are now signed in to The Walking Dead: March To War.", userName), null, null);
+            if (_onComplete != null)
+            {
+                _onComplete(true, response);
+            }
         }, this.OnSigninFail);
     }
     /*
@@ -427,7 +431,7 @@ public class SwitchAccountPanel : UIPanel {
 	}
 
 	/// <summary>
-	/// success is true only when reached from OnSigninSuccess.
+	/// success is true only when reached from OnSigninSuccess or OnMergeSuccessful.
 	/// </summary>
 	public delegate void CompletionHandler(bool success, NetMsg.Response response);
 
