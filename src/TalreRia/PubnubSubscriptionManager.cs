@@ -813,9 +813,7 @@ namespace TalreRia
 				ChannelStatus status = new ChannelStatus( dataDict );
 				channelStatusDelegate( this, (string)deserializedResult[1], status );
 			}
-			// HereNow is not issued from the queue, yet this still advances it. A status request
-			// that lands mid-queue can therefore start the next op early.
-			RunNextOperation();
+			// HereNow is not issued from the queue, so its reply leaves the queue alone.
 		}
 
 		//-------------------------------------------------------------------------------------------------------------------------
@@ -823,7 +821,6 @@ namespace TalreRia
 			var sb = new StringBuilder();
 			sb.Append( string.Format( "ECode: {0}) Desc: {1}, Channel: {2}, Time: {3}", pubnubError.StatusCode, pubnubError.Description, pubnubError.Channel, pubnubError.ErrorDateTimeGMT ) );
 			Debug.LogError( "ERROR - ChannelStatus: " + sb );
-			RunNextOperation();
 		}
 
 		//-------------------------------------------------------------------------------------------------------------------------
@@ -1137,8 +1134,8 @@ namespace TalreRia
 				
 				if (subChannels.Length!=3) {
 					Debug.LogError( "OnPrivateHistory: ERROR parsing channel: " + channel );
-					// On a parse failure this returns without calling RunNextOperation, so the
-					// queue stays stopped.
+					// The queue still moves on, or every later op would wait forever.
+					RunNextOperation();
 					return;
 				}
 				
@@ -1152,6 +1149,7 @@ namespace TalreRia
 					}
 				} catch (Exception ex) {
 					Debug.LogError( "OnPrivateHistory: ERROR parsing channel: " + channel + ", " + ex.Message);
+					RunNextOperation();
 					return;
 				}
 				
