@@ -89,8 +89,9 @@ public class BattleReportPrefab : MonoBehaviour, IViewFor<MessageDetails> {
             statsList.Append(outcome.newPower.ToString());
             statsList.Append(outcome.councilLeadership.ToString());
             statsList.Append(outcome.totalDamageDealt.ToString());
-            // The "p" format multiplies by 100, so 0.5 is shown as 50 %.
-            statsList.Append(outcome.percentRemainingHealth.ToString("p"));
+            // The health left is a whole percent, and the "p" format multiplies by 100, so 60 is
+            // shown as 60 %.
+            statsList.Append((outcome.percentRemainingHealth / 100f).ToString("p"));
             statsList.Append(outcome.combatStats.accuracy.ToString());
             statsList.Append(outcome.combatStats.avoidance.ToString());
             statsList.Append(outcome.combatStats.attack.ToString());

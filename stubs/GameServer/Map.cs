@@ -840,8 +840,8 @@ namespace GameServer
             JsonObject defenderBrief = new JsonObject { ["id"] = defender.Dbid, ["dbid"] = defender.Dbid, ["display_name"] = defender.DisplayName };
             var outcomes = new JsonArray
             {
-                new JsonObject { ["player"] = attackerBrief, ["total_damage_dealt"] = (long)attack, ["percent_remaining_health"] = 1.0, ["morale_percent"] = 1.0, ["survivors"] = new JsonArray() },
-                new JsonObject { ["player"] = defenderBrief, ["total_damage_dealt"] = 0, ["percent_remaining_health"] = Js.Long(fortifications, "max") == 0 ? 0 : (double)after / Js.Long(fortifications, "max"), ["morale_percent"] = 1.0, ["survivors"] = new JsonArray() },
+                new JsonObject { ["player"] = attackerBrief, ["total_damage_dealt"] = (long)attack, ["percent_remaining_health"] = 100, ["morale_percent"] = 1.0, ["survivors"] = new JsonArray() },
+                new JsonObject { ["player"] = defenderBrief, ["total_damage_dealt"] = 0, ["percent_remaining_health"] = Js.Long(fortifications, "max") == 0 ? 0 : after * 100 / Js.Long(fortifications, "max"), ["morale_percent"] = 1.0, ["survivors"] = new JsonArray() },
             };
             JsonObject mini = MiniNode(node, defender.DisplayName);
             Mail.Report(c, c.Player, "Battle against " + defender.DisplayName, new JsonObject
