@@ -42,6 +42,8 @@ public class CouncilUnlockAnimation : MonoBehaviour
     public CanvasGroup effects;
     public TextMeshProUGUI bottomTitle;
 
+    private Sequence unlockSequence;
+
     void Start()
     {
     }
@@ -61,6 +63,11 @@ public class CouncilUnlockAnimation : MonoBehaviour
     /// </summary>
     public void ChangeToNormalStat()
     {
+        // A reveal still running is stopped first, so its later steps do not undo the reset.
+        if (unlockSequence != null)
+        {
+            unlockSequence.Kill();
+        }
         ChangeToLockState();
         ChangeStatToPosition(statEndAnchor);
         
@@ -97,7 +104,7 @@ public class CouncilUnlockAnimation : MonoBehaviour
     public void StartUnlockAnimation()
     {
 
-        Sequence seq = DOTween.Sequence();
+        Sequence seq = unlockSequence = DOTween.Sequence();
         seq.AppendCallback(() => {
             effects.gameObject.SetActive(true);
             bottomAnimation.SlideOut(0.8f, 0.0f);
