@@ -78,8 +78,11 @@ namespace UI.HUD
 			// target mapped.
 			if (target != null && target.gameObject.activeInHierarchy)
 			{
-				// The resource atlas is used for inventory rewards too.
-				List<CollectEffect> effects = EffectFactory.CreateResourceEffectObject(resourceCount, icon, color, position);
+				// Inventory rewards take their icons from the consumable atlas, the rest from the
+				// resource atlas.
+				List<CollectEffect> effects = target == InventoryTarget
+					? EffectFactory.CreateInventoryEffectObject(resourceCount, icon, color, position)
+					: EffectFactory.CreateResourceEffectObject(resourceCount, icon, color, position);
 				Controller.ShowCollectEffects(effects, target, CollectEffectFinished);
 			}
 		}
