@@ -12,9 +12,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map: the area-of-interest request that follows a camera focus change and fills NodeDataManager, the
-/// selection of a touched node and its deselection by a tap elsewhere, the path finder on a nav grid, a survivor
-/// agent's target lock, and the WorldTile to world position conversions everything on the map places itself by.
+/// The world map: the area-of-interest request that follows a camera focus change and fills NodeDataManager (a refused
+/// one does not hold up the next), the selection of a touched node and its deselection by a tap elsewhere, the path
+/// finder on a nav grid, a survivor agent's target lock, and the WorldTile to world position conversions everything on
+/// the map places itself by.
 /// </summary>
 public class MapTests
 {
@@ -143,6 +144,66 @@ public class MapTests
 			if (AreaOfInterestManager.exists)
 			{
 				Object.DestroyImmediate(AreaOfInterestManager.instance.gameObject);
+			}
+			DestroyAll(made);
+		}
+	}
+
+	[Fact]
+	public void RefusedAreaOfInterestRequest_EndsTheRangeChange_SoTheNextFocusChangeLoadsItsNodes()
+	{
+		TestGame.SignIn();
+		TestGame.Call((ok, error) => LoginMessages.Config(ok, error));
+		List<GameObject> made = new List<GameObject>();
+		EnsureMapManagers(made);
+		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
+		if (!pubsub.PubnubIsConnected)
+		{
+			made.Add(pubsub.gameObject);
+			pubsub.SubscribeToProvider(details => { });
+			TestGame.Pump(() => pubsub.PubnubIsConnected);
+		}
+		int changes = 0;
+		NodeDataManager.NodeDataChangedHandler changed = node => changes++;
+		NodeDataManager.instance.NodeDataLoaded += changed;
+		NodeDataManager.instance.NodeDataUpdated += changed;
+		GameServer.Store store = TestGame.Server.Store;
+		JsonObject settings = (JsonObject)store.Config["_server"];
+		JsonNode span = settings["max_aoi_span"];
+		try
+		{
+			// With the server's widest range at two cells, the three cells around a focus are refused with 400.
+			lock (store.Gate)
+			{
+				settings["max_aoi_span"] = 2;
+			}
+			AreaOfInterestManager.instance.UpdateAOIFromCameraFocusPoint(new WorldTile(5, 5));
+			TestGame.Pump(() => UIMgr.Instance.FindPanel<ErrorPanel>() != null);
+			lock (store.Gate)
+			{
+				settings["max_aoi_span"] = span;
+			}
+
+			AreaOfInterestManager.instance.UpdateAOIFromCameraFocusPoint(new WorldTile(200, 200));
+			TestGame.Pump(() => changes > 0);
+			Assert.Equal(Cells(11, 11, 13, 13), LoadedCells());
+		}
+		finally
+		{
+			lock (store.Gate)
+			{
+				settings["max_aoi_span"] = span;
+			}
+			NodeDataManager.instance.NodeDataLoaded -= changed;
+			NodeDataManager.instance.NodeDataUpdated -= changed;
+			if (AreaOfInterestManager.exists)
+			{
+				Object.DestroyImmediate(AreaOfInterestManager.instance.gameObject);
+			}
+			ErrorPanel panel = UIMgr.Instance.FindPanel<ErrorPanel>();
+			if (panel != null)
+			{
+				Object.DestroyImmediate(panel.gameObject);
 			}
 			DestroyAll(made);
 		}
