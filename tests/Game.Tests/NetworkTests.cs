@@ -18,7 +18,8 @@ using Xunit;
 /// The network layer against the server stand-in: sign-in (a guest, its token refreshed, the player loaded), one
 /// request of each *Messages group seen through the client's own merge of the reply's roots, error replies reaching
 /// the error callback with the server's message, and the rules NetMsg rests on (the 421 redirect of the player
-/// call, SendAndGetLast, array and dictionary parameters, the entitlement refresh a push asks for).
+/// call, SendAndGetLast, array and dictionary parameters, the entitlement refresh a push asks for), and the push
+/// subscription manager's operation queue, kept in order by a channel status reply and an unreadable private history.
 /// </summary>
 public class NetworkTests
 {
@@ -40,6 +41,18 @@ public class NetworkTests
 	static int Resource(ResourceDescription.Type type)
 	{
 		return Character.Instance.GetResource(type);
+	}
+
+	/// <summary>Connects the push subscription manager, as the map does, unless it already is; true when connected here.</summary>
+	static bool ConnectPubsub(PubnubSubscriptionManager pubsub)
+	{
+		if (pubsub.PubnubIsConnected)
+		{
+			return false;
+		}
+		pubsub.SubscribeToProvider(details => { });
+		TestGame.Pump(() => pubsub.PubnubIsConnected);
+		return true;
 	}
 
 	[Fact]
@@ -333,6 +346,60 @@ public class NetworkTests
 			}
 			Notification.ProcessReceived(null, update);
 			TestGame.Pump(() => !Account.Instance.entitlements.GetOwned().Contains("test_pass"));
+		}
+	}
+
+	[Fact]
+	public void ChannelStatusReply_LeavesThePushQueueAlone_SoASubscribesCallbackWaitsForTheSubscribe()
+	{
+		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
+		bool connectedHere = ConnectPubsub(pubsub);
+		string channel = pubsub.CustomChannelPrefix + "status_test";
+		bool? subscribedWhenCalledBack = null;
+		try
+		{
+			pubsub.SubscribeToCustomNotificationChannel("status_test", new GameEventMessageHandler((owner, message) => { }), () => subscribedWhenCalledBack = pubsub.HasActiveChannel(channel));
+			// The status is answered at once, while the subscribe still waits for its connect.
+			pubsub.ChannelStatus(channel);
+			Assert.Null(subscribedWhenCalledBack);
+
+			TestGame.Pump(() => subscribedWhenCalledBack != null);
+			Assert.True(subscribedWhenCalledBack);
+		}
+		finally
+		{
+			bool unsubscribed = false;
+			pubsub.UnsubscribeToCustomNotificationChannel("status_test", () => unsubscribed = true);
+			TestGame.Pump(() => unsubscribed);
+			if (connectedHere)
+			{
+				UnityEngine.Object.DestroyImmediate(pubsub.gameObject);
+			}
+		}
+	}
+
+	[Fact]
+	public void PrivateHistoryOfAChannelWithoutPlayerIds_StillMovesThePushQueueOnToTheNextOp()
+	{
+		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
+		bool connectedHere = ConnectPubsub(pubsub);
+		try
+		{
+			// Private channels are named "playerHist.<dbid>.<dbid>"; these two are not, and their history is answered at once.
+			foreach (string channel in new[] { "lobby", "guild.lobby.chat" })
+			{
+				bool ran = false;
+				pubsub.EnqueueOperation(new PubNubOp(PubNubOp.PNO.OpPrivateHistory, channel));
+				pubsub.EnqueueOperation(new PubNubOp(PubNubOp.PNO.OpNone, string.Empty, null, () => ran = true), true);
+				Assert.True(ran, "the queue stopped at the private history of " + channel);
+			}
+		}
+		finally
+		{
+			if (connectedHere)
+			{
+				UnityEngine.Object.DestroyImmediate(pubsub.gameObject);
+			}
 		}
 	}
 }
