@@ -9,8 +9,8 @@ using Xunit;
 /// <summary>
 /// The data layer every model rests on: a new player's character as the server sends it loads into Character, later
 /// partial replies merge into it, kReplace rebuilds, timers count down from the server's offsets and price their
-/// speed-up, the rarity caps of the formula classes, the empty chapter of a finished story chain, and the reading rules
-/// (enums, skipped elements) the models use.
+/// speed-up, the rarity caps of the formula classes, the empty chapter of a finished story chain, the reading rules
+/// (enums, skipped elements) the models use, and the saved character the CLIENTDATA command sends (stat ids kept).
 /// </summary>
 public class DataLayerTests
 {
@@ -191,6 +191,22 @@ public class DataLayerTests
 		Assert.Equal(count + 1, character.survivors.Count);
 		Assert.Null(character.FindSurvivor(50));
 		Assert.NotNull(character.FindSurvivor(51));
+	}
+
+	[Fact]
+	public void SavedCharacter_AsTheClientDataCommandSendsIt_NamesEachSurvivorStatByItsNumericId()
+	{
+		TestGame.SignIn();
+		IDictionary<string, object> saved = Json(MiniJSON.Json.Serialize(JsonSerializable.Serialize(Character.Instance)));
+
+		List<IDictionary<string, object>> survivors = Objects(saved, "survivors");
+		Assert.NotEmpty(survivors);
+		foreach (IDictionary<string, object> survivor in survivors)
+		{
+			List<StatEntry> stats = Character.Instance.FindSurvivor(Id(survivor)).stats;
+			Assert.NotEmpty(stats);
+			Assert.Equal(stats.Select(stat => (object)(long)stat.id), Objects(survivor, "stats").Select(stat => stat["id"]));
+		}
 	}
 
 	/// <summary>The server stand-in's seed for a new player's character, parsed as NetMsg parses a reply.</summary>
