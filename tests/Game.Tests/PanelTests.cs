@@ -19,7 +19,8 @@ using Xunit;
 /// node panel's council slot listing the raidable council, an inventory item used, the flag editor's submit, the
 /// fortifications' repair button, an empty plot's action, the upgrade panel's finish-now button, the cheat confirm of a
 /// purchase in god mode, a new account's welcome Continue through to the name page, the reward reveal's close button
-/// when no rewards came, and an opened mail's expiry.
+/// when no rewards came, an opened mail's expiry, a survivor's promote leaving the UI unlocked, a battle report mail's
+/// health left shown as its whole percent, and the council unlock closed mid-reveal keeping its locked pose.
 /// </summary>
 public class PanelTests
 {
@@ -392,6 +393,104 @@ public class PanelTests
 		}
 	}
 
+	[Fact]
+	public void SurvivorPromote_ForAnAvailableUnwoundedSurvivor_LeavesTheUIUnlocked()
+	{
+		SurvivorBase survivor = Character.Instance.FindSurvivor(NewSurvivor());
+		// Its Start looks for a selection handler from its parent up, so the display has a parent; the manuals
+		// balance, which a survivor without a manual cannot fill, is left out, as the display allows.
+		SurvivorDisplay blank = BlankPrefab("SurvivorDisplay", "SurvivorDisplay").GetComponent<SurvivorDisplay>();
+		blank.manualsBalance = null;
+		GameObject root = new GameObject("survivor details");
+		SurvivorDisplay display = Object.Instantiate(blank.gameObject, root.transform).GetComponent<SurvivorDisplay>();
+		try
+		{
+			FramePump.RunFrame();
+			display.Set(survivor);
+			Assert.True(survivor.Available);
+			Assert.False(survivor.Wounded);
+
+			display.OnPromote();
+
+			Assert.False(UIMgr.Instance.IsUILocked);
+		}
+		finally
+		{
+			UIMgr.Instance.IsUILocked = false;
+			Object.DestroyImmediate(root);
+		}
+	}
+
+	[Fact]
+	public void BattleReportMailOpened_ShowsTheHealthLeftAsItsWholePercent()
+	{
+		// A battle report mail whose body lists the player's side first, then the other side, which kept 60 % of its
+		// health.
+		string body = "{\"version\":1,\"report_type\":\"Battle\",\"role\":\"Attacker\",\"outcome\":\"Victory\",\"resources\":[],\"outcomes\":["
+			+ BattleSide(Character.Instance.id, "me", 100) + "," + BattleSide(7, "them", 60) + "]}";
+		Mailbox.MessageDetails mail = new Mailbox.MessageDetails();
+		JsonSerializable.Deserialize(mail, new Dictionary<string, object> { { "subject", "Battle against them" }, { "state", "read" }, { "body", body } }, JsonSerializable.ListMode.kReplace);
+		// Each side shows its troops in slots, slot 0 the council's; the prefab gets one slot a side.
+		BattleReportPrefab report = BlankPrefab("BattleReportPrefab", "BattleReportPrefab").GetComponent<BattleReportPrefab>();
+		foreach (BattleReportPrefab.PlayerOutcome outcome in new[] { report.thisPlayerOutcome, report.otherPlayerOutcome })
+		{
+			SurvivorIconDisplay slot = new GameObject("council").AddComponent<SurvivorIconDisplay>();
+			slot.transform.SetParent(report.transform, false);
+			outcome.troopDisplays = new[] { slot };
+		}
+		GameObject prefab = BlankPrefab("DetailsMailPanel", "UnityEngine.Canvas", "DetailsMailPanel");
+		MailPrefabFactory factory = ScriptableObject.CreateInstance<MailPrefabFactory>();
+		factory.battleReportPrefab = report;
+		prefab.GetComponent<DetailsMailPanel>().prefabFactory = factory;
+		DetailsMailPanel panel = Object.Instantiate(prefab).GetComponent<DetailsMailPanel>();
+		try
+		{
+			DetailsMailPanel.Open(mail, null);
+
+			BattleReportPrefab shown = panel.reportList.GetComponentInChildren<BattleReportPrefab>();
+			BattleReportLabel[] stats = shown.otherPlayerOutcome.statsList.root.GetComponentsInChildren<BattleReportLabel>();
+			// The fourth stat is the health left.
+			Assert.Equal(0.6f.ToString("p"), stats[3].text.text);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void CouncilUnlockClosedDuringTheSummon_KeepsTheLockedPose_WhileTheRevealWouldRunOn()
+	{
+		// The art's background material and sprites, and the council body's rect and tinted image, are wired as in
+		// the prefab.
+		CouncilUnlockPanel blank = BlankPrefab("CouncilUnlockPanel", "UnityEngine.Canvas", "CouncilUnlockPanel").GetComponent<CouncilUnlockPanel>();
+		blank.artManager.bgMaterial = new Material(Shader.Find("UI/Default"));
+		blank.artManager.bgSprites = new[] { Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero) };
+		blank.unlockAnimation.councilBody.gameObject.AddComponent<RectTransform>();
+		blank.unlockAnimation.councilBody.personIcon.gameObject.AddComponent<RectTransform>();
+		CouncilUnlockPanel panel = Object.Instantiate(blank.gameObject).GetComponent<CouncilUnlockPanel>();
+		CouncilUnlockAnimation animation = panel.unlockAnimation;
+		try
+		{
+			TestGame.Pump(() => panel.isInitialized);
+			CouncilUnlockPanel.ShowCouncilUnlock();
+
+			panel.summonCouncilBtn.onClick.Invoke();
+			panel.EscapeButton.onClick.Invoke();
+			// Past 1.1 s, when the reveal shows the floating comics, and 1.6 s, when it fades the effects in.
+			FramePump.RunFor(1.8f);
+
+			Assert.False(panel.Entered);
+			Assert.False(animation.comicFloatingParticle.gameObject.activeSelf);
+			Assert.False(animation.effects.gameObject.activeSelf);
+			Assert.Equal(0f, animation.effects.alpha);
+		}
+		finally
+		{
+			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
 	/// <summary>
 	/// A panel's prefab without its wiring, as src/Resources/UI's are: a prefab text asset naming the root's
 	/// components, loaded from a folder of the test's own, each unset field a blank placeholder.
@@ -460,6 +559,15 @@ public class PanelTests
 			}
 			builder.Send();
 		});
+	}
+
+	/// <summary>One side of a battle report body: the player with the character brief and the combat stats the view shows.</summary>
+	static string BattleSide(int id, string name, int percentRemainingHealth)
+	{
+		string character = "{\"id\":" + id + ",\"display_name\":\"" + name + "\",\"avatar\":1,\"base_coords\":{\"x\":10,\"y\":20}}";
+		return "{\"player\":{\"id\":" + id + ",\"display_name\":\"" + name + "\",\"character\":" + character + "},\"total_damage_dealt\":40,"
+			+ "\"percent_remaining_health\":" + percentRemainingHealth + ",\"morale_percent\":1.0,"
+			+ "\"combat_stats\":{\"accuracy\":5,\"attack\":40,\"avoidance\":5,\"defense\":5},\"survivors\":[]}";
 	}
 
 	/// <summary>A fresh idle survivor, so the launch never depends on what other tests did with the troops.</summary>
