@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Core.Utility.GameEvents;
 using TMPro;
+using UI.HUD;
 using UI.Notifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,7 +13,8 @@ using Xunit;
 /// replaces, a modal layer and the UI lock make the panels below inactive and give them back, escape reaches only the
 /// top layer), a panel that shows a model (the error panel showing a server error reply), and the feedback on top:
 /// button sounds (a set of one clip plays, a set of two alternates), the toasts (those queued around a deactivation still
-/// show) and the HUD message (a second one stays up for its own show time).
+/// show), the HUD message (a second one stays up for its own show time) and the collect effects (an item reward's icon
+/// comes from the consumable atlas).
 /// </summary>
 public class UITests
 {
@@ -273,6 +275,57 @@ public class UITests
 		{
 			panel.Close();
 			Object.DestroyImmediate(panel.gameObject);
+		}
+	}
+
+	[Fact]
+	public void CollectEffectForAnItemReward_FliesToTheInventoryWithTheIconFromTheConsumableAtlas()
+	{
+		TestGame.SignIn();
+		ServerData.Reward crate = new ServerData.Reward { type = ServerData.Reward.Type.Item, Symbol = "crate_food_500", Quantity = 1 };
+		GameObject hud = new GameObject("HUD");
+		GameObject prefabs = new GameObject("prefabs");
+		prefabs.SetActive(false);
+		try
+		{
+			CollectEffect prefab = new GameObject("CollectEffect").AddComponent<CollectEffect>();
+			prefab.transform.SetParent(prefabs.transform, false);
+			prefab.SpriteRenderer = prefab.gameObject.AddComponent<SpriteRenderer>();
+			// The resource atlas holds the resources' icons, the consumable atlas the items'.
+			Sprite resourceIcon = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			resourceIcon.name = GameData.Instance.GetResource(ResourceDescription.Type.Food).icon.file;
+			Sprite itemIcon = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			itemIcon.name = crate.icon.file;
+			CollectEffectFactory factory = hud.AddComponent<CollectEffectFactory>();
+			factory.CollectPrefab = prefab;
+			factory.IconAtlas = ScriptableObject.CreateInstance<SpriteAtlasInfo>();
+			factory.IconAtlas.atlas = new Texture2D(1, 1);
+			factory.IconAtlas.sprites = new[] { resourceIcon };
+			factory.ConsumableAtlas = ScriptableObject.CreateInstance<SpriteAtlasInfo>();
+			factory.ConsumableAtlas.atlas = new Texture2D(1, 1);
+			factory.ConsumableAtlas.sprites = new[] { itemIcon };
+			CollectEffectController controller = hud.AddComponent<CollectEffectController>();
+			controller.settings = ScriptableObject.CreateInstance<CollectEffectAnimationSettings>();
+			controller.settings.CurveBank = new[] { AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+			GameObject inventory = new GameObject("inventory");
+			inventory.transform.SetParent(hud.transform, false);
+			CollectEffectSpawner spawner = hud.AddComponent<CollectEffectSpawner>();
+			spawner.EffectFactory = factory;
+			spawner.Controller = controller;
+			spawner.InventoryTarget = inventory.AddComponent<CollectEffectTarget>();
+
+			GameEventManager.Raise(new SpawnCollectEffectAtPositionEvent(new[] { crate }, Vector3.zero));
+
+			Assert.Same(itemIcon, Assert.Single(Object.FindObjectsOfType<CollectEffect>()).SpriteRenderer.sprite);
+		}
+		finally
+		{
+			foreach (CollectEffect effect in Object.FindObjectsOfType<CollectEffect>())
+			{
+				Object.DestroyImmediate(effect.gameObject);
+			}
+			Object.DestroyImmediate(hud);
+			Object.DestroyImmediate(prefabs);
 		}
 	}
 }
