@@ -1,7 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using GameServer;
 using TalreRia;
 using UnityEngine;
@@ -12,8 +14,9 @@ using Xunit;
 /// <summary>
 /// The start: the sign-in goals that the Login scene's AutoSignInPanel runs from its Start up to the game scene, the
 /// in-game console's admin commands answered from the server, a guest's sign-in to an account through the switch
-/// account panel, a refused sign-in's error panel, whose retry runs the goals again, the launch message the server
-/// stand-in serves, which waits on the error panel, and the minimum version it names, which stops an older client.
+/// account panel, which tells its caller, a refused sign-in's error panel, whose retry runs the goals again, the launch
+/// message the server stand-in serves, which waits on the error panel, the minimum version it names, which stops an
+/// older client, and the game scene's bundle preload, which ends when a download fails.
 /// </summary>
 public class SignInTests
 {
@@ -64,6 +67,19 @@ public class SignInTests
 		AssetBundleManager.maxMsPerFrame = 10f;
 		UIMgr.Instance.IsUILocked = false;
 		scene.ForEach(Object.DestroyImmediate);
+	}
+
+	/// <summary>A new bundle manager, given the asset server as the sign-in goals give it, once it has read the manifest.</summary>
+	static AssetBundleManager ReadyBundleManager()
+	{
+		if (AssetBundleManager.exists)
+		{
+			Object.DestroyImmediate(AssetBundleManager.instance.gameObject);
+		}
+		AssetBundleManager manager = AssetBundleManager.instance;
+		manager.Init(new AssetConfig { assetServer = Config.GetString("asset_server"), assetBundleVersion = "1" });
+		TestGame.Pump(() => manager.isReady);
+		return manager;
 	}
 
 	static int Food(AccountState player)
@@ -191,7 +207,7 @@ public class SignInTests
 	}
 
 	[Fact]
-	public void SwitchAccountSignIn_OfAGuestIntoAnAccountWithoutAPlayer_MergesTheGuestsPlayerIntoIt()
+	public void SwitchAccountSignIn_OfAGuestIntoAnAccountWithoutAPlayer_MergesTheGuestsPlayerIntoIt_AndTellsTheCallerItSucceeded()
 	{
 		TestGame.SignIn();
 		AccessToken shared = AccessToken.TokenInstance;
@@ -206,6 +222,9 @@ public class SignInTests
 		TestGame.Call((ok, error) => LoginMessages.Player(ok, error));
 		AccountState guestPlayer = TestGame.Server.Store.Players[Account.Instance.dbid];
 		long accountDbid = TestGame.Server.Store.ByName(email).Dbid;
+		// Opened as AutoSignInPanel opens it, which goes on with the sign-in once the handler says it succeeded.
+		bool? signedIn = null;
+		SwitchAccountPanel.Build().OnComplete((success, response) => signedIn = success).Show();
 		SwitchAccountPanel panel = SwitchAccountPanel.instance;
 		try
 		{
@@ -218,6 +237,7 @@ public class SignInTests
 
 			Assert.Equal("Welcome", ErrorPanel.instance.Title.text);
 			Assert.Null(guestPlayer.Character);
+			Assert.True(signedIn);
 		}
 		finally
 		{
@@ -226,6 +246,56 @@ public class SignInTests
 			Object.DestroyImmediate(ErrorPanel.instance.gameObject);
 			AccessToken.SaveInstance(shared);
 			TestGame.Call((ok, error) => LoginMessages.Player(ok, error));
+		}
+	}
+
+	[Fact]
+	public void GameScenePreload_OfABundleWhoseDownloadFails_FinishesAndEndsItsLoadingBarTask()
+	{
+		TestGame.SignIn();
+		string name = "gone" + System.Guid.NewGuid().ToString("N");
+		// The asset server builds its manifest when first asked; the next manager reads it with the bundle listed,
+		// which the server then stops serving.
+		ReadyBundleManager();
+		JsonObject bundles;
+		lock (TestGame.Server.Store.Gate)
+		{
+			bundles = Js.Obj(TestGame.Server.Store.Manifest, "bundles");
+			bundles[name] = new JsonObject { ["hash"] = "0123456789abcdef0123456789abcdef", ["deps"] = new JsonArray() };
+		}
+		try
+		{
+			AssetBundleManager manager = ReadyBundleManager();
+			lock (TestGame.Server.Store.Gate)
+			{
+				bundles.Remove(name);
+			}
+			bool preloaded = false;
+			IEnumerator LoadGame() { yield return new AssetBundlePreloader().BeginPreload(new[] { name }); preloaded = true; }
+
+			manager.StartCoroutine(LoadGame());
+			TestGame.Pump(() => preloaded);
+
+			string error;
+			manager.GetLoadedAssetBundle(name, out error);
+			Assert.Contains("404", error);
+			Assert.False(LoadingBarPanel.HasTask("preload_bundles"));
+		}
+		finally
+		{
+			lock (TestGame.Server.Store.Gate)
+			{
+				bundles.Remove(name);
+			}
+			while (LoadingBarPanel.HasTask("preload_bundles"))
+			{
+				LoadingBarPanel.EndTask("preload_bundles");
+			}
+			// The failed load stays in progress in the manager, and goes with it.
+			if (AssetBundleManager.exists)
+			{
+				Object.DestroyImmediate(AssetBundleManager.instance.gameObject);
+			}
 		}
 	}
 
