@@ -27,9 +27,15 @@ public class MapTests
 		}
 	}
 
-	/// <summary>The map's data managers, as the map scene holds them, where they are not already there.</summary>
-	static void EnsureMapManagers(List<GameObject> made)
+	/// <summary>
+	/// What the area of interest works with, as the map scene holds it, where it is not already there: the signed-in
+	/// player's config, the map's data managers, and the push subscription manager connected, since the area of
+	/// interest listens on a push channel named from the subscriber details that sign-in fetches.
+	/// </summary>
+	static void EnsureAreaOfInterestWorld(List<GameObject> made)
 	{
+		TestGame.SignIn();
+		TestGame.Call((ok, error) => LoginMessages.Config(ok, error));
 		if (!NodeDataManager.exists)
 		{
 			made.Add(new GameObject("NodeDataManager", typeof(NodeDataManager)));
@@ -41,6 +47,10 @@ public class MapTests
 		if (!CharacterDataManager.exists)
 		{
 			made.Add(new GameObject("CharacterDataManager", typeof(CharacterDataManager)));
+		}
+		if (TestGame.ConnectPubsub(PubnubSubscriptionManager.instance))
+		{
+			made.Add(PubnubSubscriptionManager.instance.gameObject);
 		}
 	}
 
@@ -103,18 +113,9 @@ public class MapTests
 	[Fact]
 	public void CameraFocusChange_RequestsItsAreaOfInterest_AndNodeDataManagerSwapsTheNodes()
 	{
-		TestGame.SignIn();
-		TestGame.Call((ok, error) => LoginMessages.Config(ok, error));
 		List<GameObject> made = new List<GameObject>();
-		EnsureMapManagers(made);
-		// The area of interest listens on a push channel named from the subscriber details that sign-in fetches.
+		EnsureAreaOfInterestWorld(made);
 		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
-		if (!pubsub.PubnubIsConnected)
-		{
-			made.Add(pubsub.gameObject);
-			pubsub.SubscribeToProvider(details => { });
-			TestGame.Pump(() => pubsub.PubnubIsConnected);
-		}
 		int changes = 0;
 		NodeDataManager.NodeDataChangedHandler changed = node => changes++;
 		NodeDataManager.instance.NodeDataLoaded += changed;
@@ -152,17 +153,8 @@ public class MapTests
 	[Fact]
 	public void RefusedAreaOfInterestRequest_EndsTheRangeChange_SoTheNextFocusChangeLoadsItsNodes()
 	{
-		TestGame.SignIn();
-		TestGame.Call((ok, error) => LoginMessages.Config(ok, error));
 		List<GameObject> made = new List<GameObject>();
-		EnsureMapManagers(made);
-		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
-		if (!pubsub.PubnubIsConnected)
-		{
-			made.Add(pubsub.gameObject);
-			pubsub.SubscribeToProvider(details => { });
-			TestGame.Pump(() => pubsub.PubnubIsConnected);
-		}
+		EnsureAreaOfInterestWorld(made);
 		int changes = 0;
 		NodeDataManager.NodeDataChangedHandler changed = node => changes++;
 		NodeDataManager.instance.NodeDataLoaded += changed;

@@ -43,18 +43,6 @@ public class NetworkTests
 		return Character.Instance.GetResource(type);
 	}
 
-	/// <summary>Connects the push subscription manager, as the map does, unless it already is; true when connected here.</summary>
-	static bool ConnectPubsub(PubnubSubscriptionManager pubsub)
-	{
-		if (pubsub.PubnubIsConnected)
-		{
-			return false;
-		}
-		pubsub.SubscribeToProvider(details => { });
-		TestGame.Pump(() => pubsub.PubnubIsConnected);
-		return true;
-	}
-
 	[Fact]
 	public void SignIn_AGuestsTokenIsRefreshed_AndThePlayerCallFillsCharacterAndAccount()
 	{
@@ -353,7 +341,7 @@ public class NetworkTests
 	public void ChannelStatusReply_LeavesThePushQueueAlone_SoASubscribesCallbackWaitsForTheSubscribe()
 	{
 		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
-		bool connectedHere = ConnectPubsub(pubsub);
+		bool connectedHere = TestGame.ConnectPubsub(pubsub);
 		string channel = pubsub.CustomChannelPrefix + "status_test";
 		bool? subscribedWhenCalledBack = null;
 		try
@@ -382,7 +370,7 @@ public class NetworkTests
 	public void PrivateHistoryOfAChannelWithoutPlayerIds_StillMovesThePushQueueOnToTheNextOp()
 	{
 		PubnubSubscriptionManager pubsub = PubnubSubscriptionManager.instance;
-		bool connectedHere = ConnectPubsub(pubsub);
+		bool connectedHere = TestGame.ConnectPubsub(pubsub);
 		try
 		{
 			// Private channels are named "playerHist.<dbid>.<dbid>"; these two are not, and their history is answered at once.

@@ -57,6 +57,18 @@ public static class TestGame
 		sSignedIn = true;
 	}
 
+	/// <summary>Connects the push subscription manager, as the map does, unless it already is; true when connected here.</summary>
+	public static bool ConnectPubsub(PubnubSubscriptionManager pubsub)
+	{
+		if (pubsub.PubnubIsConnected)
+		{
+			return false;
+		}
+		pubsub.SubscribeToProvider(details => { });
+		Pump(() => pubsub.PubnubIsConnected);
+		return true;
+	}
+
 	public static void Pump(Func<bool> condition, float seconds = 10f)
 	{
 		Assert.True(FramePump.RunUntil(condition, seconds), "timed out");
